@@ -1,0 +1,9 @@
+namespace ZentaDex.Net;
+
+public enum VigilEmailSMTPAuthType
+{
+    None,
+    Basic,
+    GoogleOAuth2,
+    OutlookOAuth2
+}

@@ -1,0 +1,38 @@
+namespace ATLVIGILCONFLib
+{
+	public enum eVigilConfErrorCode
+	{
+		eUnknownError,
+		eNoFileNameSpecified,
+		eFileIOError,
+		eFailedToSetPermissions,
+		eExportRegFailed,
+		eImportRegFailed,
+		eFailedToOpenFiles,
+		eFailedToCloseFiles,
+		eCorruptAutologon
+	};
+
+	/// <summary>
+	/// eOk is the only value pinned to 0. Export states come before import states, each running,
+	/// failed, cancelled, then success.
+	/// </summary>
+	public enum eVigilConfStatus
+	{
+		eOk = 0,
+		eExporting,
+		eExportFailed,
+		eExportCancelled,
+		eExportSuccess,
+		eImporting,
+		eImportFailed,
+		eImportCancelled,
+		eImportSuccess
+	}
+
+	public struct tagThreadRestart
+	{
+		public bool bRestartPOS;
+		public bool bRestartCapture;
+	};
+}

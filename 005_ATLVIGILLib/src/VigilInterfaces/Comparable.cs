@@ -1,0 +1,29 @@
+using Vigil.PInvoke.Interfaces;
+using VigilInterfaces;
+
+namespace VigilInterfaces
+{
+    public interface IComparable
+    {
+        /// <summary>
+        /// The pointer-sized nint arguments carry native handles, so they keep their width on both
+        /// 32-bit and 64-bit processes.
+        /// </summary>
+        void Compare(nint bj);
+        nint Key { get; }
+    }
+    public interface IDataDisplay
+    {
+        void CueItem(string TargetDate);
+        /// <summary>
+        /// Output positions arrive as plain longs here; ReversedList and the favour flag choose
+        /// which neighbour is returned when no exact match exists.
+        /// </summary>
+        void FindItem(string TargetDate, long OutFirstOccurrence,
+                      long OutLastOccurrence, bool ReversedList,
+                      bool FavourResultLessThanTarget);
+        void GetItemTimestamp(long Row);
+        nint GetRowText(long Row);
+        long RowCount { get; }
+    }
+};
