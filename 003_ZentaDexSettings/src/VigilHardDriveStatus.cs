@@ -10,5 +10,7 @@ namespace ZentaDex.Settings
         public string Model { get; set; } = "";
         public string Serial { get; set; } = "";
         public string Firmware { get; set; } = "";
+        public bool IsNvme { get; set; }
+        public int NvmePercentageUsed { get; set; }
     }
 }

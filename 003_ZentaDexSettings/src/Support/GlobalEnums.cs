@@ -10,13 +10,26 @@ namespace ZentaDex.Settings.Support
         MotionAlarm,
         InputAlarm,
         AudioRecording,
-        VAMin = 100
+        VAMin = 100,
+        Record = VideoRecording,
+        RecordSchedule = VideoRecording,
+        DSP = VideoRecording,
+        AlarmSchedule = MotionAlarm,
+        AlarmRecording = MotionAlarm,
+        DIOSchedule = InputAlarm,
+        Audio = AudioRecording,
+        AudioSchedule = AudioRecording,
+        AlarmZone = VAMin,
+        AlarmAlert = VAMin,
     }
     public enum EnumAudioRecordMode
     {
         Idle,
         Active,
         Alarmed,
+        RECORD_MODE_CONTINUOUS = Idle,
+        RECORD_MODE_MOTION = Active,
+        RECORD_MODE_ALARM = Alarmed,
     }
     public enum EnumDriveType
     {
@@ -31,6 +44,10 @@ namespace ZentaDex.Settings.Support
         Daily,
         Weekly,
         Minutes,
+        RunDaily = Daily,
+        RunWeekly = Weekly,
+        RunInterval = Minutes,
+        Min = Daily,
     }
     public enum EnumAutoRestartPTZMode
     {
@@ -40,13 +57,23 @@ namespace ZentaDex.Settings.Support
         Disabled = -1,
         Pattern,
         Preset,
-        Tour
+        Tour,
+        DISABLED = Disabled,
+        NONE = Disabled,
+        PATTERNS = Pattern,
+        Patterns = Pattern,
+        PRESETS = Preset,
+        Presets = Preset,
+        TOURS = Tour,
+        Tours = Tour,
     }
     public enum EnumAlarmAudioNotifyType
     {
         None,
         SystemBeep,
         WaveFile,
+        Off = None,
+        SystemBeeps = SystemBeep,
     }
     public enum EnumChannelResolution
     {
@@ -62,6 +89,10 @@ namespace ZentaDex.Settings.Support
         VGASize,
         QVGASize,
         HVGASize,
+        NotApplicable = -1,
+        Network = 12,
+        RESOLUTION_CIF = Quad,
+        RESOLUTION_QCIF = QCIF,
     }
     public enum EnumVideoCodecType
     {
@@ -76,7 +107,9 @@ namespace ZentaDex.Settings.Support
         H264,
         IPP264,
         MPEG2,
-        H263
+        H263,
+        AZTech = MLJPEG,
+        Hardware = HIK264,
     }
     public enum EnumCOMParity
     {
@@ -115,6 +148,10 @@ namespace ZentaDex.Settings.Support
         Serial = 1,
         TCPServer = 2,
         UDPListener = 3,
+        SerialPort = Serial,
+        POS_SERIAL = Serial,
+        POS_TCP_SERVER = TCPServer,
+        POS_UDP_SERVER = UDPListener,
     }
     public enum EnumPOSIgnoreTextField
     {
@@ -134,12 +171,16 @@ namespace ZentaDex.Settings.Support
         MaxRecords,
         MaxDays,
         MatchVideo,
+        Records = MaxRecords,
+        Days = MaxDays,
     }
     public enum EnumAudioVolumeType
     {
         Capture,
         Detection,
         Live,
+        DETECTION_VOLUME = Detection,
+        LIVE_VOLUME = Live,
     }
     public enum EnumAudioCompression
     {
@@ -149,12 +190,19 @@ namespace ZentaDex.Settings.Support
         MPEG,
         G722_32,
         G722_16,
+        G711U = 6,
+        G711A = 7,
+        G726 = 8,
+        Default = PCM,
+        GSM6_10 = GSM610,
+        G711uLaw = G711U,
     }   
     public enum EnumUserAuditCriteriaTimeSpan
     {
         Daily,
         Weekly,
         Monthly,
+        Day = Daily,
     }
     public enum EnumScheduledStillShotsImageSize
     {
@@ -178,6 +226,15 @@ namespace ZentaDex.Settings.Support
         /// Deactivated is fixed at 10, leaving 8 and 9 unused; new values must not take 10.
         /// </summary>
         Deactivated = 10,
+        Data = Video,
+        Recordings = Audio,
+        Backup = BackupVideo,
+        ExportDisk = Export,
+        ExportNetwork = ExportDefault,
+        ExportUSB = ExportSilentSend,
+        ExportDefaultOff = Export,
+        ExportDefaultOn = ExportDefault,
+        ExportSilent = ExportSilentSend,
     }
     public enum EnumEmailNotificationType
     {
@@ -191,12 +248,37 @@ namespace ZentaDex.Settings.Support
         EmployeeExceptions,
         VPOSAlarmFlag,
         ScheduledStillShots,
+        Motion = MotionAlarm,
+        VideoMotionAlarm = MotionAlarm,
+        VP_MOTION_ALARM_NOTIFICATION = MotionAlarm,
+        VP_VIDEOLOSS_NOTIFICATION = VideoLoss,
+        POSData = POS,
+        POSTransactionSetup = POS,
+        VP_POS_PATTERN_NOTIFICATION = POS,
+        DIOInput = DIO,
+        DigitalInput = DIO,
+        VP_DIGITAL_INPUT_NOTIFICATION = DIO,
+        VPOSException = VPOS,
+        VP_VPOS_EXCEPTION_NOTIFICATION = VPOS,
+        AnalyticRule = VideoAnalytics,
+        AlarmAlert = VideoAnalytics,
+        VP_VIDEO_ANALYTICS_NOTIFICATION = VideoAnalytics,
+        VP_EMPLOYEE_EXCEPTIONS = EmployeeExceptions,
+        VP_VPOS_EVENT_FLAG = VPOSAlarmFlag,
+        ScheduledStillShot = ScheduledStillShots,
+        ScheduledStillshots = ScheduledStillShots,
+        VP_SCHEDULED_STILL_COUNT = ScheduledStillShots,
     }
     public enum EnumEmailRecipientType
     {
         To,
         CC,
         BCC,
+        Cc = CC,
+        Bcc = BCC,
+        RECIPIENT_TYPE_TO = To,
+        RECIPIENT_TYPE_CC = CC,
+        RECIPIENT_TYPE_BCC = BCC,
     }
     public enum EnumAnalyticsDisplayType
     {
@@ -217,7 +299,15 @@ namespace ZentaDex.Settings.Support
         Layout9Chan = 7,
         Layout10Chan = 8,
         Layout13Chan = 10,
-        Layout16Chan = 11
+        Layout16Chan = 11,
+        Single = Layout1Chan,
+        Quad = Layout4Chan,
+        Multi_6 = Layout6Chan,
+        Multi_8 = Layout8Chan,
+        Multi_9 = Layout9Chan,
+        Multi_10 = Layout10Chan,
+        Multi_13 = Layout13Chan,
+        Multi_16 = Layout16Chan,
     }
     public enum EnumAnalogMultiplexerOutputType
     {
@@ -235,6 +325,18 @@ namespace ZentaDex.Settings.Support
         MediaDrives = 13,
         HybridCameras = 15,
         AlarmStation = 18,
-        SubstreamMotionDetect = 20
+        SubstreamMotionDetect = 20,
+        ipcamera = IPCameras,
+        analogcamera = AnalogCameras,
+        camera = HybridCameras,
+        alarmstation = AlarmStation,
+        Instances = MediaDrives,
+    }
+    /// <summary>
+    /// Settings-side names of camera type codes; each value is its code in ATLIPCAMERALib.EnumIPCameraType.
+    /// </summary>
+    public enum EnumIPCameraType
+    {
+        CSD = 73, // ipCpro
     }
 }

@@ -124,7 +124,7 @@ namespace ZentaDex.Settings.Support
         /// </summary>
         public static int HikBitRate(int idx, EnumChannelResolution resolution, double fps, string hardwareId, int channel, int hik43xxSlot, int hik43xxChannelTotal)
         {
-            if (fps <= 0 || resolution == EnumChannelResolution.Empty)
+            if (fps <= 0 || resolution == EnumChannelResolution.Disable)
             {
                 return 0;
             }
@@ -182,7 +182,7 @@ namespace ZentaDex.Settings.Support
         }
         public static int HikSubBitRate(int idx, EnumChannelResolution resolution, double fps) {
             // The sub-bitrate uses a different formula as the 2nd stream is only being used to capture low resolutions
-            if (fps <= 0 || resolution == EnumChannelResolution.Empty)
+            if (fps <= 0 || resolution == EnumChannelResolution.Disable)
             {
                 return 0;
             }

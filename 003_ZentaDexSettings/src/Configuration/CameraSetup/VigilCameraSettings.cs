@@ -1,7 +1,6 @@
 using System.Xml.Serialization;
 using System.Text.Json;
 using System.Text.Json.Serialization;
-using ZentaDex.Settings.Media.Codecs;
 using ZentaDex.Settings.Support;
 
 namespace ZentaDex.Settings.Configuration.CameraSetup;

@@ -20,7 +20,9 @@ namespace ZentaDex.Settings.Support.Onvif
     public enum OnvifExposureMode
     {
         AUTO,
-        MANUAL
+        MANUAL,
+        Auto = AUTO,
+        Manual = MANUAL,
     }
     public enum OnvifWhiteBalanceMode
     {
@@ -46,7 +48,8 @@ namespace ZentaDex.Settings.Support.Onvif
     {
         OFF,
         ON,
-        AUTO
+        AUTO,
+        Unknown = -1,
     }
     public enum OnvifIrCutFilterMode
     {
@@ -55,7 +58,8 @@ namespace ZentaDex.Settings.Support.Onvif
         /// </summary>
         ON,
         OFF,
-        AUTO
+        AUTO,
+        Unknown = -1,
     }
     public enum OnvifVideoEncoding
     {
