@@ -32,13 +32,13 @@ namespace Vigil.Localization
         private const int CP_DEFAULT = 1252;     //Latin 1
 
         //declarations for native unmanaged functions
-	    [DllImport("libdl.so", EntryPoint = "dlopen")]
+	    [DllImport("libdl.so.2", EntryPoint = "dlopen")]
         protected static extern IntPtr dlopen(string filename, int flags);
 
-        [DllImport("libdl.so", EntryPoint = "dlsym")]
+        [DllImport("libdl.so.2", EntryPoint = "dlsym")]
         protected static extern IntPtr dlsym(IntPtr handle, string symbol);
 
-        [DllImport("libdl.so", EntryPoint = "dlclose")]
+        [DllImport("libdl.so.2", EntryPoint = "dlclose")]
         protected static extern IntPtr dlclose(IntPtr handle);
 
         #region Members
@@ -272,8 +272,8 @@ namespace Vigil.Localization
             }
             else if (GetSystemDefaultLangID() == LANG_CHINESE)
             {
-                // On .NET 6 code page 936 is only available once a code pages encoding provider
-                // has been registered; without one this call throws.
+                // Code pages 936 and 1252 come from the code pages encoding provider, which the
+                // static constructor registers.
                 return System.Text.Encoding.GetEncoding(CP_CHINESE);
             }
             else

@@ -29,7 +29,9 @@ namespace ATLALARMSLib
         /// <summary>
         /// One past atVALast, so 201 bounds every defined type; it is not a real alarm type.
         /// </summary>
-        atNumAlarmTypes = 201
+        atNumAlarmTypes = 201,
+        enumAlarmDITrigger = atDigitalInputAlarm,
+        enumAlarmMotion = atMotionAlarm
     }
 
     public enum EnumCustomAlarmDataType

@@ -27,5 +27,19 @@ namespace ATLAUDITLib
         eWarning = 10,
         eError = 20,
         eAcknowledgeable = 30,
+        // Names 001 uses for the levels above.
+        EL_Information = eInfo,
+        INFO = eInfo,
+        eInformation = eInfo,
+        eLevelInformative = eInfo,
+        eLogInformation = eInfo,
+        elInformation = eInfo,
+        atlNONE = eInfo,
+        eERR_NONE = eInfo,
+        eAudit = eInfo,
+        elWarning = eWarning,
+        eMediumError = eError,
+        EL_Alarm = eError,
+        atlALERTCRITICAL = eAcknowledgeable
     }
 }

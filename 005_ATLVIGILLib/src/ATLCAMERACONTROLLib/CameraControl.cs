@@ -24,6 +24,13 @@ namespace ATLCAMERACONTROLLib {
             return CameraControlPInvoke.CCameraControlImpl__get_State(m_oNativeHandle, CameraNumber);
         }
 
+        /// <summary>
+        /// Tour presets and state are per camera: use get_NumTourPresets and get_State.
+        /// </summary>
+        public int NumTourPresets => throw new NotImplementedException();
+
+        public string State => throw new NotImplementedException();
+
         public EnumCCResult ClearAux(int CameraNumber, int Aux) {
             return (EnumCCResult)CameraControlPInvoke.CCameraControlImpl__ClearAux(this.m_oNativeHandle, CameraNumber, Aux);
         }
@@ -154,6 +161,11 @@ namespace ATLCAMERACONTROLLib {
             return (EnumCCResult)CameraControlPInvoke.CCameraControlImpl__SetAux(this.m_oNativeHandle, CameraNumber, Aux);
         }
 
+        /// <summary>
+        /// The native aux switch takes a number; named aux commands go through SetAuxEx.
+        /// </summary>
+        public EnumCCResult SetAux(int CameraNumber, string Aux) => throw new NotImplementedException();
+
         public EnumCCResult SetAuxEx(int CameraNumber, int AuxCmd) {
             Variant _AuxCmd = VariantSerializer.Serialize(new int[] { AuxCmd });
             return (EnumCCResult)CameraControlPInvoke.CCameraControlImpl__SetAuxEx(this.m_oNativeHandle, CameraNumber, _AuxCmd);
@@ -163,6 +175,11 @@ namespace ATLCAMERACONTROLLib {
             Variant _AuxCmd = VariantSerializer.Serialize(new string[] { AuxCmd });
             return (EnumCCResult)CameraControlPInvoke.CCameraControlImpl__SetAuxEx(this.m_oNativeHandle, CameraNumber, _AuxCmd);
         }
+
+        /// <summary>
+        /// Stores the current position under the preset and keeps its name (an empty new name).
+        /// </summary>
+        public EnumCCResult SetPreset(int CameraNumber, int Preset) => SetPreset(CameraNumber, Preset, string.Empty);
 
         public EnumCCResult SetPreset(int CameraNumber, int Preset, string NewPresetName) {
             Variant _Preset = VariantSerializer.Serialize(new int[] { Preset });

@@ -107,6 +107,18 @@ namespace ATLCAMERACONTROLLib
         /// before it and it moves up by one.
         /// </summary>
         eLastProtocol = 57,
+        // Names 001 uses for the protocols above; its panoramic camera types are digital PTZ.
+        SENSORMATIC = eSensormaticProtocol,
+        DIGITAL_PTZ = eDigitalPTZ,
+        enumCameraType360 = eDigitalPTZ,
+        enumCameraType2000 = eDigitalPTZ,
+        enumCameraType450 = eDigitalPTZ,
+        enumCameraTypeWarrior1600 = eDigitalPTZ,
+        // Types 001 names that the list above lacks; past eLastProtocol, so no native protocol number.
+        DVTEL = 58,
+        Immervision = 59,
+        ONVIF_PACKET = 60,
+        CAMERA = 61
     }
 
     /// <summary>
@@ -138,7 +150,8 @@ namespace ATLCAMERACONTROLLib
         /// <summary>
         /// Success is 1, not 0, so comparisons against zero do not detect success.
         /// </summary>
-        CC_OK = 1
+        CC_OK = 1,
+        CC_RESULT_FAILURE = E_GEN_FAIL
     }; // EnumCCResult
 
     /// <summary>
@@ -169,6 +182,14 @@ namespace ATLCAMERACONTROLLib
         eMenuSpecial = 7,
         eMenuStop = 8
     }; // EnumMenuCommand
+
+    /// <summary>
+    /// Keypad command codes go through as the client sends them (001 casts the request's number);
+    /// the native camera-control library gives them their meaning.
+    /// </summary>
+    public enum EnumKeypadCommand : int
+    {
+    }
 
     /// <summary>
     /// Most operations come in pairs taking either a number or a name; both forms reach the same

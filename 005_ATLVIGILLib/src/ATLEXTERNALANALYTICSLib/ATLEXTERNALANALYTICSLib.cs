@@ -102,6 +102,19 @@ public enum eAnalyticsDeviceType
 	eAnalyticsDeviceHikvision,
 	eAnalyticsDeviceCpro,
 	eAnalyticsDevicebelbeTecExEx,
-	eAnalyticsDeviceLast
+	eAnalyticsDeviceLast,
+	// Names 001 uses for the values above; INVALID is the end value, which 001 reads as "no analytics".
+	VIDEOIQ_CES = eAnalyticsDeviceVideoIQ,
+	VISIXIPA_UDP = eAnalyticsDeviceUDPTechnology,
+	CROSSPOINT_SENTECH = eAnalyticsDeviceSenTechCrossPoint,
+	VISIXIPA_LOGIC = eAnalyticsDevicebelbeTec,
+	VISIXIP_LOGIC = eAnalyticsDevicebelbeTecEx,
+	VISIXIP_HIK = eAnalyticsDeviceHikvision,
+	VISIXIPB_CPRO = eAnalyticsDeviceCpro,
+	VISIXIPB_LOGIC = eAnalyticsDevicebelbeTecExEx,
+	ePivot = eAnalyticsDeviceVideoIQ,
+	eUnknownAnalytics = eAnalyticsDeviceLast,
+	NumberOfTypes = eAnalyticsDeviceLast,
+	INVALID = eAnalyticsDeviceLast
 }
 #endregion

@@ -304,7 +304,14 @@ public enum EnumDIODeviceType
 	DIOCProOnBoard,
 	DIOCProV250,
 	DIOADAM6050,
-	DIOEnd
+	DIOEnd,
+	// Names 001 uses for the values above; the device whose inputs carry alarm messages and IDs
+	// is the external alarm.
+	COMARTLAN = DIOLanlaNex,
+	NumberOfTypes = DIOEnd,
+	DIODEVICETYPE_CPRODIOBOX = DIOCPro,
+	eDIOCustom = DIOExternalAlarm,
+	DIO_DVR = DIOExternalAlarm
 }
 /// <summary>
 /// AsyncEnd is an end marker and not a request.
@@ -343,7 +350,11 @@ public enum EnumIPAudioTalkType
 	ipAudioTalkBeward,
 	ipAudioTalkSIP,
 	ipAudioTalkCpro,
-	ipLastAudioTalk
+	ipLastAudioTalk,
+	// Names 001 uses; the two after the list end have no native type.
+	WEB_VOIP_SIP = ipAudioTalkSIP,
+	AXIS_VAPIX_47 = 14,
+	PELCO = 15
 }
 /// <summary>
 /// Append new audio types before ipLastAudio so that existing values keep their numbers.
@@ -466,7 +477,24 @@ public enum EnumIPCameraType
 	ipCpro,
 	ipAxis2,
 	ipVivoTekNew,
-	ipLastCam
+	ipLastCam,
+	// Names 001 uses for the types above (the VISIX-IP cameras by their analytics device).
+	AXIS_CAMERA = ipAxis,
+	ONVIF_CAMERA = ipONVIF,
+	IPCAM_ONVIF = ipONVIF,
+	IPCam_Hikvision = ipHikVision,
+	IPCam_Vigil = ipVigil,
+	IP_VIDEOIQ = ipVideoIQ,
+	IP_VISIXIP_A = ipUDP,
+	IP_VISIXIP_A_LOGIC = ipUDP2,
+	IP_VISIXIP = ipHikVision2,
+	IP_VISIXIPB = ipCpro,
+	eIPCAMERA_TYPE_ACM = ipActi,
+	eIPCAMERA_TYPE_HIK = ipHikVision,
+	eIPCAMERA_TYPE_AXIS = ipAxis,
+	// Types 001 names that the list lacks; past ipLastCam, so no native type.
+	IPCam_Dahua = 77,
+	Couchtech = 78
 }
 /// <summary>
 /// Port types are zero or negative, so values above zero stay free for real port numbers.
@@ -478,6 +506,8 @@ public enum EnumPeripheralCommPortType
 	eLanlanexMasterPeripheralCommPort = -1,
 	eLanlanexUSBPeripheralCommPort = -2,
 	eIPSerialPort = -128,
-	ePeripheralCommPortTypeEnd = -256
+	ePeripheralCommPortTypeEnd = -256,
+	ePeripheralCommPortDummy = eNoPeripheralCommPort,
+	ePeripheralCommPortIpNetwork = eIPSerialPort
 }
 #endregion

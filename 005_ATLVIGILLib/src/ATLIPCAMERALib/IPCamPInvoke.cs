@@ -83,7 +83,8 @@ namespace ATLIPCAMERALib
 		eIPCameraH264Ex = 536870914,
 		eIPCameraH264SubEx = 536870915,
 		eIPCameraRTSPJPEG = 553648128,
-		eIPCameraJPEG2K = 805306368
+		eIPCameraJPEG2K = 805306368,
+		IPCAM_SUB_STREAM = eIPCameraH264Sub
 	}
 
 	/// <summary>

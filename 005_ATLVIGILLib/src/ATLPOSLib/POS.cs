@@ -64,6 +64,11 @@ namespace ATLPOSLib
             return (Array?)VariantSerializer.Deserialize(typesVar, out VariantEnum _, out VariantEnum _) ?? new object[0]; // CNYI43289 removed VariantClear
         }
 
+        public void GetPOSCache(long NumRecords)
+        {
+            POSPInvoke.CPOS__GetPOSCache(m_oNativeHandle, (int)NumRecords);
+        }
+
         public bool IsRunning()
         {
             return POSPInvoke.CPOS__IsRunning(m_oNativeHandle);

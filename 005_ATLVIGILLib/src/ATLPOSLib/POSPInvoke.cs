@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using Vigil.PInvoke.Common;
 
 namespace ATLPOSLib
 {
@@ -33,4 +34,45 @@ namespace ATLPOSLib
     }
     #endregion
 
+    /// <summary>
+    /// Entry points of the native CPOS object in "vigilpos". Instance calls pass the handle from
+    /// CPOS__new first; returned strings are malloc'd copies that the marshaller frees.
+    /// </summary>
+    public static class POSPInvoke
+    {
+        [DllImport("vigilpos", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
+        public static extern nint CPOS__get_hWndPOSLiveViewer([In, Out] HandleRef self);
+        [DllImport("vigilpos", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
+        public static extern void CPOS__put_hWndPOSLiveViewer([In, Out] HandleRef self, nint newVal);
+        [DllImport("vigilpos", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
+        public static extern nint CPOS__get_hWndBarney([In, Out] HandleRef self);
+        [DllImport("vigilpos", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
+        public static extern void CPOS__put_hWndBarney([In, Out] HandleRef self, nint newVal);
+        [DllImport("vigilpos", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
+        public static extern nint CPOS__new();
+        [DllImport("vigilpos", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
+        public static extern void CPOS__delete([In, Out] HandleRef self);
+        [DllImport("vigilpos", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
+        public static extern Variant CPOS__GetPOSConnectionTypes([In, Out] HandleRef self);
+        [DllImport("vigilpos", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
+        public static extern Variant CPOS__GetPOSTerminalTypes([In, Out] HandleRef self);
+        [DllImport("vigilpos", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
+        public static extern Variant CPOS__GetPOSTerminalTypesByConnection([In, Out] HandleRef self, int ConnectionType);
+        [DllImport("vigilpos", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
+        public static extern void CPOS__GetPOSCache([In, Out] HandleRef self, int NumRecords);
+        [DllImport("vigilpos", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
+        public static extern bool CPOS__IsRunning([In, Out] HandleRef self);
+        [DllImport("vigilpos", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
+        public static extern bool CPOS__IsValid([In, Out] HandleRef self);
+        [DllImport("vigilpos", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
+        public static extern void CPOS__Start([In, Out] HandleRef self);
+        [DllImport("vigilpos", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
+        public static extern void CPOS__StartTerminal([In, Out] HandleRef self, int Terminal, int Type, int Register, string DBIP, int DBPort, int ConnectionType, int SerialPort, int BaudRate, int Parity, int Databits, int Stopbits, int wIPPort);
+        [DllImport("vigilpos", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
+        public static extern void CPOS__Stop([In, Out] HandleRef self);
+        [DllImport("vigilpos", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
+        public static extern void CPOS__RegisterMessageReceivedCallback(MessageReceivedDelegate MessageReceived);
+        [DllImport("vigilpos", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
+        public static extern void CPOS__ResetMessageReceivedCallback();
+    }
 }

@@ -49,9 +49,9 @@ namespace ATLREQUESTLib
 
         public string Data() => RequestPInvoke.CRequest_Data(m_oNativeHandle) ?? "";
 
-        public void AddParam(string key, string val)
+        public void AddParam(string key, string value)
         {
-            RequestPInvoke.CRequest_AddParam(m_oNativeHandle, key, val);
+            RequestPInvoke.CRequest_AddParam(m_oNativeHandle, key, value);
         }
 
         /// <summary>

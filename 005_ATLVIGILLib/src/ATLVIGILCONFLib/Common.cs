@@ -27,7 +27,14 @@ namespace ATLVIGILCONFLib
 		eImporting,
 		eImportFailed,
 		eImportCancelled,
-		eImportSuccess
+		eImportSuccess,
+		// Names 001 uses for the states above, and two end states the list lacks.
+		VigilConf_ConfExported = eExportSuccess,
+		VigilConf_ConfExportFailed = eExportFailed,
+		VigilConf_ConfImported = eImportSuccess,
+		VigilConf_ConfImportFailed = eImportFailed,
+		VigilConf_ExtractRegistryFile = 9,
+		VigilConf_ConfIncorrectVersion = 10
 	}
 
 	public struct tagThreadRestart

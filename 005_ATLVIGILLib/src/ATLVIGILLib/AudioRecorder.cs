@@ -3,7 +3,6 @@ using Vigil.PInvoke;
 using Vigil.PInvoke.Common;
 using Variant = Vigil.PInvoke.Common.Variant;
 using System.Runtime.InteropServices;
-using _ = Vigil.PInvoke.DebugUtility;
 
 namespace ATLVIGILLib {
     /// <summary>
@@ -25,6 +24,14 @@ namespace ATLVIGILLib {
         public void set_Volume(eVolumeSelection volumnSelection, int Channel, int newVal) {
             AudioRecorderPInvoke.CAudioRecorder__put_Volume(m_oNativeHandle, volumnSelection, Channel, newVal);
         }
+        /// <summary>
+        /// Volumes are read and set per selection and channel through get_Volume/set_Volume.
+        /// </summary>
+        public int[] Volume { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
+        public bool get_ChannelRecording(int nChannel) => ChannelRecording[nChannel];
+        public void set_ChannelRecording(int nChannel, bool newVal) => ChannelRecording[nChannel] = newVal;
+        public bool get_ChannelActive(int nChannel) => ChannelActive[nChannel];
+        public eAudioRecordMode get_ChannelRecordMode(int nChannel) => ChannelRecordMode[nChannel];
         public IntPtr StatusWindow {
             get => AudioRecorderPInvoke.CAudioRecorder__get_StatusWindow(m_oNativeHandle);
             set => AudioRecorderPInvoke.CAudioRecorder__put_StatusWindow(m_oNativeHandle, value);

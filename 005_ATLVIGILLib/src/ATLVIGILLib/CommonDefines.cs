@@ -14,7 +14,15 @@ namespace ATLVIGILLib
 		eIPCameraControl,
 		eIPHTTP,
 		eIPDiagnostic,
-		eIPEnd
+		eIPEnd,
+		// Names 001 uses for the values above.
+		EDMN_DATA = eIPData,
+		EDMN_PLAYBACK = eIPPlayback,
+		EDMN_DIAGNOSTIC = eIPDiagnostic,
+		E_IPDAEMON_LIVE = eIPLive,
+		E_IPDAEMON_PLAYBACK = eIPPlayback,
+		eIPDaemonLive = eIPLive,
+		eIPDaemonPlayback = eIPPlayback
 	}
 
 	public enum EnumAudioTalkCamera
@@ -47,7 +55,20 @@ namespace ATLVIGILLib
 		ePartVAAlarms,
 		ePartVAPos,
 		ePartLockedVideo,
-		ePartEnd
+		ePartEnd,
+		// Names 001 uses for the values above.
+		PART_VID_FOOTAGE = ePartVideoGeneral,
+		PART_ALARM_FOOTAGE = ePartVideoAlarm,
+		PART_SALE_FOOTAGE = ePartVideoPos,
+		PART_AUDIO_FOOTAGE = ePartAudioGeneral,
+		PART_SALES = ePartPosGeneral,
+		PART_VACNT_FOOTAGE = ePartVACounter,
+		PART_VAALARM_FOOTAGE = ePartVAAlarms,
+		PART_VAPOS_FOOTAGE = ePartVAPos,
+		PART_FOOTAGE_LOCKED = ePartLockedVideo,
+		// Settings.PartitionPriority: the partition that has priority (POS when POS space is reserved).
+		PPT_LOW_PRIORITY = ePartVideoGeneral,
+		PPT_HIGH_PRIORITY = ePartPosGeneral
 	}
 
 	/// <summary>
@@ -225,6 +246,7 @@ namespace ATLVIGILLib
 	//
 	//	Export Structures
 	//
+#if DUPLICATE_COPY // another copy of this type is built (see README)
 	public enum EnumFrameCueConstants
 	{
 		/// <summary>
@@ -236,4 +258,5 @@ namespace ATLVIGILLib
 		eFrameCueCodeByTimestamp,
 		eFrameCueCodeByIndex
 	}
+#endif
 }

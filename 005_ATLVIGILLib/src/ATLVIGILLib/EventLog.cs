@@ -3,7 +3,6 @@ using Vigil.PInvoke.Common;
 using Variant = Vigil.PInvoke.Common.Variant;
 using System.Runtime.InteropServices;
 using System.Diagnostics;
-using _ = Vigil.PInvoke.DebugUtility;
 
 namespace ATLVIGILLib {
     /// <summary>

@@ -2,6 +2,7 @@ using System.Runtime.InteropServices;
 
 namespace ATLVIGILLib
 {
+#if DUPLICATE_COPY // another copy of this type is built (see README)
 public enum eVolumeSelection
 	{
 	eInputL,		// left input channel
@@ -27,6 +28,7 @@ public struct tagAudioSettings
 	public int RightGain;
 	};
 
+#endif
 public interface IAudioRecorder 
 	{
     //Methods

@@ -1,5 +1,6 @@
 namespace ATLVIGILLib
 {
+#if DUPLICATE_COPY // another copy of this type is built (see README)
 /// <summary>
 /// Values are numbered from zero in declaration order, so new board types must be added at the end
 /// or stored values will map to the wrong board.
@@ -16,6 +17,7 @@ public enum eLanlanexBoard
 	eLanlanex_CDvr04
 	};
 
+#endif
 public interface IMaster 
 	{
 	int    CameraCount	{ get; }

@@ -5,6 +5,7 @@ public enum EnumFrameCueConstants
 	FRAME_CUE_ANY,			// Display any camera frame
 	FRAME_CUE_MOTION_ARMED,	// Display any camera frame that was captured with motion armed
 	FRAME_CUE_MOTION_ALARM	// Display any camera frame with motion alarm (includes event alarms)
+#if DUPLICATE_COPY // another copy of this type is built (see README)
 	};
 
 /// <summary>
@@ -57,6 +58,7 @@ public enum eViewMode
 	eViewMode_Normal = 0x0,
 	eViewMode_180 = 0x1,
 	eViewMode_360 = 0x2
+#endif
 	};
 
 public interface IMediaFileViewer 

@@ -2,6 +2,7 @@ using System.Runtime.InteropServices;
 
 namespace ATLVIGILLib
 {
+#if DUPLICATE_COPY // another copy of this type is built (see README)
 public enum EnumPartitionType
 	{
 	ePartVideoGeneral,
@@ -49,6 +50,7 @@ public struct AlarmAlertSettings
 	public nint Email_Server_Address; //Outgoing email server address
     }
 
+#endif
 public interface IRecorder
 	{
 	void StartRecorder();

@@ -1,5 +1,6 @@
 namespace ATLVIGILLib
 {
+#if DUPLICATE_COPY // another copy of this type is built (see README)
 /// <summary>
 /// Each daemon is addressed by this enum, so every listening, port and connection setting below
 /// applies to one daemon at a time.
@@ -16,6 +17,7 @@ public enum EnumIPDaemon
 	ipdUS      // Updater Service
 	}
 
+#endif
 public interface IRemoteFileViewer
 	{
 	bool get_Listening(EnumIPDaemon eIpd);

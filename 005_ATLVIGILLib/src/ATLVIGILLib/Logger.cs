@@ -2,7 +2,6 @@ using Vigil.PInvoke;
 using Vigil.PInvoke.Common;
 using Variant = Vigil.PInvoke.Common.Variant;
 using System.Runtime.InteropServices;
-using _ = Vigil.PInvoke.DebugUtility;
 
 namespace ATLVIGILLib {
     /// <summary>

@@ -192,7 +192,7 @@ namespace ATLVIGILLib
         /// A capture that does not come back as a byte array yields an empty array, so a zero
         /// length result means no image was produced rather than an exception.
         /// </summary>
-        public byte[] StillShot(int Channel, bool OverlayText, int nQuality) => VariantSerializer.Deserialize(RecorderPInvoke.CRecorder__StillShot(m_oNativeHandle, Channel, OverlayText, nQuality), out _, out _) as byte[] ?? new byte[0];
+        public byte[] StillShot(int Channel, bool local, int quality) => VariantSerializer.Deserialize(RecorderPInvoke.CRecorder__StillShot(m_oNativeHandle, Channel, local, quality), out _, out _) as byte[] ?? new byte[0];
         public void StopAnalogOutMultiplexerChannel(int MonitorNumber, int MultiplexerChannel) => RecorderPInvoke.CRecorder__StopAnalogOutMultiplexerChannel(m_oNativeHandle, MonitorNumber, MultiplexerChannel);
         public void StopRecorder() => RecorderPInvoke.CRecorder__StopRecorder(m_oNativeHandle);
         public int ThreadRunningStatus() => RecorderPInvoke.CRecorder__ThreadRunningStatus(m_oNativeHandle);

@@ -1,5 +1,6 @@
 using System;
 using Vigil.PInvoke;
+using Vigil.PInvoke.Common;
 
 namespace ATLVIGILLib
 {
@@ -21,6 +22,22 @@ namespace ATLVIGILLib
                 () => RemoteViewerPInvoke.CRemoteViewer__new(),
                 (ptr) => RemoteViewerPInvoke.CRemoteViewer__delete(ptr))
         {
+            LocalPort = new PropertyAccessor<EnumIPDaemon, int>(this, (handle, eIpd) => RemoteViewerPInvoke.CRemoteViewer__get_LocalPort(handle, eIpd), (handle, eIpd, newValue) => RemoteViewerPInvoke.CRemoteViewer__put_LocalPort(handle, eIpd, newValue));
+        }
+
+        public PropertyAccessor<EnumIPDaemon, int> LocalPort;
+
+        /// <summary>
+        /// SessionInfo[daemon, address of a session list buffer] is get_SessionInfo: the native side
+        /// fills the buffer and returns the session count.
+        /// </summary>
+        public SessionInfoAccessor SessionInfo => new SessionInfoAccessor(this);
+
+        public readonly struct SessionInfoAccessor
+        {
+            private readonly RemoteFileViewer viewer;
+            public SessionInfoAccessor(RemoteFileViewer viewer) => this.viewer = viewer;
+            public int this[EnumIPDaemon nType, long cfg] => viewer.get_SessionInfo(nType, cfg);
         }
 
         public Boolean get_Listening(EnumIPDaemon eIpd)

@@ -44,6 +44,9 @@ namespace ATLVIGILLib {
         public PropertyAccessor<int, bool> MotionAlarmRecordOnly;
         public PropertyAccessor<int, bool> PushButtonPTZ;
         public PropertyAccessor<int, bool> ServerPushAppendTimestamp;
+        public PropertyAccessor<int, EmailSettings> MOSLSettings;
+        public PropertyAccessor<int, PosLoggingSettings> PosLoggingSettings;
+        public PropertyAccessor<int, PosAlarmSettings> PosAlarmSettings;
 
         #endregion Public Properties
 
@@ -72,6 +75,9 @@ namespace ATLVIGILLib {
             MotionAlarmRecordOnly = new PropertyAccessor<int, bool>(this, (handle, channel) => CSettings__get_MotionAlarmRecordOnly(handle, channel), (handle, channel, newVal) => CSettings__put_MotionAlarmRecordOnly(handle, channel, newVal));
             PushButtonPTZ = new PropertyAccessor<int, bool>(this, (handle, channel) => CSettings__get_PushButtonPTZ(handle, channel), (handle, channel, newVal) => CSettings__put_PushButtonPTZ(handle, channel, newVal));
             ServerPushAppendTimestamp = new PropertyAccessor<int, bool>(this, (handle, channel) => CSettings__get_ServerPushAppendTimestamp(handle, channel), (handle, channel, newVal) => CSettings__put_ServerPushAppendTimestamp(handle, channel, newVal));
+            MOSLSettings = new PropertyAccessor<int, EmailSettings>(this, (handle, channel) => CSettings__get_MOSLSettings(handle, channel), (handle, channel, newVal) => CSettings__put_MOSLSettings(handle, channel, newVal));
+            PosLoggingSettings = new PropertyAccessor<int, PosLoggingSettings>(this, (handle, nTerminal) => CSettings__get_POSLoggingSettings(handle, nTerminal), (handle, nTerminal, newVal) => CSettings__put_POSLoggingSettings(handle, nTerminal, newVal));
+            PosAlarmSettings = new PropertyAccessor<int, PosAlarmSettings>(this, (handle, nRegister) => CSettings__get_PosAlarmSettings(handle, nRegister), (handle, nRegister, newVal) => CSettings__put_PosAlarmSettings(handle, nRegister, newVal));
             // The mask crosses the boundary as a serialized variant. A result that is not a bool
             // array comes back as null rather than throwing.
             MotionMask = new PropertyAccessor<int, bool[]>(this, (handle, channel) => VariantSerializer.Deserialize(CSettings__get_MotionMask(handle, channel), out var _, out var _) as bool[], (handle, channel, newVal) => {
@@ -295,6 +301,8 @@ namespace ATLVIGILLib {
         /// Reads the video path only; call get_CurrentRootDataPath(true) for the audio path.
         /// </summary>
         public string CurrentRootDataPath => get_CurrentRootDataPath();
+
+        public string GetCurrentRootDataPath(bool bAudio) => get_CurrentRootDataPath(bAudio);
 
         public string get_CurrentRootDataPath(bool bAudio = false) {
             return CSettings__get_CurrentRootDataPath(m_oNativeHandle, bAudio);
@@ -844,6 +852,11 @@ namespace ATLVIGILLib {
             return SaturationV[nChannel];
         }
 
+        public int GetSaturationU(int nChannel) => get_SaturationU(nChannel);
+        public void SetSaturationU(int nChannel, int newValue) => set_SaturationU(nChannel, newValue);
+        public int GetSaturationV(int nChannel) => get_SaturationV(nChannel);
+        public void SetSaturationV(int nChannel, int newValue) => set_SaturationV(nChannel, newValue);
+
         public void set_SaturationV(int nChannel, int newValue) {
             SaturationV[nChannel] = newValue;
         }
@@ -854,6 +867,10 @@ namespace ATLVIGILLib {
         public int OverlayLightSaturationU { get; set; }
 
         public int OverlayLightSaturationV { get; set; }
+
+        public int OverlayLightBrightness { get; set; }
+
+        public int OverlayLightContrast { get; set; }
 
         public bool DefaultVisualSearchEnabled { get; set; }
 
@@ -927,6 +944,11 @@ namespace ATLVIGILLib {
             get => CSettings__get_HMTimeServer(m_oNativeHandle);
             set => CSettings__put_HMTimeServer(m_oNativeHandle, value);
         }
+
+        /// <summary>
+        /// No list form exists natively; use get_FirstFootageDate.
+        /// </summary>
+        public string[] FirstFootageDate => throw new NotImplementedException();
 
         public string get_FirstFootageDate(string oldestFootage) {
             return CSettings__get_FirstFootageDate(m_oNativeHandle, oldestFootage);
@@ -1206,7 +1228,10 @@ namespace ATLVIGILLib {
             set => CSettings__put_EnableSkipChannel(m_oNativeHandle, value);
         }
 
-        public tagSubStreamSettings get_SubStreamSettings() {
+        public tagSubStreamSettings SubStreamSettings => CSettings__get_SubStreamSettings(m_oNativeHandle);
+
+        // Explicit, because the SubStreamSettings property's getter already takes this name.
+        tagSubStreamSettings ISettings.get_SubStreamSettings() {
             return CSettings__get_SubStreamSettings(m_oNativeHandle);
         }
 
@@ -1295,7 +1320,10 @@ namespace ATLVIGILLib {
 
         public int MaxDiagnosticClients => CSettings__get_ReduceResolutionMaxCPU(m_oNativeHandle);
 
-        public tagEasyLinkSettings get_EasyLinkSettings() {
+        public tagEasyLinkSettings EasyLinkSettings => CSettings__get_EasyLinkSettings(m_oNativeHandle);
+
+        // Explicit, because the EasyLinkSettings property's getter already takes this name.
+        tagEasyLinkSettings ISettings.get_EasyLinkSettings() {
             return CSettings__get_EasyLinkSettings(m_oNativeHandle);
         }
 
@@ -1626,6 +1654,11 @@ namespace ATLVIGILLib {
         public void UpdateUserPasswordDate(int nType, string sUserName) {
             CSettings__UpdateUserPasswordDate(m_oNativeHandle, nType, sUserName);
         }
+
+        /// <summary>
+        /// The settings are per channel: use the MOSLSettings accessor or get_/set_MOSLSettings.
+        /// </summary>
+        EmailSettings ISettings.MOSLSettings { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
 
         public EmailSettings get_MOSLSettings(int nChannel) {
             return CSettings__get_MOSLSettings(m_oNativeHandle, nChannel);

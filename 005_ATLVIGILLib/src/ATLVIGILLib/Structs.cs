@@ -55,7 +55,16 @@ namespace ATLVIGILLib
         e9chShape = 0x00000007,
         e10chShape = 0x00000008,
         e13chShape = 0x0000000A,
-        e16chShape = 0x0000000B
+        e16chShape = 0x0000000B,
+        // Names 001 uses for the values above.
+        eAnalogMultiplexerShape1x1 = e1chShape,
+        eAnalogMultiplexerShape2x2 = e4chShape,
+        eAnalogMultiplexerShape3x3 = e9chShape,
+        eAnalogMultiplexerShape4x4 = e16chShape,
+        eAnalogMultiplexerShape6LayoutNew = e6chShape,
+        eAnalogMultiplexerShape8 = e8chShape,
+        eAnalogMultiplexerShape10 = e10chShape,
+        eAnalogMultiplexerShape13 = e13chShape
     }
 
     public enum eAttachVideoFormat
@@ -87,7 +96,13 @@ namespace ATLVIGILLib
         eAutoRestartPTZDisabled = -1,
         ePattern = 0,
         ePreset,
-        eTour
+        eTour,
+        // Names 001 uses for the values above.
+        eRepeatPattern = ePattern,
+        eGotoPreset = ePreset,
+        eStartTour = eTour,
+        eARPTZPreset = ePreset,
+        eARPTZTour = eTour
     }
 
     public enum eBeepOnMotion
@@ -147,7 +162,10 @@ namespace ATLVIGILLib
         eInactiveFromBoard = 0,
         eActiveFromBoard,
         eInactiveFromIPCamera,
-        eActiveFromIPCamera
+        eActiveFromIPCamera,
+        // The two active states, as 001 names them.
+        E_CAMERA_STATUS_ACTIVE = eActiveFromBoard,
+        E_CAMERA_STATUS_MOTION = eActiveFromIPCamera
     }
 
     public enum eChannelRecordMode
@@ -156,7 +174,17 @@ namespace ATLVIGILLib
         eMotion,
         eAlarm,
         eSchedule,
-        eMotionAlarm
+        eMotionAlarm,
+        // Names 001 uses for the values above.
+        CHAN_RECORD_CONSTANT = eConstant,
+        CHAN_RECORD_MOTION = eMotion,
+        CHAN_RECORD_ALARM = eAlarm,
+        CR_CONSTANT = eConstant,
+        CR_MOTION = eMotion,
+        CR_ALARM = eAlarm,
+        eRecordConstant = eConstant,
+        eRecordMotion = eMotion,
+        eRecordAlarm = eAlarm
     }
 
     /// <summary>
@@ -184,7 +212,18 @@ namespace ATLVIGILLib
         eXED4040,
         eHIKx,
         eCPROHV4000,
-        eCPROHD4000
+        eCPROHD4000,
+        // Names 001 uses for the Hik and CPro boards above.
+        DVR_D_HIKAIRV100 = eHIKx,
+        DVR_D_HIKAIRV100_COMBO = eCPROHV4000,
+        DVR_D_HIKAIRV100_COMBO_SC = eCPROHD4000,
+        CPROMAX = eCPROHV4000,
+        cPROMax_E = eCPROHD4000,
+        // Boards 001 names that the list above lacks.
+        CAP_D = 22,
+        VPOST50 = 23,
+        IFVAULT = 24,
+        eVPCIe851 = 25
     }
 
     public enum eLanlanexDIOBoard
@@ -212,7 +251,10 @@ namespace ATLVIGILLib
         eDOTriggerSignalLoss = 11,
         eDOTriggerVA = 12,
         eDOTriggerPOS = 13,
-        eDOTriggerDI = 14
+        eDOTriggerDI = 14,
+        // Names 001 uses for the values above.
+        DOT_SCRIPT = eDOTriggerRemote,
+        E_LOCAL_TRIGGER_POS = eDOTriggerPOS
     }
 
     public enum eDaysOfWeek
@@ -278,7 +320,8 @@ namespace ATLVIGILLib
 
     public enum eRebootInterval
     {
-        eDays, eWeeks
+        eDays, eWeeks,
+        eRebootInterval_Days = eDays
     }
 
     public enum eRecordStatus
@@ -351,14 +394,22 @@ namespace ATLVIGILLib
         eAudioIP,
         eAudioHik,
         eAudioV250,
-        eAudioCpro
+        eAudioCpro,
+        // Names 001 uses for the values above ("Pro Series" is the Hik card, "4000 Series" the CPro card).
+        E_AUDIOSOURCE_V500PRO = eAudioHik,
+        E_AUDIOSOURCE_SOUNDCARD = eAudioSoundcard,
+        E_AUDIOSOURCE_IP = eAudioIP,
+        E_AUDIOSOURCE_V250V500 = eAudioV250,
+        E_AUDIOSOURCE_1000HD = eAudioCpro
     }
 
     public enum tagBeepOnMotion
     {
         eNoBeep,
         eSystemBeep,
-        eWavFile
+        eWavFile,
+        seqNone = eNoBeep,
+        seqFile = eWavFile
     }
 
     public struct tagCodecSettings
@@ -434,6 +485,13 @@ namespace ATLVIGILLib
         public int nFPS;
         public int bVBR;
         public int bRestrictMaxBitrate;
+    }
+
+    /// <summary>
+    /// Kept by Settings.ProxySettings in the managed instance only; nothing reads its members.
+    /// </summary>
+    public class ProxySettings
+    {
     }
 
 }

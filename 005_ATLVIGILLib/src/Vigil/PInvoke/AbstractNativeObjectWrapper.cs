@@ -24,16 +24,16 @@ namespace Vigil.PInvoke
             m_oNativeHandle = new System.Runtime.InteropServices.HandleRef(null, System.IntPtr.Zero);
         }
         
-        public AbstractNativeObjectWrapper(System.Func<nint> ObjNew, System.Action<System.Runtime.InteropServices.HandleRef> ObjDel)
+        public AbstractNativeObjectWrapper(System.Func<nint> nativeObjectCreater, System.Action<System.Runtime.InteropServices.HandleRef> nativeObjectDeleter)
         {
-            this.ObjDel = ObjDel;
+            this.ObjDel = nativeObjectDeleter;
             // With a null factory, the handle keeps its default value: a zero pointer with no
             // wrapper object.
-            if (ObjNew != null)
+            if (nativeObjectCreater != null)
             {
                 // Passing this to HandleRef stops the finalizer from running while a P/Invoke call
                 // is still using the pointer.
-                this.m_oNativeHandle = new System.Runtime.InteropServices.HandleRef(this, ObjNew());
+                this.m_oNativeHandle = new System.Runtime.InteropServices.HandleRef(this, nativeObjectCreater());
             }
         }
         
@@ -68,6 +68,17 @@ namespace Vigil.PInvoke
             // After an explicit Dispose, the finalizer is suppressed so Dispose does not run a
             // second time.
             GC.SuppressFinalize(this);
+        }
+
+        protected virtual void Dispose(bool disposing)
+        {
+            // Deletes the native object once; a second Dispose or the finalizer finds IsActive false.
+            if (!IsActive)
+                return;
+            IsActive = false;
+            if (ObjDel != null && m_oNativeHandle.Handle != System.IntPtr.Zero)
+                ObjDel(m_oNativeHandle);
+            m_oNativeHandle = new System.Runtime.InteropServices.HandleRef(null, System.IntPtr.Zero);
         }
     }
 }

@@ -12,6 +12,18 @@ namespace Vigil.PInvoke
         Registry64 = 256,
         Registry32 = 512
     }
+
+    /// <summary>
+    /// Win32 HKEY values; (int)hive goes to the native registry store as is.
+    /// </summary>
+    public enum RegistryHive
+    {
+        CurrentUser = unchecked((int)0x80000001),
+        LocalMachine = unchecked((int)0x80000002),
+        Users = unchecked((int)0x80000003),
+        HKEY_LOCAL_MACHINE = LocalMachine,
+        LOCAL_MACHINE = LocalMachine
+    }
 }
 
 

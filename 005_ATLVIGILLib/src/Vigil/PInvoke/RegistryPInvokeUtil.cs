@@ -117,7 +117,7 @@ public static class RegistryPInvokeUtil
     public static string[] GetSubKeyNames(int hive, string key)
     {
         key = PreProcessKey(key);
-        string value = CRegistry.CRegistry__GetSubKeyNames(hive, key);
+        Variant value = CRegistry.CRegistry__GetSubKeyNames(hive, key);
         VariantEnum value1, value2;
         // Subkey names come back serialized. Anything that does not deserialize to a string[]
         // yields an empty array.

@@ -1,6 +1,5 @@
 using System;
 using Vigil.PInvoke.Common;
-using Vigil.PInvoke.Common.Api;
 
 namespace Vigil.PInvoke.Common
 {
@@ -14,11 +13,11 @@ namespace Vigil.PInvoke.Common
         private Action<System.Runtime.InteropServices.HandleRef, IteratorType, ValueType>? Setter;
         private Func<System.Runtime.InteropServices.HandleRef, IteratorType, ValueType>? Getter;
 
-        public PropertyAccessor(AbstractNativeObjectWrapper Parent, Func<System.Runtime.InteropServices.HandleRef, IteratorType, ValueType>? Getter, Action<System.Runtime.InteropServices.HandleRef, IteratorType, ValueType>? Setter)
+        public PropertyAccessor(AbstractNativeObjectWrapper parent, Func<System.Runtime.InteropServices.HandleRef, IteratorType, ValueType>? getter = null, Action<System.Runtime.InteropServices.HandleRef, IteratorType, ValueType>? setter = null)
         {
-            this.Parent = Parent;
-            this.Getter = Getter;
-            this.Setter = Setter;
+            this.Parent = parent;
+            this.Getter = getter;
+            this.Setter = setter;
             return;
         }
 

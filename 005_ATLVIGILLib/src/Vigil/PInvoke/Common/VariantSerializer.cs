@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using Vigil.PInvoke.Common;
-using Vigil.PInvoke.Common.Api;
 
 namespace Vigil.PInvoke.Common
 {

@@ -1,6 +1,5 @@
 using System;
 using Vigil.PInvoke.Common;
-using Vigil.PInvoke.Common.Api;
 
 namespace Vigil.PInvoke.Helpers
 {
