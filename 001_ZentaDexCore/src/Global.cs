@@ -1,12 +1,6 @@
 using ATLAUDITLib;
-using ATLCOMPRESSORLib;
-using ATLDBLib;
-using ATLNETWORKCAMERA_LIB;
-using ATLOLDUTILLib;
-using ATLOSDLib;
 using ATLPARSERLib;
 using ATLREQUESTLib;
-using ATLSNAPSHOTMGR;
 using ATLVIGILLib;
 using System;
 using System.Collections.Concurrent;
@@ -20,7 +14,6 @@ using ZentaDex.Core.Logging;
 using ZentaDex.Core.Utils;
 using ZentaDex.Core.VigilServices;
 using ZentaDex.Settings;
-using WEBFILESLib;
 
 namespace ZentaDex.Core
 {

@@ -6,9 +6,8 @@ using ATLALARMSLib;
 using ATLAUDITLib;
 using ATLCAMERACONTROLLib;
 using ATLVIGILLib;
-using Global;
+using static ZentaDex.Core.Global;
 using ZentaDex.Settings;
-using Localization;
 using ZentaDex.Core.ServerTasks;
 using Vigil.PInvoke;
 using ZentaDex.Core.Analytics.External;
@@ -242,6 +241,25 @@ namespace ZentaDex.Core
             IsReviewStation = RegistryUtil.ReadStringValue(RegistryHive.LocalMachine, "Software\\ZenleBex\\Vigil DVR", "HardwareDeviceDriver", "", RegistryView.Registry32).ToUpper() == "REVIEWSTATION";
 
             UpSince = DateTime.Now;
+
+            // The server tasks, run by the update loop through Update.
+            intervalTasks.Clear();
+            intervalTasks.Add(new AdvancedReportingTask(TimeSpan.FromMinutes(1), this));
+            intervalTasks.Add(new AlarmSequencerTask(TimeSpan.FromSeconds(2), this));
+            intervalTasks.Add(new AudioScheduleTask(TimeSpan.FromSeconds(10), this));
+            intervalTasks.Add(new AudioSequenceTask(TimeSpan.FromSeconds(1), this));
+            intervalTasks.Add(new AutoAckAlarmTask(TimeSpan.FromSeconds(1), this));
+            intervalTasks.Add(new AutoRestartAlarmPTZTask(TimeSpan.FromSeconds(5), this));
+            intervalTasks.Add(new AutoRestartPTZTask(TimeSpan.FromSeconds(10), this));
+            intervalTasks.Add(new CheckHardDrivesTask(TimeSpan.FromMinutes(1), this));
+            intervalTasks.Add(new ExternalAnalyticsTask(TimeSpan.FromMinutes(1), this));
+            intervalTasks.Add(new InvalidLoginCleanupTask(TimeSpan.FromMinutes(1)));
+            intervalTasks.Add(new RegistrationCheckTask(TimeSpan.FromMinutes(1), this));
+            intervalTasks.Add(new ScheduledArchiveTask(TimeSpan.FromMinutes(1)));
+            intervalTasks.Add(new ScheduledRebootTask(TimeSpan.FromMinutes(1), this));
+            intervalTasks.Add(new ThreadStallTask(TimeSpan.FromSeconds(10), this));
+            intervalTasks.Add(new TimeSyncTask(TimeSpan.FromSeconds(60)));
+            intervalTasks.Add(new WatchdogTask(TimeSpan.FromSeconds(5), this));
 
             Initialized = true;
         }

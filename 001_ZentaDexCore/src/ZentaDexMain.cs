@@ -7,17 +7,13 @@ using Vigil.Dvr.Server;
 using ATLVIGILLib;
 using ZentaDex.Core.AutoFind;
 using ZentaDex.Core.CameraControlPort;
-using ZentaDex.Core.Communicator;
 using ZentaDex.Core.DataPort;
 using ZentaDex.Core.Destinations;
 using ZentaDex.Core.HTTPPort;
 using ZentaDex.Core.Logging;
-using ZentaDex.Core.Remoting;
 using ZentaDex.Core.Utils;
 using ZentaDex.Core.VigilServices;
-using static Vigil.PInvoke.NativeMethods;
 using Vigil.PInvoke;
-using Vigil.Common.Events;
 using Serilog;
 
 namespace ZentaDex.Core

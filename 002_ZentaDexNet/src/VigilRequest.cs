@@ -16,9 +16,19 @@ public class VigilRequest {
     /// member it stands for and travels as that member's name (see <see cref="CommandString"/>).
     /// </summary>
     public enum Command {
+        eLogin = 0,
         eCheckServer = 1,
+        eSystemReboot = 11,
+        eGetInfoforHMonitor = 22,
+        eGetSequenceNames = 55,
         eCompressedRequest = 103,
+        eAnalogMux = 113,
+        eGetSettingsChangeTime = 132,
         eEasyLinkCommand = 138,
+        eExternalAnalytics = 155,
+        eEmailCommand = 162,
+        ePingServer = 167,
+        eRemoteServerSettingsCommand = 168,
 
         VIGIL_CONNECT = eEasyLinkCommand,
         SERVERS_CHANGE_CONNECT = eEasyLinkCommand,

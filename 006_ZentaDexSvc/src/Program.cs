@@ -1,6 +1,7 @@
 using Serilog;
 using System;
 using System.IO;
+using System.Runtime.InteropServices;
 using System.Threading;
 
 namespace ZentaDexSvc
@@ -49,6 +50,10 @@ namespace ZentaDexSvc
             // Runs after the logger is built so cleanup failures reach the log.
             DeleteOldFiles(diagnosticsFolder, "SVCVigil*.log");
 
+            // Ctrl-C (SIGINT) and SIGTERM set breakEvent instead of ending the process.
+            using var sigInt = PosixSignalRegistration.Create(PosixSignal.SIGINT, OnStopSignal);
+            using var sigTerm = PosixSignalRegistration.Create(PosixSignal.SIGTERM, OnStopSignal);
+
             var vigilObj = new ZentaDex.Core.ZentaDexMain();
             vigilObj.StartServer();
 
@@ -58,6 +63,12 @@ namespace ZentaDexSvc
 
             vigilObj.StopServer();
             Log.Information("ZentaDex stopped.");
+        }
+
+        private static void OnStopSignal(PosixSignalContext context)
+        {
+            context.Cancel = true;
+            breakEvent.Set();
         }
 
         private static void DeleteOldFiles(string path, string filespec)

@@ -148,10 +148,10 @@ namespace ZentaDex.Core.Alarms
             {
                case EnumAlarmType.enumAlarmDITrigger:
                   // Settings take a zero-based input index, while AlarmInput is one-based.
-                  serverContext.Recorder.GetDigitalInputSettings(oAlarm.AlarmInput - 1, ref oAlertSettings);
+                  serverContext.Recorder.GetDigitalInputSettings(oAlarm.AlarmInput - 1, out oAlertSettings);
                   break;
                case EnumAlarmType.enumAlarmMotion:
-                  serverContext.Settings.GetMotionAlarmSettings(oAlarm.AlarmInput - 1, ref motionAlarmSettings);
+                  serverContext.Settings.GetMotionAlarmSettings(oAlarm.AlarmInput - 1, out motionAlarmSettings);
                   oAlertSettings = motionAlarmSettings.alertSettings;
                   break;
                default:

@@ -227,7 +227,7 @@ namespace ZentaDex.Core.Email
             for (int camera = 0; camera < serverContext.CameraCount; camera++)
             {
                 // Get the motion alarm settings for this camera.
-                serverContext.Settings.GetMotionAlarmSettings(camera, ref motionAlarmSettings);
+                serverContext.Settings.GetMotionAlarmSettings(camera, out motionAlarmSettings);
 
                 var emailNotifications = allEmailNotifications.Where(n => n.Enabled && n.NotificationType == EmailNotification.EmailNotificationType.eMotionAlarm && n.Camera == camera);
                 if (emailNotifications.Count() > 0)

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Text;
-using Localization.Resources.ATL;
 using Newtonsoft.Json;
 using Vigil.PInvoke;
 using ZentaDex.Core.Utils;

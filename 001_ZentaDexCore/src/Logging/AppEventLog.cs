@@ -5,13 +5,13 @@ namespace ZentaDex.Core.Logging
 {
     /// <summary>
     /// Writes to the Windows Application log under the source "VIGIL DVR System", with category 43
-    /// on every entry.
+    /// on every entry. Where there is no Windows event log (Linux), entries go to the Serilog log.
     /// </summary>
     internal static class AppEventLog
     {
         private const int SVCVIGIL_CATEGORY = 43;
 
-        private static readonly EventLog eventLog = new("Application", Environment.MachineName, "VIGIL DVR System");
+        private static readonly EventLog eventLog = OperatingSystem.IsWindows() ? new("Application", Environment.MachineName, "VIGIL DVR System") : null;
 
         private static readonly object lockObject = new();
         private static string lastInfoMsg = "";
@@ -22,13 +22,25 @@ namespace ZentaDex.Core.Logging
         /// ignoreIfJustLogged skips only an immediate repeat of the last message at the same level.
         /// Each level remembers its own last message, and one lock serializes all three.
         /// </summary>
+        private static void WriteEntry(string msg, EventLogEntryType type)
+        {
+            if (eventLog != null)
+                eventLog.WriteEntry(msg, type, 0, SVCVIGIL_CATEGORY);
+            else if (type == EventLogEntryType.Error)
+                Serilog.Log.Error(msg);
+            else if (type == EventLogEntryType.Warning)
+                Serilog.Log.Warning(msg);
+            else
+                Serilog.Log.Information(msg);
+        }
+
         public static void LogInfo(string msg, bool ignoreIfJustLogged = false)
         {
             lock (lockObject)
             {
                 if (!ignoreIfJustLogged || msg != lastInfoMsg)
                 {
-                    eventLog.WriteEntry(msg, EventLogEntryType.Information, 0, SVCVIGIL_CATEGORY);
+                    WriteEntry(msg, EventLogEntryType.Information);
                     lastInfoMsg = msg;
                 }
             }
@@ -40,7 +52,7 @@ namespace ZentaDex.Core.Logging
             {
                 if (!ignoreIfJustLogged || msg != lastWarningMsg)
                 {
-                    eventLog.WriteEntry(msg, EventLogEntryType.Warning, 0, SVCVIGIL_CATEGORY);
+                    WriteEntry(msg, EventLogEntryType.Warning);
                     lastWarningMsg = msg;
                 }
             }
@@ -52,7 +64,7 @@ namespace ZentaDex.Core.Logging
             {
                 if (!ignoreIfJustLogged || msg != lastErrorMsg)
                 {
-                    eventLog.WriteEntry(msg, EventLogEntryType.Error, 0, SVCVIGIL_CATEGORY);
+                    WriteEntry(msg, EventLogEntryType.Error);
                     lastErrorMsg = msg;
                 }
             }

@@ -5,10 +5,7 @@ using ATLVIGILLib;
 using System;
 using System.Collections.Generic;
 using Vigil.Utils;
-using Vigil.Utils.Concurrency;
-using Vigil.Utils.Extensions;
 using ZentaDex.Core.Logging;
-using ZentaDex.Core.Recording;
 
 namespace ZentaDex.Core.MultipleCameras
 {
@@ -105,11 +102,11 @@ namespace ZentaDex.Core.MultipleCameras
                 RemoveLockedCameraFromStore(camera);
                 ClearMultiLiveView(camera);
 
-                _ = req.AddParam("Result", "OK");
+                req.AddParam("Result", "OK");
             }
             else
             {
-                _ = req.AddParam("Result", "NoPermission");
+                req.AddParam("Result", "NoPermission");
             }
         }
 
@@ -132,7 +129,7 @@ namespace ZentaDex.Core.MultipleCameras
             switch (GetMultiViewCmdStatus(parser, multiViewChannelsCount, ref unusedCamChannelBasedZero, nOldestUsedChannelIndex))
             {
                 case EnumGetMultiViewStatus.eGetMultiView_1st_NoMultiCamSetup:
-                    _ = requestResult.AddParam("Result", "NoMultiCamChannelSetUp");
+                    requestResult.AddParam("Result", "NoMultiCamChannelSetUp");
                     break;
 
                 case EnumGetMultiViewStatus.eGetMultiView_1st_FindAvailableMultiCam:
@@ -141,27 +138,27 @@ namespace ZentaDex.Core.MultipleCameras
                     // On a seize, the other client's lock is overwritten with this request's GUID
                     // and a new timestamp.
                     ReCreateMultiViewStream(parser, unusedCamChannelBasedZero);
-                    _ = requestResult.AddParam("Channel", unusedCamChannelBasedZero.ToString());
-                    _ = requestResult.AddParam("Result", "OK");
+                    requestResult.AddParam("Channel", unusedCamChannelBasedZero.ToString());
+                    requestResult.AddParam("Result", "OK");
                     break;
 
                 // The reply carries the oldest lock's channel, so the client can ask again for it
                 // with IsSeizeLockedChannel set.
                 case EnumGetMultiViewStatus.eGetMultiView_1st_FindOldesetLockedMultiCam:
-                    _ = requestResult.AddParam("Channel", nOldestUsedChannelIndex.ToString());
-                    _ = requestResult.AddParam("Result", "AllMultiViewsLocked");
+                    requestResult.AddParam("Channel", nOldestUsedChannelIndex.ToString());
+                    requestResult.AddParam("Result", "AllMultiViewsLocked");
                     break;
 
                 case EnumGetMultiViewStatus.eGetMultiView_1st_Failed:
-                    _ = requestResult.AddParam("Result", "Failed");
+                    requestResult.AddParam("Result", "Failed");
                     break;
 
                 case EnumGetMultiViewStatus.eGetMultiView_2nd_WithoutPermission:
-                    _ = requestResult.AddParam("Result", "IsLockedByAnotherClient");
+                    requestResult.AddParam("Result", "IsLockedByAnotherClient");
                     break;
 
                 default:
-                    _ = requestResult.AddParam("Result", "ZentaDexLogicError");
+                    requestResult.AddParam("Result", "ZentaDexLogicError");
                     break;
             }
             return requestResult;

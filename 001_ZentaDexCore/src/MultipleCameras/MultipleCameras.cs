@@ -36,7 +36,7 @@ static class MultipleCameras
     /// <summary>
     /// Dictionary key for rows and cameras; for example, 3 gives "k3".
     /// </summary>
-    public static string MCKey(int nKey)
+    public static string MCKey(this int nKey)
     {
         return @"k" + nKey;
     }

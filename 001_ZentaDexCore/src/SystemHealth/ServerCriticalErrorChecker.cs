@@ -7,7 +7,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
-using ZentaDex.Core.Commands;
 using ZentaDex.Core.DIO;
 using ZentaDex.Core.Licensing;
 using ZentaDex.Core.Logging;
@@ -448,7 +447,7 @@ namespace ZentaDex.Core.SystemHealth
                     {
                         if (reader.Read())
                         {
-                            return (GetInt(reader, "ret") ?? 0) > 0;
+                            return (DatabaseUtil.GetInt(reader, "ret") ?? 0) > 0;
                         }
                         return false;
                     }

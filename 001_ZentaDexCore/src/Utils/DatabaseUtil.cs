@@ -53,7 +53,7 @@ namespace ZentaDex.Core.Utils
             }
         }
 
-        public static string GetString(SqlDataReader reader, string field, bool allowNull = false)
+        public static string GetString(this SqlDataReader reader, string field, bool allowNull = false)
         {
             // A DBNull, a missing column or a non-string value ends up in the catch, giving null
             // when allowNull is set and "" otherwise.
@@ -64,7 +64,7 @@ namespace ZentaDex.Core.Utils
             return allowNull ? null : "";
         }
 
-        public static decimal? GetDecimal(SqlDataReader reader, string field)
+        public static decimal? GetDecimal(this SqlDataReader reader, string field)
         {
             try {
                 // DBNull, a missing column or a value of another CLR type all give null; no
@@ -77,7 +77,7 @@ namespace ZentaDex.Core.Utils
             return null;
         }
 
-        public static int? GetInt(SqlDataReader reader, string field)
+        public static int? GetInt(this SqlDataReader reader, string field)
         {
             try {
                 if (!(reader[field] is DBNull)) {

@@ -77,7 +77,7 @@ internal static class NetworkUtil
         return ReceiveParser(client.Client);
     }
 
-    public static Parser SendRequest(Request request, Stream stream, bool getResponse)
+    public static Parser SendRequest(Request request, Stream stream, bool getResponse = true)
     {
         var message = $"[[{request.Data().Length:0000000000}]]{request.Data()}";
         var sendData = Encoding.Default.GetBytes(message);
@@ -177,6 +177,38 @@ internal static class NetworkUtil
             Log.Debug(e.ToString());
         }
         return readLength - lengthToRead;
+    }
+
+    /// <summary>
+    /// Local TCP ports of the sockets the process holds, from /proc (its fds' socket inodes matched
+    /// against /proc/net/tcp and tcp6). Empty when the process can't be read.
+    /// </summary>
+    public static List<ushort> GetLocalTCPPortsByPid(int pid)
+    {
+        var ports = new List<ushort>();
+        try {
+            var inodes = new HashSet<string>();
+            foreach (var fd in Directory.GetFiles($"/proc/{pid}/fd")) {
+                var target = new FileInfo(fd).LinkTarget;
+                if (target != null && target.StartsWith("socket:[")) {
+                    inodes.Add(target.Substring(8).TrimEnd(']'));
+                }
+            }
+            foreach (var table in new[] { "/proc/net/tcp", "/proc/net/tcp6" }) {
+                if (!File.Exists(table)) continue;
+                foreach (var line in File.ReadLines(table).Skip(1)) {
+                    // sl local_address rem_address st tx:rx tr:when retrnsmt uid timeout inode
+                    var fields = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    if (fields.Length > 9 && inodes.Contains(fields[9])) {
+                        ports.Add(Convert.ToUInt16(fields[1].Substring(fields[1].LastIndexOf(':') + 1), 16));
+                    }
+                }
+            }
+        }
+        catch (Exception e) {
+            Log.Debug(e.ToString());
+        }
+        return ports;
     }
 
     public static string GetLocalIPAddress()

@@ -92,7 +92,7 @@ namespace ZentaDex.Core.Utils
         /// Unlike the readers, the writers let exceptions from the native call reach the caller.
         /// </summary>
         public static void WriteStringValue(RegistryHive hive, string key, string valueName,
-            string value, RegistryView view = RegistryView.Default, bool flush = false)
+            string value, RegistryView view = RegistryView.Default, bool bFlush = false)
         {
             // Null is stored as an empty string, so a later read returns "" rather than the
             // reader's default.
@@ -100,7 +100,7 @@ namespace ZentaDex.Core.Utils
         }
 
         public static void WriteIntValue(RegistryHive hive, string key, string valueName,
-            int value, RegistryView view = RegistryView.Default, bool flush = false)
+            int value, RegistryView view = RegistryView.Default, bool bFlush = false)
         {
             RegistryPInvokeUtil.WriteIntValue((int)hive, key, valueName, value);
         }

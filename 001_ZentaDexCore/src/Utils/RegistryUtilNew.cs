@@ -13,5 +13,13 @@ namespace ZentaDex.Core.Utils
         /// Win32 flag for RegRestoreKey that restores over a key even while it has open handles.
         /// </summary>
         private const int REG_FORCE_RESTORE = 8;
+
+        public const RegistryHive HKEY_LOCAL_MACHINE = RegistryHive.LocalMachine;
+        public const RegistryHive HKEY_LOCA_MACHINE = HKEY_LOCAL_MACHINE;
+        public const RegistryView DefaultView = RegistryView.Default;
+        /// <summary>
+        /// The server's own settings key.
+        /// </summary>
+        public const string Subkey = @"Software\ZENLELIX Tech\Vigil DVR";
     }
 }

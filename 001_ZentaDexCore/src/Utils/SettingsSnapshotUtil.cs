@@ -5,7 +5,6 @@ using ATLREQUESTLib;
 using ATLVIGILCONFLib;
 using Serilog;
 using ZentaDex.Core.Logging;
-using ZentaDex.Core.Settings;
 using ZentaDex.Core.VigilServices;
 using Vigil.Localization;
 using Vigil.PInvoke;
@@ -113,7 +112,7 @@ namespace ZentaDex.Core.Utils
                 // and then the recorder restart in reverse stop order.
                 if (bReboot)
                 {
-                    serverContext.RebootSystem("Import Settings Snapshot");
+                    serverContext.RebootSystem("Import Settings Snapshot", "", "", false);
                 }
                 else
                 {

@@ -3,14 +3,10 @@ using System;
 using System.Threading;
 using System.Net.NetworkInformation;
 using Serilog;
-using Vigil.Logging;
-using Vigil.Recorders;
 using Vigil.Dvr.Server;
-using Vigil.Database;
 using ZentaDex.Core.Logging;
 using ZentaDex.Core.Utils;
 using ZentaDex.Settings;
-using static ZentaDex.Core.Logging.VigilLogger;
 
 namespace ZentaDex.Core.VideoOutput
 {

@@ -3,7 +3,6 @@ using System;
 using System.IO.Pipes;
 using System.Linq;
 using System.Text;
-using ZentaDex.Core.Remoting.Requests;
 using ZentaDex.Core.Utils;
 using Serilog;
 using Request = ATLREQUESTLib.Request;

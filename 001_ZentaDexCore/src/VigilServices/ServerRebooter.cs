@@ -6,7 +6,7 @@ using Serilog;
 namespace ZentaDex.Core.VigilServices
 {
     /// <summary>
-    /// Restarts the machine through the Win32 ExitWindowsEx call.
+    /// Restarts the machine through the Win32 ExitWindowsEx call, or systemctl on Linux.
     /// </summary>
     internal static class ServerRebooter
     {
@@ -76,6 +76,12 @@ namespace ZentaDex.Core.VigilServices
 
         public static void Reboot()
         {
+            // Without Windows, the service manager reboots the machine.
+            if (!OperatingSystem.IsWindows())
+            {
+                System.Diagnostics.Process.Start("sudo", new[] { "/usr/bin/systemctl", "reboot" });
+                return;
+            }
             // ExitWindowsEx only reboots if the shutdown privilege is enabled in the process
             // token, so this must come first.
             PrivilegeUtil.EnablePrivilege("SeShutdownPrivilege");

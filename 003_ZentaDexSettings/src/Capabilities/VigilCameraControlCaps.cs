@@ -57,4 +57,5 @@ public class VigilCameraControlCaps
     /// Does this camera control manage "Camera" *at all*. eg, probably not DIO (Alarm Panel/Sensor).
     /// </summary>
     public bool SupportsCamera { get; set; }
+    public bool IsDigitalPTZ { get; set; }
 }

@@ -112,6 +112,9 @@ namespace ZentaDex.Settings.Capabilities
         public bool SupportsMultiplexer { get; set; }
         public bool SupportsSequence { get; set; }
         public bool SupportsLiveChannelImageLevels { get; set; }
+        public bool SupportSequenceVGA { get; set; }
+        public List<string> LocalNetworkAdapterIPAddresses { get; set; } = new List<string>();
+        public int MediaDriveLicenseCount { get; set; }
 
         /// <summary>
         /// Serializes with default options: property names keep their PascalCase and fields are

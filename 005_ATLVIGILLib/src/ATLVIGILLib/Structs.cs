@@ -400,7 +400,13 @@ namespace ATLVIGILLib
         E_AUDIOSOURCE_SOUNDCARD = eAudioSoundcard,
         E_AUDIOSOURCE_IP = eAudioIP,
         E_AUDIOSOURCE_V250V500 = eAudioV250,
-        E_AUDIOSOURCE_1000HD = eAudioCpro
+        E_AUDIOSOURCE_1000HD = eAudioCpro,
+        AUDIO_VPRO = eAudioHera,
+        AUDIO_SOUNDCARD = eAudioSoundcard,
+        AUDIO_IP = eAudioIP,
+        AUDIO_HIKSOFT = eAudioHik,
+        AUDIO_V250_ANALOG = eAudioV250,
+        AUDIO_CAMPRO = eAudioCpro
     }
 
     public enum tagBeepOnMotion

@@ -230,7 +230,7 @@ namespace ZentaDex.Core.DataPort.RequestHandlers
                 }
             }
 
-            var extensions = StringUtil.Explode(Request.Field("Extensions", ""), ",", trim: false, ignoreEmpty: true, keepEmpty: true);
+            var extensions = StringUtil.Explode(Request.Field("Extensions", ""), ",", bIncludeEmptyStrings: false, bTrimWhiteSpace: false);
 
             foreach (var file in files)
             {

@@ -126,7 +126,7 @@ namespace ZentaDex.Core.DataPort.RequestHandlers
         {
             for (eAnalyticsDeviceType deviceType = eAnalyticsDeviceType.ePivot; deviceType < eAnalyticsDeviceType.eUnknownAnalytics; ++deviceType)
             {
-                AnalyticsDeviceProperties prop = ExternalAnalytics.GetDeviceProperties(deviceType);
+                DeviceProperties prop = ExternalAnalytics.GetDeviceProperties(deviceType);
                 prop.ToRequest(Response);
             }
 
@@ -183,7 +183,7 @@ namespace ZentaDex.Core.DataPort.RequestHandlers
             {
                 Response.AddParam("VigilCameraNumber", device.VigilCameraNumber.ToString());
 
-                AnalyticsDeviceProperties prop = ExternalAnalytics.GetDeviceProperties(device.DeviceType);
+                DeviceProperties prop = ExternalAnalytics.GetDeviceProperties(device.DeviceType);
                 Response.AddParam("DeviceName", prop?.DeviceName ?? "Unknown");
 
                 Response.AddParam("Enabled", device.Enabled.ToString());

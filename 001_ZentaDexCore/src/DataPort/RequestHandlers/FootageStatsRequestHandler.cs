@@ -4,8 +4,6 @@ using System.Net.Sockets;
 using ATLPARSERLib;
 using Newtonsoft.Json;
 using Vigil.Utils;
-using ZentaDex.Core.Db;
-using ZentaDex.Core.Footage;
 using ZentaDex.Core.Utils;
 
 namespace ZentaDex.Core.DataPort.RequestHandlers

@@ -2,8 +2,6 @@ using System.Net.Sockets;
 using ATLPARSERLib;
 using ATLREQUESTLib;
 using Vigil.Utils;
-using ZentaDex.Core.Light;
-using ZentaDex.Core.Onvif;
 using ZentaDex.Core.Utils;
 
 namespace ZentaDex.Core.DataPort.RequestHandlers

@@ -14,7 +14,7 @@ namespace ZentaDex.Core.DataPort.RequestHandlers
             ServerContext.LogServerItem(Global.GetServerLogItem(GetRemoteHostIP(), Response.CommandString(ATLREQUESTLib.eCommand.eREQUEST_CAMERA_NAMES), Request.Data.Length), GetRemoteHostIP());
             if (!ServerContext.Initialized) return;
 
-            User u = User.GetUser(Request.Field("UserName", ""), Request.Field("Password", ""), autoPromoteIfLastAdmin: false, ignoreUserValidation: IgnoreUserValidation);
+            User u = User.GetUser(Request.Field("UserName", ""), Request.Field("Password", ""), hashed: false, ignoreValidation: IgnoreUserValidation);
             if (u != null)
             {
                 var names = ServerContext.Settings.CameraNames;

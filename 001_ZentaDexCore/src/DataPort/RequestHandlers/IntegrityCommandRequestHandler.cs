@@ -1,11 +1,7 @@
 using ATLREQUESTLib;
-using ZentaDex.Core.Recording;
-using ZentaDex.Core.Macros;
-using NetFwTypeLib;
 using System.ServiceProcess;
 using ATLPARSERLib;
 using System.Net.Sockets;
-using ZentaDex.Core.Cryptography;
 using Newtonsoft.Json;
 using System.Net.NetworkInformation;
 using ZentaDex.Core.Users;

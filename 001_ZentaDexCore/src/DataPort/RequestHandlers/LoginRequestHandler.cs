@@ -7,7 +7,6 @@ using System.Net.Sockets;
 using System.IO;
 using ZentaDex.Core.Utils;
 using ATLPARSERLib;
-using ZentaDex.Core.Macros;
 using ZentaDex.Core.UserAuditing;
 using ZentaDex.Core.Licensing;
 using Vigil.PInvoke;

@@ -1,4 +1,3 @@
-using ZentaDex.Core.Recording;
 using ATLPARSERLib;
 using System.Net.Sockets;
 

@@ -2,7 +2,6 @@ using System.IO;
 using System.Net.Sockets;
 using ATLPARSERLib;
 using Serilog;
-using Vigil.Common.Utils;
 using Vigil.Utils;
 using ZentaDex.Core.ExportAuditing;
 

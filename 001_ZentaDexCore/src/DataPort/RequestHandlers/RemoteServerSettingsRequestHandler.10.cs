@@ -5,19 +5,12 @@ using System.Collections.Generic;
 using Serilog;
 using ATLIPCAMERALib;
 using ATLVIGILLib;
-using LocalizationNS;
 using System.Data.SqlClient;
 
 using Vigil.PInvoke;
-using Vigil.Common.IO;
-using Vigil.Common.Net;
 
-using ZentaDex.Core.IO;
 using ZentaDex.Core.DIO;
-using ZentaDex.Core.Data;
 using ZentaDex.Core.Utils;
-using ZentaDex.Core.Camera;
-using ZentaDex.Core.Exceptions;
 
 using ZentaDex.Settings.Configuration;
 using ZentaDex.Settings.Configuration.Data;
@@ -163,7 +156,7 @@ namespace ZentaDex.Core.DataPort.RequestHandlers {
                     xdioNewDevice.SetOutputName (xi + 1, xvddDevice.OutputNames [xi]);
 
                     // save output settings
-                    xdioNewDevice.SetOutputMode (xi + 1, xvddDevice.OutputPulsed [xi] ? DIOInfo.EnumDOMode.Pulsed : DIOInfo.EnumDOMode.Static);
+                    xdioNewDevice.SetOutputMode (xi + 1, xvddDevice.OutputPulsed [xi] ? DIOInfo.EnumDOMode.eDOMomentary : DIOInfo.EnumDOMode.eDOLatched);
 
                     xdioNewDevice.SetOutputDwell (xi + 1, xvddDevice.OutputDwell [xi]);
 

@@ -9,12 +9,12 @@ namespace ZentaDex.Core.DataPort.RequestHandlers
     using ZentaDex.Core.Analytics.External;
     using ZentaDex.Settings.Configuration;
     using ZentaDex.Settings.Configuration.CameraSetup;
-    using ZentaDex.Core.DataPort.Adapters;
     using ZentaDex.Core.Utils;
     using ZentaDex.Settings.Configuration.Audio;
     using ZentaDex.Settings.Configuration.ExternalAnalytics;
     using ZentaDex.Settings.Configuration.EmailOverview;
     using ZentaDex.Core.Email;
+    using EmailSettings = ZentaDex.Core.Email.EmailSettings;
     using System.Collections.Generic;
     using ZentaDex.Settings.Configuration.MediaDrives;
 
@@ -100,7 +100,7 @@ namespace ZentaDex.Core.DataPort.RequestHandlers
             var emailNotificationList = new List<EmailNotification>();
             foreach (var r in settings.EmailRecipients)
             {
-                emailNotificationList.Add(new EmailNotification() { Address = r.Address, RecipientType = r.RecipientType, NotificationType = r.NotificationType, Enabled = r.Enabled, Camera = r.Camera, DIOInput = r.DIOInput, VPOSException = r.VPOSException, VPOSAlarmFlag = r.VPOSAlarmFlag, VARule = r.VARule });
+                emailNotificationList.Add(new EmailNotification() { Address = r.Address, RecipientType = (EmailNotification.EmailRecipientType)r.RecipientType, NotificationType = (EmailNotification.EmailNotificationType)r.NotificationType, Enabled = r.Enabled, Camera = r.Camera, DIOInput = r.DIOInput, VPOSException = r.VPOSException, VPOSAlarmFlag = r.VPOSAlarmFlag, VARule = r.VARule });
             }
             EmailSettings.SaveEmailRecipients(emailNotificationList, ServerContext);
         }

@@ -15,13 +15,13 @@ using ATLVIGILLib;
 using ATLCAMERACONTROLLib;
 using ATLEXTERNALANALYTICSLib;
 
-using Vigil.PInvoke.Mapper;
 
-using Vigil.Common;
+using eAudioSource = ATLVIGILLib.tagAudioSource;
 using Vigil.Core;
 using Vigil.Localization;
 
 using ZentaDex.Settings.Capabilities;
+using EnumPOSConnectionType = ZentaDex.Settings.Support.EnumPOSConnectionType;
 
 using ZentaDex.Core;
 using ZentaDex.Core.Analytics.External;
@@ -29,9 +29,6 @@ using ZentaDex.Core.Licensing;
 using ZentaDex.Core.Users;
 using ZentaDex.Core.Utils;
 
-using static ZentaDex.Core.DataPort.RequestHandlers.RequestHandlerHelpers;
-using static ZentaDex.Core.Utils.IPAddressUtils;
-using static Vigil.PInvoke.Mapper.Versions.Vigil.V251;
 
 namespace ZentaDex.Core.DataPort.RequestHandlers
 {
@@ -151,7 +148,7 @@ namespace ZentaDex.Core.DataPort.RequestHandlers
 				};
 
 				// Get stream types
-				ipCam.GetIPCamStreamTypes((int)ipCamType, ref ipCamStreamNames, ref ipCamStreamTypes);
+				ipCam.GetIPCamStreamTypes((int)ipCamType, out ipCamStreamNames, out ipCamStreamTypes);
 
 				// The ?. makes a null stream-name array end the loop at once, since j <= null is
 				// false. The type array is read at the same index, so both arrays must have equal
@@ -306,7 +303,7 @@ namespace ZentaDex.Core.DataPort.RequestHandlers
 					caps.UserPermissions.Add(new VigilPermissionCaps()
 					{
 						ID               = permID,
-						LanguageID       = ((int)row["permission_desc_id"]),
+						LanguageID       = ((int)row["permission_desc_id"]).ToString(),
 						Description      = Languages.GetLanString((uint)(int)row["permission_desc_id"], false),
 						IsCameraChannel  = isCameraPermission,
 						CameraChannel    = permIdx,

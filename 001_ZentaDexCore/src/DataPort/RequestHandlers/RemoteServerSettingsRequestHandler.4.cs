@@ -12,10 +12,9 @@ using Serilog;
 using Vigil.PInvoke;
 
 using ZentaDex.Core.Analytics;
-using ZentaDex.Core.DataPort.Client;
-using ZentaDex.Core.DataPort.Constants;
 using ZentaDex.Core.Utils;
 using ZentaDex.Settings.Configuration;
+using ZentaDex.Settings.Support;
 using ZentaDex.Settings.Configuration.CameraSetup;
 
 namespace ZentaDex.Core.DataPort.RequestHandlers;
@@ -36,10 +35,10 @@ internal partial class RemoteServerSettingsRequestHandler : RequestHandler
         // + 1 entries, and slot 0 is never read. The arrays read with i - 1 further down are
         // 0-based, so check which scheme a setting uses before adding one.
         string[] sCameraNames = ServerContext.Settings.CameraNames;
-        string[] sCameraRecordSpeeds = ServerContext.Settings.RecordSpeeds[eChannelRecordMode.eRecordConstant];
-        string[] sCameraMotionRecordSpeeds = ServerContext.Settings.RecordSpeeds[eChannelRecordMode.eRecordMotion];
-        string[] sCameraAlarmRecordSpeeds = ServerContext.Settings.RecordSpeeds[eChannelRecordMode.eRecordAlarm];
-        string[] sCameraRecordResolutions = ServerContext.Settings.RecordResolutions;
+        string[] sCameraRecordSpeeds = ServerContext.Settings.get_RecordSpeeds(eChannelRecordMode.eRecordConstant);
+        string[] sCameraMotionRecordSpeeds = ServerContext.Settings.get_RecordSpeeds(eChannelRecordMode.eRecordMotion);
+        string[] sCameraAlarmRecordSpeeds = ServerContext.Settings.get_RecordSpeeds(eChannelRecordMode.eRecordAlarm);
+        int[] sCameraRecordResolutions = ServerContext.Settings.RecordResolutions;
         int[] nCameraPreFrameBufferAry = ServerContext.Settings.PreFrameBuffer;
         int[] nChannelRecordModeAry = ServerContext.Settings.ChannelRecordModes;
         string[] ssCameraEnableVarRateAry = ServerContext.Settings.IsVariableRecordSpeeds;
@@ -144,7 +143,7 @@ internal partial class RemoteServerSettingsRequestHandler : RequestHandler
             // loop use i.
             var setting = ServerContext.Settings.get_IPCameraSettings(i - 1, false); // 0 base
             var codecSettings = ServerContext.Settings.get_CodecSettings(i - 1); // 0 base
-            ServerContext.Settings.GetMotionAlarmSettings(i - 1, ref alg2mon); // 0 base
+            ServerContext.Settings.GetMotionAlarmSettings(i - 1, out alg2mon); // 0 base
             VASettings vasettings = new VASettings
             {
                 Camera = i // 1 base
@@ -178,10 +177,10 @@ internal partial class RemoteServerSettingsRequestHandler : RequestHandler
 
             // These four arrays are indexed with i - 1, not i like the PTZ arrays read before the
             // loop.
-            bool[] autoRestartPTZAry = ServerContext.Settings.AutoRestartPTZ;
-            int[] autoRestartPTZModeAry = ServerContext.Settings.AutoRestartPTZMode;
-            string[] autoRestartPTZPatternOrPresetNameAry = ServerContext.Settings.AutoRestartPTZPatternOrPresetName;
-            int[] autoRestartPTZTimeoutAry = ServerContext.Settings.AutoRestartPTZTimeout;
+            var autoRestartPTZAry = ServerContext.Settings.AutoRestartPTZ;
+            var autoRestartPTZModeAry = ServerContext.Settings.AutoRestartPTZMode;
+            var autoRestartPTZPatternOrPresetNameAry = ServerContext.Settings.AutoRestartPTZPatternOrPresetName;
+            var autoRestartPTZTimeoutAry = ServerContext.Settings.AutoRestartPTZTimeout;
             // These getters take the 0-based channel and may return null. A null result becomes an
             // empty list when the PTZ settings are built below, so the client always receives a
             // list.
@@ -356,7 +355,7 @@ internal partial class RemoteServerSettingsRequestHandler : RequestHandler
                 AutoRestartPTZSettings = new VigilAutoRestartPTZSettings
                 {
                     Enabled = autoRestartPTZAry[i - 1],
-                    Mode = autoRestartPTZModeAry[i - 1],
+                    Mode = (EnumAutoRestartPTZMode)autoRestartPTZModeAry[i - 1],
                     NameOrNumber = autoRestartPTZPatternOrPresetNameAry[i - 1],
                     Timeout = autoRestartPTZTimeoutAry[i - 1]
                 },

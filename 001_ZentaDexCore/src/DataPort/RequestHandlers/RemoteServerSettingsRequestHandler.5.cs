@@ -11,6 +11,7 @@ using ZentaDex.Core.UserAuditing;
 using ZentaDex.Core.Users;
 using ZentaDex.Core.Utils;
 using ZentaDex.Settings.Configuration;
+using ZentaDex.Settings.Support;
 using ZentaDex.Settings.Configuration.COMPorts;
 using ZentaDex.Settings.Configuration.MediaDrives;
 using ZentaDex.Settings.Configuration.ServerSettings;
@@ -292,8 +293,8 @@ namespace ZentaDex.Core.DataPort.RequestHandlers
                 settings.Destinations.Add(new VigilDestination()
                 {
                     Name = destination.Name,
-                    Type = destination.DestinationType,
-                    DriveType = destination.DriveType,
+                    Type = (EnumDestinationType)destination.DestinationType,
+                    DriveType = (EnumDriveType)destination.DriveType,
                     Path = destination.Path,
                     RootPath = destination.RootPath,
                     AlarmReserved = destination.AlarmReserved,
@@ -325,9 +326,9 @@ namespace ZentaDex.Core.DataPort.RequestHandlers
                     VigilCOMPort comPort = new VigilCOMPort()
                     {
                         Baud = (int)ServerContext.Settings.COMBaudRate[(int)DIODevice.PseudoCommPort],
-                        DataBits = ServerContext.Settings.COMDataBit[(int)DIODevice.PseudoCommPort],
-                        StopBits = ServerContext.Settings.COMStopBits[(int)DIODevice.PseudoCommPort],
-                        Parity = ServerContext.Settings.COMParity[(int)DIODevice.PseudoCommPort],
+                        DataBits = (EnumCOMDataBits)ServerContext.Settings.COMDataBit[(int)DIODevice.PseudoCommPort],
+                        StopBits = (EnumCOMStopBits)ServerContext.Settings.COMStopBits[(int)DIODevice.PseudoCommPort],
+                        Parity = (EnumCOMParity)ServerContext.Settings.COMParity[(int)DIODevice.PseudoCommPort],
                         Name = DIODevice.SerialPortName,
                         DIOType = (int)DIODevice.DeviceType
                     };
@@ -355,9 +356,9 @@ namespace ZentaDex.Core.DataPort.RequestHandlers
                         Name = portName,
                         Number = portNumber,
                         Baud = (int)ServerContext.Settings.COMBaudRate[portNumber],
-                        DataBits = ServerContext.Settings.COMDataBit[portNumber],
-                        StopBits = ServerContext.Settings.COMStopBits[portNumber],
-                        Parity = ServerContext.Settings.COMParity[portNumber],
+                        DataBits = (EnumCOMDataBits)ServerContext.Settings.COMDataBit[portNumber],
+                        StopBits = (EnumCOMStopBits)ServerContext.Settings.COMStopBits[portNumber],
+                        Parity = (EnumCOMParity)ServerContext.Settings.COMParity[portNumber],
                     };
 
                     settings.COMPorts.Add(comPort);

@@ -1,6 +1,5 @@
 using ATLIPCAMERALib;
 using ATLVIGILLib;
-using Localization;
 using Newtonsoft.Json;
 using Serilog;
 using System;
@@ -12,14 +11,10 @@ using ZentaDex.Core.DIO;
 using ZentaDex.Core.Utils;
 using ZentaDex.Settings;
 using ZentaDex.Settings.Configuration;
+using ZentaDex.Settings.Support;
 using ZentaDex.Settings.Configuration.RelaysAlarms;
-using ZentaDex.Settings.Configuration.VigilProvision;
 using ZentaDex.Settings.Configuration.Audio;
-using ZentaDex.Settings.Configuration.Bookmark;
 using ZentaDex.Settings.Configuration.Data;
-using ZentaDex.Settings.Configuration.Notification;
-using ZentaDex.Settings.Configuration.Publish;
-using ZentaDex.Settings.Configuration.Schedule;
 
 
 namespace ZentaDex.Core.DataPort.RequestHandlers

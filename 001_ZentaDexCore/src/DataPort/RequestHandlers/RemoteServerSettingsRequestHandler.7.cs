@@ -1,27 +1,17 @@
 using ATLIPCAMERALib;
 using ATLVIGILLib;
 using System.Collections.Generic;
-using Vigil.Constants;
-using Vigil.Devices;
-using Vigil.Settings.Database;
-using Vigil.Settings.Ports;
-using Vigil.ZentaDex.Alarment;
-using Vigil.ZentaDex.Analytics.External;
-using Vigil.ZentaDex.Settings;
-using Vigil.Analytics.Property;
 using Vigil.Utils;
 using System;
 using ZentaDex.Core.Email;
+using EmailSettings = ZentaDex.Core.Email.EmailSettings;
 using ZentaDex.Core.Analytics.External;
-using ZentaDex.Common.Log;
-using ZentaDex.Core.Alarment;
 using ZentaDex.Settings.Configuration;
+using EnumAnalyticsDisplayType = ZentaDex.Settings.Support.EnumAnalyticsDisplayType;
 using ZentaDex.Settings.Configuration.EmailOverview;
 using ZentaDex.Settings.Configuration.ExternalAnalytics;
 using ZentaDex.Core.Utils;
-using ZentaDex.Settings.Configuration.ExportFormat;
 using Vigil.PInvoke;
-using Vigil.PInvoke.Win32;
 
 namespace ZentaDex.Core.DataPort.RequestHandlers
 {
@@ -48,8 +38,8 @@ namespace ZentaDex.Core.DataPort.RequestHandlers
                 settings.EmailRecipients.Add(new VigilEmailRecipient()
                 {
                     Address = emailNotification.Address,
-                    RecipientType = emailNotification.RecipientType,
-                    NotificationType = emailNotification.NotificationType,
+                    RecipientType = (ZentaDex.Settings.Support.EnumEmailRecipientType)emailNotification.RecipientType,
+                    NotificationType = (ZentaDex.Settings.Support.EnumEmailNotificationType)emailNotification.NotificationType,
                     Enabled = emailNotification.Enabled,
                     Camera = emailNotification.Camera,
                     DIOInput = emailNotification.DIOInput,
@@ -600,7 +590,7 @@ namespace ZentaDex.Core.DataPort.RequestHandlers
         {
             bool ignoreIPCameras = NoneExceptionConvert.ToBooleanWithDefault(Request.Field("IgnoreIPCameras", ""), false);
 
-            int[] cameraList = ServerContext.Recorder.ActiveCameras(ignoreIPCameras);
+            int[] cameraList = ServerContext.Recorder.get_ActiveCameras(ignoreIPCameras);
 
             Response.AddParam("camera_count", cameraList.GetUpperBound(0).ToString());
             for (int i = 1; i <= cameraList.GetUpperBound(0); i++)

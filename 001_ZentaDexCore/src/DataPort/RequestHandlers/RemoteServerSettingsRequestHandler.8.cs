@@ -3,7 +3,7 @@
 using ATLPARSERLib;
 using ATLREQUESTLib;
 using ATLVIGILLib;
-using Global;
+using static ZentaDex.Core.Global;
 using Newtonsoft.Json;
 using Serilog;
 using System;
@@ -11,36 +11,13 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
-using VigilLib;
-using VigilLib.Licensing;
-using VigilLicense;
-using VigilServices;
 using Vigil.Utils;
 using ZentaDex.Core.Utils;
 using ZentaDex.Core.VigilServices;
-using ZentaDex.Core.Hardware;
-using VRMLib.DataTypes;
-using VRMLib.Mappers;
-using LibSystemInfo;
-using Localization;
-using MMInfo;
-using ZentaDex.Core.VigilServices.EmailOverview;
 using System.Xml.XPath;
 using System.Xml.Serialization;
-using VIGIL_DEFINES_CAMERAS;
-using ZentaDex.Settings.Configuration.Cameras;
 using ZentaDex.Settings.Configuration;
-using ZentaDex.Settings.Configuration.Default;
-using ZentaDex.Settings.Configuration.Monitors;
-using ZentaDex.Core.Recording.Settings.Mapper;
-using ZentaDex.Core.Utility;
-using ZentaDex.Core.Utility.Converters;
-using VigilDataSQL = VigilInternalStorage.VigilDataSQL;
-using VigilLicenseManager = ZentaDex.Core.Licensing.VigilLicenseManager;
-using VigilUtil = ZentaDex.Core.ServerContext.VigilUtil;
-using ZentaDex.Core.Drawings;
 using ZentaDex.Core.DataPort.RequestHandlers;
-using ZentaDex.Core.Analytics.Crowd;
 
 namespace ZentaDex.Core.DataPort.RequestHandlers {
     internal partial class RemoteServerSettingsRequestHandler : RequestHandler {
@@ -190,7 +167,7 @@ namespace ZentaDex.Core.DataPort.RequestHandlers {
                 // Playback sessions live in the smart search service when playback is not hosted
                 // here, so the query is forwarded over loopback with a 30 second timeout. If the
                 // call fails or the result is not OK, the response gets no SessionCount at all.
-                Parser parserSessionInfo = NetworkUtil.SendRequest(requestRcvc, host: "127.0.0.1", port: ServerContext.Settings.IPPortSmartSearch, timeout: 30000);
+                Parser parserSessionInfo = NetworkUtil.SendRequest(requestRcvc, ip: "127.0.0.1", port: ServerContext.Settings.IPPortSmartSearch, receiveTimeout: 30000);
 
                 if ((parserSessionInfo != null) && (parserSessionInfo.Field("Result") == "OK")) {
                     int count = NoneExceptionConvert.ToInt32WithDefault(parserSessionInfo.Field($"SessionCount"), 0);

@@ -8,11 +8,11 @@ using ZentaDex.Core.Destinations;
 using ZentaDex.Core.Utils;
 using ZentaDex.Settings;
 using ZentaDex.Settings.Configuration;
+using ZentaDex.Settings.Support;
 using ZentaDex.Settings.Configuration.CameraSetup;
 using ZentaDex.Settings.Configuration.COMPorts;
 using ZentaDex.Settings.Configuration.MediaDrives;
 using Vigil.PInvoke;
-using Vigil.PInvoke.Windows;
 using Serilog;
 using ZentaDex.Core.Analytics;
 
@@ -35,9 +35,9 @@ namespace ZentaDex.Core.DataPort.RequestHandlers
             var cameras = ServerContext.Settings.CameraNames;
             // Record speeds are kept per record mode, and each mode holds its own per-channel
             // array.
-            var cameraSpeeds = ServerContext.Settings.RecordSpeeds[eChannelRecordMode.CHAN_RECORD_CONSTANT];
-            var cameraMotionSpeeds = ServerContext.Settings.RecordSpeeds[eChannelRecordMode.CHAN_RECORD_MOTION];
-            var cameraAlarmSpeeds = ServerContext.Settings.RecordSpeeds[eChannelRecordMode.CHAN_RECORD_ALARM];
+            var cameraSpeeds = ServerContext.Settings.get_RecordSpeeds(eChannelRecordMode.CHAN_RECORD_CONSTANT);
+            var cameraMotionSpeeds = ServerContext.Settings.get_RecordSpeeds(eChannelRecordMode.CHAN_RECORD_MOTION);
+            var cameraAlarmSpeeds = ServerContext.Settings.get_RecordSpeeds(eChannelRecordMode.CHAN_RECORD_ALARM);
             var recordResolutions = ServerContext.Settings.RecordResolutions;
             var preFrameBufferSeconds = ServerContext.Settings.PreFrameBuffer;
             var cameraMaxDaysStorageEnabled = ServerContext.Settings.CameraMaxDaysStorageEnabled;
@@ -173,7 +173,7 @@ namespace ZentaDex.Core.DataPort.RequestHandlers
                 // The stored settings are read first so that fields this request does not carry
                 // keep their current values. Only the fields assigned below are replaced.
                 MotionAlarmSettings motionAlarmSettings = default;
-                ServerContext.Settings.GetMotionAlarmSettings(camera.Channel, ref motionAlarmSettings);
+                ServerContext.Settings.GetMotionAlarmSettings(camera.Channel, out motionAlarmSettings);
 
                 var motionAlarmSettingsFromRequest = camera.RecordingModeSettings.MotionAlarmSettings;
 
@@ -307,7 +307,7 @@ namespace ZentaDex.Core.DataPort.RequestHandlers
                     camera.CameraControlSettings.CenterImage
                 );
                 ServerContext.Settings.AutoRestartPTZ[camera.Channel] = camera.CameraControlSettings.AutoRestartPTZSettings.Enabled;
-                ServerContext.Settings.AutoRestartPTZMode[camera.Channel] = camera.CameraControlSettings.AutoRestartPTZSettings.Mode;
+                ServerContext.Settings.AutoRestartPTZMode[camera.Channel] = (eAutoRestartPTZMode)camera.CameraControlSettings.AutoRestartPTZSettings.Mode;
                 ServerContext.Settings.AutoRestartPTZPatternOrPresetName[camera.Channel] = camera.CameraControlSettings.AutoRestartPTZSettings.NameOrNumber;
                 ServerContext.Settings.AutoRestartPTZTimeout[camera.Channel] = camera.CameraControlSettings.AutoRestartPTZSettings.Timeout;
 
@@ -392,9 +392,9 @@ namespace ZentaDex.Core.DataPort.RequestHandlers
             }
 
             ServerContext.Settings.CameraNames = cameras;
-            ServerContext.Settings.RecordSpeeds[eChannelRecordMode.CHAN_RECORD_CONSTANT] = cameraSpeeds;
-            ServerContext.Settings.RecordSpeeds[eChannelRecordMode.CHAN_RECORD_MOTION] = cameraMotionSpeeds;
-            ServerContext.Settings.RecordSpeeds[eChannelRecordMode.CHAN_RECORD_ALARM] = cameraAlarmSpeeds;
+            ServerContext.Settings.set_RecordSpeeds(eChannelRecordMode.CHAN_RECORD_CONSTANT, cameraSpeeds);
+            ServerContext.Settings.set_RecordSpeeds(eChannelRecordMode.CHAN_RECORD_MOTION, cameraMotionSpeeds);
+            ServerContext.Settings.set_RecordSpeeds(eChannelRecordMode.CHAN_RECORD_ALARM, cameraAlarmSpeeds);
             ServerContext.Settings.RecordResolutions = recordResolutions;
             ServerContext.Settings.PreFrameBuffer = preFrameBufferSeconds;
             ServerContext.Settings.CameraMaxDaysStorageEnabled = cameraMaxDaysStorageEnabled;
@@ -482,8 +482,8 @@ namespace ZentaDex.Core.DataPort.RequestHandlers
                 destinations.Add(new Destination()
                 {
                     Name = destination.Name,
-                    DestinationType = destination.Type,
-                    DriveType = destination.DriveType,
+                    DestinationType = (Destination.EnumDestinationType)destination.Type,
+                    DriveType = (Destination.DestinationDriveType)destination.DriveType,
                     Path = destination.Path,
                     RootPath = destination.RootPath,
                     AlarmReserved = destination.AlarmReserved,
@@ -517,9 +517,9 @@ namespace ZentaDex.Core.DataPort.RequestHandlers
                 // Casting to the enum does not check the value, so a baud rate with no matching
                 // member is stored as it is.
                 ServerContext.Settings.COMBaudRate[comPort.Number] = (eCOMBaudRate)comPort.Baud;
-                ServerContext.Settings.COMDataBit[comPort.Number] = comPort.DataBits;
-                ServerContext.Settings.COMStopBits[comPort.Number] = comPort.StopBits;
-                ServerContext.Settings.COMParity[comPort.Number] = comPort.Parity;
+                ServerContext.Settings.COMDataBit[comPort.Number] = (eCOMDataBit)comPort.DataBits;
+                ServerContext.Settings.COMStopBits[comPort.Number] = (eCOMStopBits)comPort.StopBits;
+                ServerContext.Settings.COMParity[comPort.Number] = (eCOMParity)comPort.Parity;
             }
         }
     }

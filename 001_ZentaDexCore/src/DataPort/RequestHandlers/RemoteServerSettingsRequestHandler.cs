@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Threading;
-using ZentaDex.Core.Monitor;
 using ZentaDex.Core.Users;
 using ZentaDex.Core.Utils;
 using ZentaDex.Core.VigilServices;
@@ -11,9 +10,7 @@ using ATLCAMERACONTROLLib;
 using ATLREQUESTLib;
 using ATLVIGILLib;
 using Serilog;
-using ShimWrapperLib;
 using Timer = System.Timers.Timer;
-using Localization;
 using Vigil;
 using Vigil.Utils;
 using ATLPARSERLib;
@@ -693,7 +690,7 @@ namespace ZentaDex.Core.DataPort.RequestHandlers
             }
 
             motionAlarmSettings.motionSettings.arrMotionMask = newMask.ToArray();
-            ServerContext.Settings.SetMotionAlarmSettings(channel, motionAlarmSettings);
+            ServerContext.Settings.SetMotionAlarmSettings(channel, motionAlarmSettings, true);
 
             return true;
         }

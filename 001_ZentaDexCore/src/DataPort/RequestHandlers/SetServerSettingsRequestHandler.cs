@@ -16,5 +16,17 @@ namespace ZentaDex.Core.DataPort.RequestHandlers
 
         #endregion
 
+        /// <summary>
+        /// Saves the configuration sent as SettingsJSON, as RemoteServerSettings SETSERVERSETTINGS
+        /// does.
+        /// </summary>
+        public override void BuildResponse()
+        {
+            if (!ServerContext.Initialized)
+                return;
+
+            RemoteServerSettingsRequestHandler handler = new RemoteServerSettingsRequestHandler(Request, socket, ServerContext);
+            Response.AddParam("Result", handler.SetServerSettings() ? "OK" : "FAIL");
+        }
     }
 }

@@ -2,7 +2,7 @@ using System;
 using System.Data.SqlClient;
 using System.Net.Sockets;
 using ATLPARSERLib;
-using Vigil.Dvr.Server.Database;
+using static Vigil.Dvr.Server.Database;
 using Vigil.PInvoke;
 using ZentaDex.Core.Utils;
 

@@ -11,18 +11,14 @@ using System.Data.SqlClient;
 using System.Linq;
 using System.Net.Sockets;
 using System.Text.Json;
-using Vigil.Dvr.Server.Database;
+using static Vigil.Dvr.Server.Database;
 using Vigil.PInvoke;
 using Vigil.Utils;
 using ZentaDex.Core.Logging;
-using ZentaDex.Core.Messaging;
-using ZentaDex.Core.Settings;
-using ZentaDex.Core.SystemMonitor;
 using ZentaDex.Core.UserAuditing;
 using ZentaDex.Core.Utils;
 using ZentaDex.Core.VigilServices;
 using ZentaDex.Settings;
-using static ZentaDex.Core.SystemMonitor.SPWatchDog;
 
 namespace ZentaDex.Core.DataPort.RequestHandlers
 {
@@ -137,7 +133,7 @@ namespace ZentaDex.Core.DataPort.RequestHandlers
                 if (dataTable.Rows.Count > 0)
                 {
                     Response.AddParam("Result", "OK");
-                    this.RequestHelper.AddDataTable(dataTable, Response);
+                    RequestHelper.AddDataTable(dataTable, Response);
                 }
             }
         }
@@ -246,7 +242,7 @@ namespace ZentaDex.Core.DataPort.RequestHandlers
                 if (dataTablePerformance.Rows.Count > 0)
                 {
                     Response.AddParam("Result", "OK");
-                    this.RequestHelper.AddDataTable(dataTablePerformance, Response);
+                    RequestHelper.AddDataTable(dataTablePerformance, Response);
                 }
             }
         }
@@ -258,7 +254,7 @@ namespace ZentaDex.Core.DataPort.RequestHandlers
                 if (dataTableExclusions.Rows.Count > 0)
                 {
                     Response.AddParam("Result", "OK");
-                    this.RequestHelper.AddDataTable(dataTableExclusions, Response);
+                    RequestHelper.AddDataTable(dataTableExclusions, Response);
                 }
             }
         }
@@ -289,7 +285,7 @@ namespace ZentaDex.Core.DataPort.RequestHandlers
                 if (dataTableCriteria.Rows.Count > 0)
                 {
                     Response.AddParam("Result", "OK");
-                    this.RequestHelper.AddDataTable(dataTableCriteria, Response);
+                    RequestHelper.AddDataTable(dataTableCriteria, Response);
                 }
             }
         }
@@ -319,7 +315,7 @@ namespace ZentaDex.Core.DataPort.RequestHandlers
                 if (dataTableReport.Rows.Count > 0)
                 {
                     Response.AddParam("Result", "OK");
-                    this.RequestHelper.AddDataTable(dataTableReport, Response);
+                    RequestHelper.AddDataTable(dataTableReport, Response);
                 }
             }
         }
@@ -332,7 +328,7 @@ namespace ZentaDex.Core.DataPort.RequestHandlers
                 if (dataTableSummary.Rows.Count > 0)
                 {
                     Response.AddParam("Result", "OK");
-                    this.RequestHelper.AddDataTable(dataTableSummary, Response);
+                    RequestHelper.AddDataTable(dataTableSummary, Response);
                 }
             }
         }
@@ -349,7 +345,7 @@ namespace ZentaDex.Core.DataPort.RequestHandlers
                 if (dataTableSummary.Rows.Count > 0)
                 {
                     Response.AddParam("Result", "OK");
-                    this.RequestHelper.AddDataTable(dataTableSummary, Response);
+                    RequestHelper.AddDataTable(dataTableSummary, Response);
                 }
             }
         }
@@ -434,7 +430,7 @@ namespace ZentaDex.Core.DataPort.RequestHandlers
                 if (dataTableVposActivity.Rows.Count > 0)
                 {
                     Response.AddParam("Result", "OK");
-                    this.RequestHelper.AddDataTable(dataTableVposActivity, Response);
+                    RequestHelper.AddDataTable(dataTableVposActivity, Response);
                 }
             }
         }

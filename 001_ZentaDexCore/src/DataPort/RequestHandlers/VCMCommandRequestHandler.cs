@@ -6,15 +6,10 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Net.Sockets;
 using System.Runtime.Versioning;
-using Vigil.HotFix;
-using Vigil.Licensing;
 using Vigil.PInvoke;
-using ZentaDex.Hardware;
 using Vigil.Utils;
-using ZentaDex.Core.HotFix;
 using ZentaDex.Core.Licensing;
 using ZentaDex.Core.Logging;
-using ZentaDex.Core.SystemMonitor;
 using ZentaDex.Core.Utils;
 using ZentaDex.Core.VigilServices;
 using static ZentaDex.Common.VCMConst;
@@ -164,7 +159,7 @@ namespace ZentaDex.Core.DataPort.RequestHandlers
             { //Check if process is already running
                 // some 32 bit systems have a PreUpdateScanTool process running but registry key is missing
                 // 64 bit systems have a process named PREUPD~1
-                if (Process.GetProcessesByName("PreUpdateScanTool").Length != 0 || Process.GetProcessesByName("PREUPD~1").Length != 0)
+                if (System.Diagnostics.Process.GetProcessesByName("PreUpdateScanTool").Length != 0 || System.Diagnostics.Process.GetProcessesByName("PREUPD~1").Length != 0)
                     bAutoRun = true;
             }
         }

@@ -34,6 +34,8 @@ public class FenmeVelworkCameraSettings : VigilSettingsBase<FenmeVelworkCameraSe
     public string URL { get; set; } = "";
 
     public string UserName { get; set; } = "";
+    public bool IsMultipleCameras { get; set; }
+    public bool IsZentaDex { get; set; }
 
     public string Password { get; set; } = "";
     public int RTSPPort { get; set; } = 554;

@@ -216,6 +216,24 @@ namespace ZentaDex.Settings.Configuration.ServerSettings
         /// </summary>
         public int OffsiteBackupPreTimer { get; set; } = 1;
         public int OffsiteBackupPostTimer { get; set; } = 1;
+        // Server values the server's settings reply carries (its AddServerSettings).
+        public bool AutoLogonEnabled { get; set; }
+        public VigilInactivityLogOffSettings InactivityLogOffSettings { get; set; } = new VigilInactivityLogOffSettings();
+        public bool QuickRetrieveShortIntervals { get; set; }
+        public int AlarmPlaybackPreEvent { get; set; }
+        public int AlarmPlaybackPostEvent { get; set; }
+        public bool ACCameras { get; set; }
+        public int PCIBandwidth { get; set; }
+        public int MaxTotalIPCameraFPS { get; set; }
+        public bool UseDirectDraw { get; set; }
+        public bool NTPTimeSyncEnabled { get; set; }
+        public string NTPServer { get; set; } = "";
+        public int NTPSyncInterval { get; set; }
+        public int NTPSyncHour { get; set; }
+        public int NTPSyncMinute { get; set; }
+        public bool NetTimeSyncEnabled { get; set; }
+        public string NetTimeServer { get; set; } = "";
+        public int NetTimeSyncTime { get; set; }
 
     }
     public class VigilSubStreamSettings : VigilSettingsBase<VigilSubStreamSettings>
