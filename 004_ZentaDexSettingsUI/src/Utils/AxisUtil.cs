@@ -162,7 +162,7 @@ public static class AxisUtil
         return condition;
     }
 
-    public static AxisScenarioTriggerConditionData? GetScenarioTriggerConditionData(this AxisScenario scenario, string triggerType, string conditionType, string dataType, bool create)
+    public static AxisScenarioTriggerConditionData? GetScenarioTriggerConditionData(this AxisScenario scenario, string triggerType, string conditionType, string dataType, bool create = false)
     {
         // With create set, each missing level is added in turn: trigger, then condition, then
         // data.
@@ -220,7 +220,7 @@ public static class AxisUtil
         return "";
     }
 
-    public static AxisScenarioFilter? GetFilter(this AxisScenario scenario, string filterType, bool create)
+    public static AxisScenarioFilter? GetFilter(this AxisScenario scenario, string filterType, bool create = false)
     {
         // A null filter list is created only when a filter is actually added. Lookups without
         // create leave it null.

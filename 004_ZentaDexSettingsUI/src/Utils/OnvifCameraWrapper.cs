@@ -5,10 +5,7 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
-using ZentaDex.Settings.Models;
-using ZentaDex.Settings.Storage;
 using ZentaDex.Settings.Support.Onvif;
-using ZentaDex.Utils;
 
 namespace ZentaDex.Settings.UI.Utils
 {

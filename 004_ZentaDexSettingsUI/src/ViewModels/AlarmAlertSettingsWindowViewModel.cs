@@ -491,7 +491,7 @@ public class AlarmAlertSettingsWindowViewModel : ViewModelBase
 
         string msg = $"{subject}\r\n\r\n{Settings.EmailSettings.Body}\r\n\r\n{VigilLocalization.GetString("IDS_CAMERA", "Camera")}: {string.Join(", ", cameras)}\r\n{VigilLocalization.GetString("IDS_SITENAME", "Site Name")}: {vigilSettings.ServerSettings.SiteName}\r\n{VigilLocalization.GetString("IDS_TIMESTAMP", "Timestamp")}: {DateTime.Now}\r\n";
         
-        ShowBusy(VigilLocalization.GetString("IDS_VESW_INTERNET_CONNECTIVITY_TESTING", "Testing", dyn: true));
+        ShowBusy(VigilLocalization.GetString("IDS_VESW_INTERNET_CONNECTIVITY_TESTING", "Testing", withEllipses: true));
 
         // Stays empty for any authentication type not listed, in which case no credentials are
         // passed.

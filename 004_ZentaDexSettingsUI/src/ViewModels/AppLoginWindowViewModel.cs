@@ -55,12 +55,12 @@ namespace ZentaDex.Settings.UI.ViewModels
             if (UseVigilConnect)
             {
                 ShowBusy(VigilLocalization.GetString("IDS_CHECKING_VIGIL_CONNECT_ALIAS", "Checking VIGIL Connect Alias", false, true, false, false));
-                VigilConnect.GetVigilConnectInfoResult info = new VigilConnect.GetVigilConnectInfoResult();
+                ZentaDex.Net.VigilConnect.GetVigilConnectInfoResult info = new ZentaDex.Net.VigilConnect.GetVigilConnectInfoResult();
                 try
                 {
                     // Any failure in the lookup leaves info empty and is reported as an alias not
                     // found.
-                    info = await VigilConnect.GetVigilConnectInfo(VigilConnectAlias, Username, "VSMU");
+                    info = await ZentaDex.Net.VigilConnect.GetVigilConnectInfo(VigilConnectAlias, Username, "VSMU");
                 }
                 catch { }
                 CloseBusy();

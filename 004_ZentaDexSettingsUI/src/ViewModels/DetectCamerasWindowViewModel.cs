@@ -11,7 +11,7 @@ using ZentaDex.Settings.Support;
 using ZentaDex.Settings.Support.Onvif;
 using ZentaDex.Settings.UI.Utils;
 using Avalonia.Threading;
-using Vigil.Avalonia.VigilMessageBox;
+using static Vigil.Avalonia.VigilMessageBox;
 
 namespace ZentaDex.Settings.UI.ViewModels
 {

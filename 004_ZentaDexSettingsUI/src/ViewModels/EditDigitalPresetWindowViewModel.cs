@@ -8,9 +8,7 @@ using ZentaDex.Settings.Configuration.CameraSetup;
 
 using Vigil.Avalonia;
 using Vigil.Avalonia.ViewModels;
-using Vigil.Avalonia.Views.Dialog;
 
-using Vigil.Utility;
 using Vigil.Localization;
 
 namespace ZentaDex.Settings.UI.ViewModels;

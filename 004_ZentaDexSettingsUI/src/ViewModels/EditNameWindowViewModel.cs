@@ -5,7 +5,6 @@ using Vigil.Localization;
 
 using Vigil.Avalonia;
 using Vigil.Avalonia.ViewModels;
-using Vigil.Avalonia.Views.Dialog;
 
 namespace ZentaDex.Settings.UI.ViewModels;
 /// <summary>
@@ -14,7 +13,7 @@ namespace ZentaDex.Settings.UI.ViewModels;
 /// </summary>
 public class EditNameWindowViewModel: ViewModelBase
 {
-    public EditNameWindowViewModel(string text, int maxLength, string title, string label, bool editMode, List<string> otherUniqueNames, List<char> invalidChars)
+    public EditNameWindowViewModel(string text, int maxLength, string title, string label, bool editMode, List<string> otherUniqueNames, List<char>? invalidChars = null)
     {
         Text = text;
         MaxLength = maxLength;

@@ -14,7 +14,6 @@ using Vigil.Localization;
 
 using Vigil.Avalonia.ViewModels;
 using Vigil.Avalonia;
-using Vigil.Avalonia.Views.Dialog;
 
 namespace ZentaDex.Settings.UI.ViewModels;
 

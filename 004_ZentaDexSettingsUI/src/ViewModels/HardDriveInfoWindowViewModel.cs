@@ -2,7 +2,6 @@ using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using Vigil.Avalonia.ViewModels;
 using Vigil.Localization;
-using ZentaDex.Settings.Status;
 
 namespace ZentaDex.Settings.UI.ViewModels
 {

@@ -99,7 +99,7 @@ namespace ZentaDex.Settings.UI.ViewModels
             if (selectedModeItem?.Mode != EnumAutoRestartPTZMode.Tours
                     && (string.IsNullOrEmpty(Preset)))
             {
-                await Prompt(VigilLocalization.GetString("IDS_MEDIA_INPUT_ERR", "Please ensure all necessary information has been entered correctly."), iconType: VigilMessageBox.Icon.Warning);
+                await Prompt(VigilLocalization.GetString("IDS_MEDIA_INPUT_ERR", "Please ensure all necessary information has been entered correctly."), icon: VigilMessageBox.Icon.Warning);
                 return false;
             }
 
@@ -108,7 +108,7 @@ namespace ZentaDex.Settings.UI.ViewModels
                     && selectedRestartModeItem?.Mode != EnumAutoRestartPTZMode.Tours
                     && (string.IsNullOrEmpty(RestartPreset)))
             {
-                await Prompt(VigilLocalization.GetString("IDS_MEDIA_INPUT_ERR", "Please ensure all necessary information has been entered correctly."), iconType: VigilMessageBox.Icon.Warning);
+                await Prompt(VigilLocalization.GetString("IDS_MEDIA_INPUT_ERR", "Please ensure all necessary information has been entered correctly."), icon: VigilMessageBox.Icon.Warning);
                 return false;
             }
             return true;

@@ -4,7 +4,6 @@ using ReactiveUI;
 using System.Reactive.Linq;
 using ZentaDex.Settings.Support;
 using ZentaDex.Settings.Configuration;
-using Vigil.Net;
 using System.Collections.Generic;
 using System;
 using System.Threading;
@@ -164,11 +163,11 @@ namespace ZentaDex.Settings.UI.ViewModels
                 // An "interrupted" error, in any case, gets the timeout message; other non-blank
                 // errors are shown as they are.
                 if (result.Error.ToLower() == "interrupted")
-                    await Prompt(VigilLocalization.GetString("IDS_SERVER_PUSH_FTP_FAIL_TIMEOUT", "Connection Failed. Check your Path and FTP Timeout settings and also ensure that the FTP Server is online and is not blocked by a firewall."), iconType: VigilMessageBox.Icon.Error);
+                    await Prompt(VigilLocalization.GetString("IDS_SERVER_PUSH_FTP_FAIL_TIMEOUT", "Connection Failed. Check your Path and FTP Timeout settings and also ensure that the FTP Server is online and is not blocked by a firewall."), icon: VigilMessageBox.Icon.Error);
                 else if (!string.IsNullOrWhiteSpace(result.Error))
-                    await Prompt(VigilLocalization.GetString("IDS_CONNECTION_FAILED", "Connection Failed", true) + Environment.NewLine + Environment.NewLine + result.Error, iconType: VigilMessageBox.Icon.Error);
+                    await Prompt(VigilLocalization.GetString("IDS_CONNECTION_FAILED", "Connection Failed", true) + Environment.NewLine + Environment.NewLine + result.Error, icon: VigilMessageBox.Icon.Error);
                 else
-                    await Prompt(VigilLocalization.GetString("IDS_CONNECTION_FAILED", "Connection Failed") + ".", iconType: VigilMessageBox.Icon.Error);
+                    await Prompt(VigilLocalization.GetString("IDS_CONNECTION_FAILED", "Connection Failed") + ".", icon: VigilMessageBox.Icon.Error);
             }
         }
         public void OnOK()

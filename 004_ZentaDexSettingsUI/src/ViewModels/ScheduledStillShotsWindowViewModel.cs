@@ -15,7 +15,6 @@ using Vigil.Avalonia.ViewModels;
 using ZentaDex.Settings.Configuration.ServerSettings;
 using ZentaDex.Settings.Configuration.EmailOverview;
 using ZentaDex.Settings.Configuration.CameraSetup;
-using ZentaDex.Settings.Net;
 using ZentaDex.Settings.Capabilities;
 using ZentaDex.Settings.Support;
 using ZentaDex.Settings.UI.Views;

@@ -9,8 +9,6 @@ using Vigil.Localization;
 using ZentaDex.Settings.Capabilities;
 using ZentaDex.Settings.Configuration.ServerSettings;
 using ZentaDex.Settings.Configuration.CameraSetup;
-using ZentaDex.Settings.Configuration.CompactTiles;
-using ZentaDex.Settings.Configuration.MonitorSettings;
 using ZentaDex.Settings.Support;
 
 namespace ZentaDex.Settings.UI.ViewModels;

@@ -12,13 +12,9 @@ using ZentaDex.Settings.Capabilities;
 using ZentaDex.Settings.Configuration;
 using ZentaDex.Settings.Configuration.MediaDrives;
 using ZentaDex.Settings.Configuration.EmailOverview;
-using ZentaDex.Settings.Configuration.DeviceIO;
-using ZentaDex.Settings.Configuration.Security;
 using ZentaDex.Settings.Configuration.VCACore;
-using ZentaDex.Settings.Network;
 using ZentaDex.Settings.Configuration.OS;
 using ZentaDex.Settings.Configuration.ServerSettings;
-using ZentaDex.Settings.SDK;
 using ZentaDex.Settings.Support;
 using Vigil.Localization;
 
@@ -28,7 +24,7 @@ namespace ZentaDex.Settings.UI.ViewModels
     {
         #region Properties
 
-        public class POSAlarmRelayItem
+        public partial class POSAlarmRelayItem
         {
             public string Name { get; set; } = "";
         }

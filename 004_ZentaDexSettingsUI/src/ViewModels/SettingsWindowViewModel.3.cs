@@ -9,7 +9,6 @@ using ZentaDex.Settings.Configuration.EmailOverview;
 using ZentaDex.Settings.Configuration.ExternalAnalytics;
 using ZentaDex.Settings.Configuration.RelaysAlarms;
 using ZentaDex.Settings.Support;
-using ZentaDex.Settings.UI.Models;
 using ZentaDex.Settings.UI.Views;
 
 namespace ZentaDex.Settings.UI.ViewModels

@@ -11,23 +11,11 @@ using Vigil.Avalonia;
 
 using ZentaDex.Settings.Support;
 using ZentaDex.Settings.Capabilities;
-using ZentaDex.Settings.Support.Hardware;
+using static ZentaDex.Settings.Support.Hardware;
 using ZentaDex.Settings.Configuration;
-using ZentaDex.Settings.Configuration.Schedules;
-using ZentaDex.Settings.Configuration.Backup;
-using ZentaDex.Settings.Configuration.Triggers;
 using ZentaDex.Settings.Configuration.COMPorts;
-using ZentaDex.Settings.Configuration.Local;
-using ZentaDex.Settings.Configuration.Storage;
-using ZentaDex.Settings.Configuration.CloudLive;
-using ZentaDex.Settings.Configuration.CloudBackup;
 using ZentaDex.Settings.Configuration.RelaysAlarms;
 using ZentaDex.Settings.Configuration.CameraSetup;
-using ZentaDex.Settings.Configuration.POS.ATMCaptures;
-using ZentaDex.Settings.Configuration.POS.SerialCaptures;
-using ZentaDex.Settings.Configuration.DigitalPTZSetup;
-using ZentaDex.Settings.Configuration.CameraPositionSetup;
-using ZentaDex.Settings.Configuration.VigilModules.NetworkCameras;
 using ZentaDex.Settings.Configuration.ExternalAnalytics;
 
 
@@ -241,9 +229,9 @@ namespace ZentaDex.Settings.UI.ViewModels
         }
 
         public static List<ComboItem> RecordModeItems { get; } = new() {
-            new ComboItem(IDS_UNALARM_RECORD_MODE, (int)VigilCameraRecordingModeSettings.RecordMode.NonAlarm),
-            new ComboItem(IDS_UNALARM_RECORD_MODE_MOTION_RECORDING, (int)VigilCameraRecordingModeSettings.RecordMode.NonAlarmMotionRecording),
-            new ComboItem(IDS_UNALARM_RECORD_MODE_TIMED, (int)VigilCameraRecordingModeSettings.RecordMode.UnalarmInactive)
+            new ComboItem { Name = VigilLocalization.GetString("IDS_UNALARM_RECORD_MODE", "Constant"), ID = (int)VigilCameraRecordingModeSettings.RecordMode.NonAlarm },
+            new ComboItem { Name = VigilLocalization.GetString("IDS_UNALARM_RECORD_MODE_MOTION_RECORDING", "Motion"), ID = (int)VigilCameraRecordingModeSettings.RecordMode.NonAlarmMotionRecording },
+            new ComboItem { Name = VigilLocalization.GetString("IDS_UNALARM_RECORD_MODE_TIMED", "Timed"), ID = (int)VigilCameraRecordingModeSettings.RecordMode.UnalarmInactive }
         };
 
         public int RecordModeIndex

@@ -11,7 +11,6 @@ using ZentaDex.Settings.Configuration;
 using ZentaDex.Settings.Configuration.Data;
 using ZentaDex.Settings.Configuration.CameraSetup;
 using ZentaDex.Settings.Configuration.RelaysAlarms ;
-using ZentaDex.Settings.Configuration.POSData.POSIgnoreFields;
 using ZentaDex.Settings.Support;
 using ZentaDex.Settings.Capabilities;
 using ZentaDex.Settings.UI.Utils;

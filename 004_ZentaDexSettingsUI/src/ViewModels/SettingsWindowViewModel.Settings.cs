@@ -16,8 +16,6 @@ using Vigil.Localization;
 using ZentaDex.Settings.UI.Views;
 using System.Windows.Input;
 using Avalonia.Controls.Shapes;
-using ZentaDex.Settings.Configuration.HardDrive;
-using ZentaDex.Settings.Configuration.Capture;
 using ZentaDex.Settings.Configuration.EmailOverview;
 
 namespace ZentaDex.Settings.UI.ViewModels

@@ -340,7 +340,7 @@ public partial class SettingsWindowViewModel : ViewModelBase
     public string Title { get; private set; }
     public string HostInfo { get; private set; }
 
-    public bool IsRelayConnection => VigilConnect.IsTunnelAddress(server.Host);
+    public bool IsRelayConnection => ZentaDex.Net.VigilConnect.IsTunnelAddress(server.Host);
 
     public bool CameraSetupAvailable => settingsUser.CanCameraSetupTab;
     public bool ServerSettingsAvailable => settingsUser.CanServerSettingsTab;

@@ -132,14 +132,14 @@ namespace ZentaDex.Settings.UI.ViewModels
                     // This assigns the field rather than the property, so recognising a preset
                     // does not write its ports back through UpdatePresetPorts.
                     selectedPresetItem = item;
-                    RefreshUI(null);
+                    RefreshUI();
                     return;
                 }
             }
             // If no numbered preset matches, the trailing Custom entry is selected. Custom's own
             // ID 0 would only match ports 1, 2, 3 and so on.
             selectedPresetItem = presetItems.Last();
-            RefreshUI(null);
+            RefreshUI();
         }
 
         private void UpdatePresetPorts()
@@ -159,7 +159,7 @@ namespace ZentaDex.Settings.UI.ViewModels
                 Settings.ChatPort = id + 9;
                 Settings.HTTPPort = id + 10;
                 Settings.RemoteWebBrowserPort = id + 12;
-                RefreshUI(null);
+                RefreshUI();
             }
         }
 
@@ -367,7 +367,7 @@ namespace ZentaDex.Settings.UI.ViewModels
             // IsDirty still compares against the values the dialog opened with.
             Settings = new VigilIPPortSettings();
             Initialize();
-            RefreshUI(null);
+            RefreshUI();
         }
 
         /// <summary>

@@ -3,7 +3,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Vigil.Avalonia.ViewModels;
-using Vigil.Avalonia.VigilMessageBox;
+using static Vigil.Avalonia.VigilMessageBox;
 using Vigil.Localization;
 using ZentaDex.Settings.Support;
 

@@ -4,9 +4,8 @@ using ReactiveUI;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
-using Vigil.Avalonia.UI.Controls.Telestream;
 using Vigil.Avalonia.ViewModels;
-using Vigil.Avalonia.VigilMessageBox;
+using static Vigil.Avalonia.VigilMessageBox;
 using Vigil.Localization;
 using ZentaDex.Settings.Support;
 

@@ -3,7 +3,7 @@ using ReactiveUI;
 using System;
 using System.Threading.Tasks;
 using Vigil.Avalonia.ViewModels;
-using Vigil.Avalonia.VigilMessageBox;
+using static Vigil.Avalonia.VigilMessageBox;
 using Vigil.Localization;
 using ZentaDex.Settings.Support;
 using ZentaDex.Settings.UI.Utils;

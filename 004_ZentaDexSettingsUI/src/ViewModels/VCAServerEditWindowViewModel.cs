@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using Vigil.Avalonia.VigilMessageBox;
+using static Vigil.Avalonia.VigilMessageBox;
 using Vigil.Avalonia.ViewModels;
 using ZentaDex.Settings.Configuration.VCACore;
 using ZentaDex.Settings.Support;

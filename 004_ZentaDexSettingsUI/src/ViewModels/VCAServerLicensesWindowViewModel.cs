@@ -2,7 +2,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Reactive;
 using ReactiveUI;
-using Vigil.Avalonia.VigilMessageBox;
+using static Vigil.Avalonia.VigilMessageBox;
 using Vigil.Avalonia.ViewModels;
 using ZentaDex.Settings.Configuration.VCACore;
 using ZentaDex.Settings.Support;

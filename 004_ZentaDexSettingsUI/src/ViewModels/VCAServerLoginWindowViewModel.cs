@@ -1,5 +1,5 @@
 using System.Threading.Tasks;
-using Vigil.Avalonia.VigilMessageBox;
+using static Vigil.Avalonia.VigilMessageBox;
 using Vigil.Avalonia.ViewModels;
 using ZentaDex.Settings.Support;
 using static Vigil.Localization.VigilLocalization;

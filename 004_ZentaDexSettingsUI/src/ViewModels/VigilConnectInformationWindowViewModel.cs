@@ -221,7 +221,7 @@ namespace ZentaDex.Settings.UI.ViewModels
 		public async Task RefreshDataAsync()
 		{
 			ShowBusy(VigilLocalization.GetString("IDS_PLEASE_WAIT", "Please Wait"));
-			VigilConnect.VigilConnectDeviceStatus status = await VigilConnect.GetDeviceStatus(MacAddress);
+			ZentaDex.Net.VigilConnect.VigilConnectDeviceStatus status = await ZentaDex.Net.VigilConnect.GetDeviceStatus(MacAddress);
 			CloseBusy();
 
 			if (status != null)

@@ -87,7 +87,7 @@ namespace ZentaDex.Settings.UI.ViewModels
                 testProgress[type] = TestProgress.Testing;
                 RefreshUI();
                 // The final argument is true only for the Data port.
-                bool success = await VigilConnect.CheckConnection(serial, ports[type], (type == "Data"));
+                bool success = await ZentaDex.Settings.Support.VigilConnect.CheckConnection(serial, ports[type], (type == "Data"));
                 testProgress[type] = success ? TestProgress.OK : TestProgress.Fail;
                 RefreshUI();
                 // The current port's result is recorded before the loop stops; ports after it stay

@@ -7,13 +7,9 @@ using ReactiveUI;
 using Vigil.Avalonia;
 using Vigil.Avalonia.Controls;
 using Vigil.Avalonia.ViewModels;
-using Vigil.Avalonia.Windows;
-using Vigil.Constants;
 using Vigil.Localization;
 using ZentaDex.Settings.Configuration.ServerSettings;
 using ZentaDex.Settings.UI;
-using ZentaDex.Settings.UI.Interface;
-using ZentaDex.Settings.UI.Windows;
 using ZentaDex.Net;
 
 namespace ZentaDex.Settings.UI.ViewModels;
@@ -80,7 +76,7 @@ public class VigilConnectUserWindowViewModel : ViewModelBase
 		}
 
 		ShowBusy(VigilLocalization.GetString("IDS_PLEASE_WAIT", "Please Wait", false, true));
-		var result = await VigilConnect.ValidateCustomerLogin(CustomerToken);
+		var result = await ZentaDex.Net.VigilConnect.ValidateCustomerLogin(CustomerToken);
 		CloseBusy();
 
 		// A null or empty result from the login check counts as a failed login.

@@ -7,7 +7,7 @@ namespace ZentaDex.Settings.UI.Views;
 /// <summary>
 /// Sets no DataContext; its bindings use whatever DataContext it inherits.
 /// </summary>
-public class COMPortsTabView : UserControl
+public partial class COMPortsTabView : UserControl
 {
     public COMPortsTabView()
     {

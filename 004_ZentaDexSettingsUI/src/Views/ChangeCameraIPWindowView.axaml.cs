@@ -1,6 +1,5 @@
 using Avalonia;
 using Avalonia.Controls;
-using Vigil.Avalonia.Input;
 using ZentaDex.Settings.UI.ViewModels;
 
 namespace ZentaDex.Settings.UI.Views;

@@ -4,15 +4,8 @@ using Avalonia.Collections;
 using Avalonia.Controls;
 using Avalonia.Interactivity;
 using Avalonia.Media;
-using PropertyChanged;
-using ZentaDex.Planet.Camera;
-using Vigil.Avalonia.Extensions;
 using ZentaDex.Settings.UI.ViewModels;
-using ZentaDex.x264;
 using ZentaDex.Net;
-using Vigil.Utils;
-using ZentaDex.Settings.UI.Data.Hik;
-using Vigil.Net;
 using Timer = System.Threading.Timer;
 using Avalonia.Threading;
 

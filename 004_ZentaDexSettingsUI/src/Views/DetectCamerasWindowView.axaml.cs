@@ -8,7 +8,7 @@ namespace ZentaDex.Settings.UI.Views
 	{
 		public DetectCamerasWindowView()
 		{
-			InitializeComponent(true, true);
+			InitializeComponent(true);
 
 			// Double-tapping a row acts on that row; Alt opens the camera's web page instead of
 			// accepting it as the chosen camera.

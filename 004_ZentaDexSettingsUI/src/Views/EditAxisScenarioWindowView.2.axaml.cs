@@ -11,7 +11,6 @@ using ReactiveUI;
 using ZentaDex.Settings.UI.ViewModels;
 using Avalonia.Media;
 using DynamicData;
-using ZentaDex.Settings.Models;
 using Avalonia.Interactivity;
 using Avalonia.Layout;
 

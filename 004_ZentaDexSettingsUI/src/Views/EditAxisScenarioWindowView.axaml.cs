@@ -16,6 +16,9 @@ using ZentaDex.Settings.UI.Controls;
 namespace ZentaDex.Settings.UI.Views;
 
 public partial class EditAxisScenarioWindowView : VigilWindow {
+	internal Canvas SceneCanvas;
+	internal LiveVideo Video;
+
 	/// <summary>
 	/// Builds the whole visual tree in code. Every named control is registered in one NameScope,
 	/// which is attached and completed only after the tree is built, so name lookups see all of
@@ -47,6 +50,8 @@ public partial class EditAxisScenarioWindowView : VigilWindow {
 
 		NameScope.SetNameScope(this, nameScope);
 		nameScope.Complete();
+		SceneCanvas = nameScope.Find<Canvas>("SceneCanvas");
+		Video = nameScope.Find<LiveVideo>("Video");
 	}
 
 	private static Control CreateSceneConfiguration(NameScope nameScope) {

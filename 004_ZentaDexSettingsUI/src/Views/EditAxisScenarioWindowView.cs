@@ -10,11 +10,10 @@ using System.Collections.Generic;
 using System.Linq;
 using ZentaDex.Settings.Support;
 using ZentaDex.Settings.UI.Controls;
-using Vigil = Vigil.Avalonia.Controls;
 
 namespace ZentaDex.Settings.UI.Views;
 
-public partial class EditAxisScenarioWindowView : Vigil.VigilWindow
+public partial class EditAxisScenarioWindowView : Vigil.Avalonia.Controls.VigilWindow
 {
     public static readonly DirectProperty<EditAxisScenarioWindowView, AxisScenario> ScenarioProperty =
         AvaloniaProperty.RegisterDirect<EditAxisScenarioWindowView, AxisScenario>(

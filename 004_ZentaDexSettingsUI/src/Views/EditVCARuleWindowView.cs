@@ -11,13 +11,11 @@ using Avalonia.Layout;
 using Avalonia.Media;
 using Avalonia.Media.Imaging;
 using Avalonia.Platform;
-using Vigil.Diagnostics;
 using ZentaDex.Settings.UI.ViewModels;
 using ZentaDex.Settings.UI.Controls;
 using Avalonia.Animation;
 using Avalonia.Animation.Easings;
 using Avalonia.Styling;
-using ZentaDex.Settings.UI.Windows;
 
 namespace ZentaDex.Settings.UI.Views
 {

@@ -1,7 +1,6 @@
 using Avalonia.Controls;
 using Avalonia.Interactivity;
 using Vigil.Avalonia.Controls;
-using Vigil.General;
 
 namespace ZentaDex.Settings.UI.Views;
 

@@ -8,7 +8,7 @@ namespace ZentaDex.Settings.UI.Views;
 /// <summary>
 /// Layout and bindings live in the paired XAML; this class only loads it.
 /// </summary>
-public class InactivityLogOffWindowView : VigilWindow
+public partial class InactivityLogOffWindowView : VigilWindow
 {
     public InactivityLogOffWindowView()
     {

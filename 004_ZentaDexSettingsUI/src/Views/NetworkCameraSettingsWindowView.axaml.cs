@@ -6,16 +6,8 @@ using Avalonia.Input;
 using Avalonia.Interactivity;
 using Avalonia.Platform.Storage;
 using Avalonia.Threading;
-using Microsoft.Extensions.DependencyInjection;
-using ZentaDex.Net.Enums;
-using ZentaDex.Settings.Enums;
-using ZentaDex.Settings.UI.Services;
 using ZentaDex.Settings.UI.ViewModels;
-using ZentaDex.Settings.UI.ViewModels.Settings;
-using Vigil.Avalonia.Converters;
-using ZentaDex.Log.Enums;
 using Vigil.Avalonia.Controls;
-using Vigil.Avalonia.Themes;
 
 namespace ZentaDex.Settings.UI.Views;
 

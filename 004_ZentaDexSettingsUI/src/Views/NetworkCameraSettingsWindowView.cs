@@ -16,6 +16,7 @@ namespace ZentaDex.Settings.UI.Views
         private const string ColourConverterKey = "vcaColorRGBToSolidColorBrushConverter";
         private const string ResetImageUri = "avares://ZentaDex.Settings.UI/Assets/reset.png";
 
+#if DECOMPILED_REMNANT
         /// <summary>
         /// Runs the cached populate delegate agd when it is set; otherwise builds the view through
         /// agr with a fresh root service provider, so exactly one path populates the view.
@@ -29,6 +30,7 @@ namespace ZentaDex.Settings.UI.Views
             }
             agr(XamlIlRuntimeHelpers.CreateRootServiceProviderV3(null), view);
         }
+#endif
 
         private class VCARuleTypeInfo
         {

@@ -8,7 +8,6 @@ using Avalonia.Utilities;
 using Avalonia.VisualTree;
 using Vigil.Avalonia.Controls;
 using Vigil.Avalonia.Views;
-using ZentaDex.Settings.Classes;
 using ZentaDex.Settings.UI.ViewModels;
 using ZentaDex.Settings.UI.Views;
 

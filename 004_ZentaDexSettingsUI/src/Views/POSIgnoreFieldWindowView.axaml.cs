@@ -7,7 +7,7 @@ namespace ZentaDex.Settings.UI.Views
         /// </summary>
         public POSIgnoreFieldWindowView()
         {
-            InitializeComponent(true, true);
+            InitializeComponent(true);
         }
     }
 }

@@ -21,24 +21,8 @@ namespace ZentaDex.Settings.UI.Views;
 /// through bindings in the XAML, so this class only loads the markup and keeps typed references to
 /// the named controls.
 /// </summary>
-public class PushStillShotSettingsWindowView : VigilWindow
+public partial class PushStillShotSettingsWindowView : VigilWindow
 {
-	#region Member Variables
-
-	internal ComboBox ComboBoxType;
-	internal VigilTextBox TextBoxPath;
-	internal VigilTextBox TextBoxUsername;
-	internal VigilTextBox TextBoxPassword;
-	internal NumericUpDown NumericUpDownFTPTimeout;
-	internal NumericUpDown NumericUpDownUpdateFrequency;
-	internal CheckBox CheckBoxOverlayText;
-	internal CheckBox CheckBoxAppendTimestamp;
-	internal Button ButtonTest;
-	internal Button ButtonOK;
-	internal Button ButtonCancel;
-
-	#endregion
-
 	#region Member Functions
 
 	public PushStillShotSettingsWindowView()

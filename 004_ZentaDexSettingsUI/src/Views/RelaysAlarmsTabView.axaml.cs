@@ -4,12 +4,7 @@ using Avalonia.Input;
 using Avalonia.Interactivity;
 using Avalonia.Markup.Xaml;
 using Vigil.Avalonia.Controls;
-using Vigil.Avalonia.Windows;
-using ZentaDex.DataModels.Input;
-using ZentaDex.DataModels.Output;
-using ZentaDex.DataModels.Server;
 using ZentaDex.Settings.UI.ViewModels;
-using ZentaDex.Settings.UI.Windows;
 
 namespace ZentaDex.Settings.UI.Views
 {

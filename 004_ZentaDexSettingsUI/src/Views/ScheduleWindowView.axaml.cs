@@ -5,12 +5,11 @@ using Avalonia.Controls;
 using Avalonia.Markup.Xaml;
 
 using Vigil.Avalonia.Controls;
-using Vigil.Avalonia.Support;
 
 namespace ZentaDex.Settings.UI.Views;
 
 // Schedule editing window with import from another device
-public class ScheduleWindowView : VigilWindow
+public partial class ScheduleWindowView : VigilWindow
 {
     /// <summary>
     /// Loads the paired XAML; its bindings resolve by name at runtime because compiled bindings are
@@ -18,14 +17,4 @@ public class ScheduleWindowView : VigilWindow
     /// </summary>
     public ScheduleWindowView() => InitializeComponent();
 
-    /// <summary>
-    /// The attachDevTools parameter is never read; only loadXaml decides whether the XAML is
-    /// loaded.
-    /// </summary>
-    [ExcludeFromCodeCoverage]
-    public void InitializeComponent(bool loadXaml = true, bool attachDevTools = true)
-    {
-        if (loadXaml)
-            AvaloniaXamlLoader.Load(this);
-    }
 }

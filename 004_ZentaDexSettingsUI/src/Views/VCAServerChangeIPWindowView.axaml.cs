@@ -16,7 +16,7 @@ namespace ZentaDex.Settings.UI.Views
         /// </summary>
         public VCAServerChangeIPWindowView()
         {
-            InitializeComponent(true, true);
+            InitializeComponent(true);
         }
     }
 }

@@ -6,11 +6,8 @@ using ZentaDex.Settings.UI.ViewModels;
 
 namespace ZentaDex.Settings.UI.Views;
 
-public class VCASoundWindowView : Vigil.Avalonia.Controls.VigilWindow
+public partial class VCASoundWindowView : Vigil.Avalonia.Controls.VigilWindow
 {
-    [System.CodeDom.Compiler.GeneratedCode("Avalonia.Generators.NameGenerator.InitializeComponentCodeGenerator", "11.3.9.0")]
-    internal Avalonia.Controls.DataGrid SoundFiles;
-
     public VCASoundWindowView()
     {
         InitializeComponent();
@@ -33,16 +30,5 @@ public class VCASoundWindowView : Vigil.Avalonia.Controls.VigilWindow
                 vm.PlayFileLocal();
             }
         };
-    }
-
-    [System.CodeDom.Compiler.GeneratedCode("Avalonia.Generators.NameGenerator.InitializeComponentCodeGenerator", "11.3.9.0")]
-    [ExcludeFromCodeCoverage]
-    public void InitializeComponent(bool loadXaml = true, bool attachDevTools = true)
-    {
-        if (loadXaml)
-        {
-            Avalonia.Markup.Xaml.AvaloniaXamlLoader.Load(this);
-        }
-        SoundFiles = this.FindNameScope()?.Find<Avalonia.Controls.DataGrid>("SoundFiles");
     }
 }

@@ -1,0 +1,30 @@
+#!/usr/bin/env bash
+# Builds and starts the server with its stand-ins (SQL Server, integrity service, systemctl/sudo,
+# native libraries). The server is started again whenever it exits on its own (a restart asked
+# through the integrity service); Ctrl-C stops it and the stand-ins.
+set -u
+root=$(cd "$(dirname "$0")" && pwd)
+export ZENTADEX_HOME=${ZENTADEX_HOME:-/tmp/zentadex}
+export ZENTADEX_STORE=${ZENTADEX_STORE:-$ZENTADEX_HOME/store}
+export ZENTADEX_SQL_DATA=${ZENTADEX_SQL_DATA:-$ZENTADEX_HOME/sql}
+export ZENTADEX_RUN=${ZENTADEX_RUN:-$ZENTADEX_HOME/run}
+export LD_LIBRARY_PATH="$root/stubs/native/build/lib${LD_LIBRARY_PATH:+:$LD_LIBRARY_PATH}"
+export PATH="$root/stubs/bin:$PATH"
+mkdir -p "$ZENTADEX_STORE" "$ZENTADEX_SQL_DATA" "$ZENTADEX_RUN" /opt/belbeTec/VIGIL/.3x/Diagnostics
+
+if [ "${ZENTADEX_NO_BUILD:-}" != 1 ]; then
+  cmake -S "$root/stubs/native" -B "$root/stubs/native/build" >/dev/null &&
+  cmake --build "$root/stubs/native/build" -j2 >/dev/null &&
+  dotnet build "$root/ZentaDex.sln" -v q -nologo >/dev/null || { echo "build failed"; exit 1; }
+fi
+
+bin=bin/Debug/net10.0
+dotnet "$root/stubs/sqlserver/$bin/SqlServerStandIn.dll" & sql=$!
+dotnet "$root/stubs/integrity/$bin/IntegrityStandIn.dll" & integrity=$!
+trap 'kill $sql $integrity 2>/dev/null' EXIT
+stop=0
+trap 'stop=1' INT
+while [ $stop = 0 ]; do
+  ( echo $BASHPID > "$ZENTADEX_RUN/server.pid"; exec dotnet "$root/006_ZentaDexSvc/$bin/ZentaDexSvc.dll" )
+  [ $stop = 0 ] && sleep 1
+done
