@@ -1,7 +1,7 @@
 #!/usr/bin/env bash
 # Builds and starts the server with its stand-ins (SQL Server, integrity service, systemctl/sudo,
 # native libraries). The server is started again whenever it exits on its own (a restart asked
-# through the integrity service); Ctrl-C stops it and the stand-ins.
+# through the integrity service); Ctrl-C (or SIGTERM to its process group) stops it and the stand-ins.
 set -u
 root=$(cd "$(dirname "$0")" && pwd)
 export ZENTADEX_HOME=${ZENTADEX_HOME:-/tmp/zentadex}
@@ -23,7 +23,7 @@ dotnet "$root/stubs/sqlserver/$bin/SqlServerStandIn.dll" & sql=$!
 dotnet "$root/stubs/integrity/$bin/IntegrityStandIn.dll" & integrity=$!
 trap 'kill $sql $integrity 2>/dev/null' EXIT
 stop=0
-trap 'stop=1' INT
+trap 'stop=1' INT TERM
 while [ $stop = 0 ]; do
   ( echo $BASHPID > "$ZENTADEX_RUN/server.pid"; exec dotnet "$root/006_ZentaDexSvc/$bin/ZentaDexSvc.dll" )
   [ $stop = 0 ] && sleep 1
