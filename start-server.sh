@@ -19,8 +19,9 @@ if [ "${ZENTADEX_NO_BUILD:-}" != 1 ]; then
 fi
 
 bin=bin/Debug/net10.0
-dotnet "$root/stubs/sqlserver/$bin/SqlServerStandIn.dll" & sql=$!
-dotnet "$root/stubs/integrity/$bin/IntegrityStandIn.dll" & integrity=$!
+# The stand-ins run in their own sessions, so a signal to this group stops the server before them.
+setsid dotnet "$root/stubs/sqlserver/$bin/SqlServerStandIn.dll" & sql=$!
+setsid dotnet "$root/stubs/integrity/$bin/IntegrityStandIn.dll" & integrity=$!
 trap 'kill $sql $integrity 2>/dev/null' EXIT
 stop=0
 trap 'stop=1' INT TERM

@@ -187,7 +187,7 @@ public class App : Application
             // Ordinal string comparison, which only orders versions correctly while every version
             // keeps the fixed-width "NN.NN.NNNN" shape of the minimum.
             var vsmuSupported = checkLogin.ServerVersion.CompareTo(Global.MINIMUM_SUPPORTED_SERVER_VERSION) >= 0;
-            if (vsmuSupported && settingsUser.CanChangeSettings)
+            if (checkLogin.LoggedOn == true && vsmuSupported && settingsUser.CanChangeSettings)
             {
                 var r = await server.GetSettings();
                 settings = r.Settings;

@@ -56,10 +56,12 @@ string Answer(VigilParser request)
             fields.Add(("hResult", "NoSession"));
             break;
         case "SaveAutoLogon":
-            File.WriteAllText(request.Field("File", ""), $"{request.Field("Version", "")}\n{request.Field("User", "")}\n{request.Field("Password", "")}\n");
+            File.WriteAllText(request.Field("File", ""), $"[AutoLogon]\nVersion={request.Field("Version", "")}\nUser={request.Field("User", "")}\nPassword={request.Field("Password", "")}\n");
             break;
         case "CreatePromiscuousFile":
-            File.WriteAllText(request.Field("File", ""), "");
+            // Makes the file readable by every user (the server reads it without privileges).
+            if (File.Exists(request.Field("File", "")))
+                File.SetUnixFileMode(request.Field("File", ""), File.GetUnixFileMode(request.Field("File", "")) | UnixFileMode.GroupRead | UnixFileMode.OtherRead);
             break;
         case "DeleteAutoLogon":
             File.Delete(request.Field("File", ""));

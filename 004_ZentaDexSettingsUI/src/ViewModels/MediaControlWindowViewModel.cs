@@ -580,6 +580,16 @@ namespace ZentaDex.Settings.UI.ViewModels
             }
         }
 
+        public async void OnFullPathSelect()
+        {
+            FileSystemBrowserWindowViewModel context = new FileSystemBrowserWindowViewModel(false, FullPath, "", "", serverCaps, serverService, true);
+            await ShowDialog(context);
+            if (context.OK)
+            {
+                FullPath = context.SelectedPath;
+            }
+        }
+
         public void OnCancel()
         {
             Close();

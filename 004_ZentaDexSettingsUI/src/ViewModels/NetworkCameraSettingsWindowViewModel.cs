@@ -3203,7 +3203,7 @@ namespace ZentaDex.Settings.UI.ViewModels
 
         public ObservableCollection<VCAServerZoneItem> VCAServerZoneItems => vcaServerZoneItems;
 
-        private VCAServerZoneItem? SelectedVCAServerZoneItem
+        public VCAServerZoneItem? SelectedVCAServerZoneItem
         {
             get => selectedVCAServerZoneItem;
             set
@@ -3213,11 +3213,11 @@ namespace ZentaDex.Settings.UI.ViewModels
             }
         }
 
-        private bool CanEditVCAServerZone => selectedVCAServerZoneItem != null;
+        public bool CanEditVCAServerZone => selectedVCAServerZoneItem != null;
 
         public ObservableCollection<VCAServerRuleItem> VCAServerRuleItems => vcaServerRuleItems;
 
-        private VCAServerRuleItem? SelectedVCAServerRuleItem
+        public VCAServerRuleItem? SelectedVCAServerRuleItem
         {
             get => selectedVCAServerRuleItem;
             set
@@ -3227,7 +3227,7 @@ namespace ZentaDex.Settings.UI.ViewModels
             }
         }
 
-        private bool CanEditVCAServerRule => selectedVCAServerRuleItem != null;
+        public bool CanEditVCAServerRule => selectedVCAServerRuleItem != null;
 
         public void OnVCAServerTrackerEngine()
         {

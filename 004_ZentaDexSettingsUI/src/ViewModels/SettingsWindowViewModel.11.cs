@@ -99,10 +99,10 @@ namespace ZentaDex.Settings.UI.ViewModels
         public bool LogonLimitEnabled { get => ServerSettingsRoot.LogonLimitEnabled; set { ServerSettingsRoot.LogonLimitEnabled = value; SetDirty(); } }
         public bool RebootEnabled { get => ServerSettingsRoot.RebootEnabled; set { ServerSettingsRoot.RebootEnabled = value; SetDirty(); } }
         public int RebootPeriod { get => ServerSettingsRoot.RebootPeriod; set { ServerSettingsRoot.RebootPeriod = value; SetDirty(); } }
-        /// <summary>The stored interval and day count from 1; the combo box indexes from 0.</summary>
-        public int RebootPeriodIntervalIndex { get => ServerSettingsRoot.RebootPeriodInterval - 1; set { if (value >= 0) { ServerSettingsRoot.RebootPeriodInterval = value + 1; SetDirty(); } } }
+        /// <summary>The stored interval (0 days, 1 weeks) and day (a DayOfWeek, 0 Sunday) are the combo box indexes.</summary>
+        public int RebootPeriodIntervalIndex { get => ServerSettingsRoot.RebootPeriodInterval; set { if (value >= 0) { ServerSettingsRoot.RebootPeriodInterval = value; SetDirty(); } } }
         public bool RebootDayEnabled { get => ServerSettingsRoot.RebootDayEnabled; set { ServerSettingsRoot.RebootDayEnabled = value; SetDirty(); } }
-        public int RebootDayIndex { get => ServerSettingsRoot.RebootDay - 1; set { if (value >= 0) { ServerSettingsRoot.RebootDay = value + 1; SetDirty(); } } }
+        public int RebootDayIndex { get => ServerSettingsRoot.RebootDay; set { if (value >= 0) { ServerSettingsRoot.RebootDay = value; SetDirty(); } } }
         public bool RebootHourEnabled { get => ServerSettingsRoot.RebootHourEnabled; set { ServerSettingsRoot.RebootHourEnabled = value; SetDirty(); } }
         public int RebootHour { get => ServerSettingsRoot.RebootHour; set { ServerSettingsRoot.RebootHour = value; SetDirty(); } }
 

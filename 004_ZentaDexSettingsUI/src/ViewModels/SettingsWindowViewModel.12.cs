@@ -250,33 +250,6 @@ namespace ZentaDex.Settings.UI.ViewModels
         public bool OutputNotifyEnabled { get => CurrentDIOOutput is (VigilDIODevice d, int i) && d.OutputNotifyEnabled[i]; set => SetOutput((d, i) => d.OutputNotifyEnabled[i] = value); }
         public bool OutputNormalOpen { get => CurrentDIOOutput is (VigilDIODevice d, int i) && d.OutputNormalOpen[i]; set => SetOutput((d, i) => d.OutputNormalOpen[i] = value); }
 
-        /// <summary>The web request the selected output sends when it triggers (when OutputNotifyEnabled).</summary>
-        public async void OnOutputNotifySettings()
-        {
-            if (CurrentDIOOutput is not (VigilDIODevice device, int i))
-                return;
-            var context = new OutputNotifySettingsWindowViewModel
-            {
-                URL = device.OutputNotifyURL[i],
-                RequiresAuth = device.OutputNotifyRequiresAuth[i],
-                Username = device.OutputNotifyUsername[i],
-                Password = device.OutputNotifyPassword[i],
-                Timeout = device.OutputNotifyTimeout[i],
-                Interval = device.OutputNotifyInterval[i],
-            };
-            await ShowDialog(context);
-            if (context.OK)
-            {
-                device.OutputNotifyURL[i] = context.URL;
-                device.OutputNotifyRequiresAuth[i] = context.RequiresAuth;
-                device.OutputNotifyUsername[i] = context.Username;
-                device.OutputNotifyPassword[i] = context.Password;
-                device.OutputNotifyTimeout[i] = context.Timeout;
-                device.OutputNotifyInterval[i] = context.Interval;
-                SetDirty();
-            }
-        }
-
         #endregion
 
         #endregion

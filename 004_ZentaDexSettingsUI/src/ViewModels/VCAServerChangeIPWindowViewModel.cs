@@ -143,6 +143,8 @@ public class VCAServerChangeIPWindowViewModel : ViewModelBase
         }
     }
 
+    /// <summary>Gateway and DNS are always validated for a VCA server, so they are always shown.</summary>
+    public bool IsCpro => true;
     public String ZentaDexIP { get; private set; }
     public String ZentaDexSubnetMask { get; private set; }
     public string IPAddress

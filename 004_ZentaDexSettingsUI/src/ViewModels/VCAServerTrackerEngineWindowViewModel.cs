@@ -87,6 +87,9 @@ public class VCAServerTrackerEngineWindowViewModel : ViewModelBase
 
 	public ObservableCollection<TrackerEngineItem> TrackerEngineItems => trackerEngineItems;
 
+	/// <summary>The settings can be edited only on a channel holding a tracker licence (Setup fills the engines then).</summary>
+	public bool Activation => trackerEngineItems.Count > 0;
+
 	public TrackerEngineItem? SelectedTrackerEngineItem
 	{
 		get => selectedTrackerEngineItem;

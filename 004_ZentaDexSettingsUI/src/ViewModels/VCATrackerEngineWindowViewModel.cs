@@ -157,6 +157,9 @@ namespace ZentaDex.Settings.UI.ViewModels
 
         public bool FaceSupported { get; }
 
+        /// <summary>The engines can be chosen only on a device that supports both DL trackers.</summary>
+        public bool Activation => config.support_engine.dl_object_tracker == 1 && config.support_engine.dl_people_tracker == 1;
+
         public bool NeedHead { get; set; }
 
         public bool DLFisheyeTracker

@@ -140,12 +140,11 @@ namespace ATLCAMERACONTROLLib {
         }
 
         /// <summary>
-        /// Each argument is wrapped in a one-element object array before serialization, so the
-        /// native side receives an array even when a single value is passed.
+        /// The preset names (string[]) and dwells (int[]) go to the native side as arrays.
         /// </summary>
         public void SavePresetTour(int CameraNumber, object vtPreset, object vtDwell) {
-            Variant _vtPreset = VariantSerializer.Serialize(new object[] { vtPreset });
-            Variant _vtDwell = VariantSerializer.Serialize(new object[] { vtDwell });
+            Variant _vtPreset = VariantSerializer.Serialize((string[])vtPreset);
+            Variant _vtDwell = VariantSerializer.Serialize((int[])vtDwell);
             CameraControlPInvoke.CCameraControlImpl__SavePresetTour(this.m_oNativeHandle, CameraNumber, _vtPreset, _vtDwell);
         }
 

@@ -1342,7 +1342,7 @@ namespace ATLVIGILLib {
         /// <summary>
         /// Held only in this instance; not persisted natively.
         /// </summary>
-        public bool[] ThreeDPTZ { get; set; }
+        public bool[] ThreeDPTZ { get; set; } = new bool[256];
 
         public int SentinelFootageCheckThreshold {
             get => CSettings__get_SentinelFootageCheckThreshold(m_oNativeHandle);

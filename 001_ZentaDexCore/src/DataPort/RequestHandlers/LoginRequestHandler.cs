@@ -166,6 +166,7 @@ namespace ZentaDex.Core.DataPort.RequestHandlers
                 Response.AddParam("VPOSAlarmPaginationSupported", "True"); //this server supports POS Alarm Pagination AKA version 11.30.00
                 Response.AddParam("ServerLocalExportSupported", "True"); //this server supports local tagging and exporting introduced in version 11.30.00 (VSS support)
                 Response.AddParam("IsReviewStation", ServerContext.IsReviewStation.ToString()); //review station introduced in version 11.30.01
+                Response.AddParam("IsLinux", OperatingSystem.IsLinux().ToString());
                 Response.AddParam("VPOSReportPaginationSupported", "True"); //this server supports POS Report Pagination AKA version 11.40.00
                 Response.AddParam("ClientUserAuditSupported", "True"); //this server supports user auditing introduced in version 11.40.00
                 Response.AddParam("SerialNumber", ServerContext.Master.GUID); //Maps to same value as RecorderId.  Seems redundant to us, but formerly used by Integrations

@@ -75,6 +75,7 @@ namespace ZentaDex.Core.DataPort.RequestHandlers
 												ServerContext.BoardType == eLanlanexBoard.cPROMax_E) &&
 												ServerContext.Master.MaxMonitors > 0),
 				LocalNetworkAdapterIPAddresses = GetLocalNetworkAdapterIPs(),
+				IsLinux                  = OperatingSystem.IsLinux(),
 			};
 			#endregion
 			#region Active Cameras

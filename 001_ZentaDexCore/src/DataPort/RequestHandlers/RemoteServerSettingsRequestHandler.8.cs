@@ -279,6 +279,7 @@ namespace ZentaDex.Core.DataPort.RequestHandlers {
                     }
                 }
 
+                RegistryUtil.WriteStringValue(RegConst.keyZENLELIX, RegConst.keyVigilDVR, REG_VALUE_SETTINGS_CHANGE_TIME, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
                 return true;
             }
             catch (Exception ex) {

@@ -15,7 +15,10 @@ public static class RegistryPInvokeUtil
     public static readonly string[] PrefixList = new string[]
     {
         @"SOFTWARE\WOW6432NODE\ZENLELIX TECH\",
-        @"SOFTWARE\ZENLELIX TECH\"
+        @"SOFTWARE\ZENLELIX TECH\",
+        // The server names the same keys under the vendor's other spelling too.
+        @"SOFTWARE\WOW6432NODE\ZENLEBEX\",
+        @"SOFTWARE\ZENLEBEX\"
     };
 
 
