@@ -157,6 +157,8 @@ namespace ZentaDex.Settings.UI.ViewModels
             if (context.OK)
             {
                 settings.ServerSettings = context.Settings;
+                // The tab's sequence and VIGIL Connect lists hold objects of the replaced root.
+                InitializeServerSettings();
                 SetDirty();
             }
         }

@@ -76,6 +76,8 @@ namespace ZentaDex.Core.DataPort.RequestHandlers
 												ServerContext.Master.MaxMonitors > 0),
 				LocalNetworkAdapterIPAddresses = GetLocalNetworkAdapterIPs(),
 				IsLinux                  = OperatingSystem.IsLinux(),
+				DirectorySeparator       = Path.DirectorySeparatorChar,
+				InvalidFileChars         = Path.GetInvalidFileNameChars(),
 			};
 			#endregion
 			#region Active Cameras
