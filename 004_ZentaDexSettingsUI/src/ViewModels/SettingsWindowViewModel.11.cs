@@ -513,7 +513,7 @@ namespace ZentaDex.Settings.UI.ViewModels
         /// <summary>The OS tab's time sync: the chosen service needs a server, NTP a frequency of 1 to 24 hours.</summary>
         private async Task<bool> ValidateTimeSyncSettings()
         {
-            var os = settings.OSSettings;
+            var os = settings.ServerSettings;
             string message = null;
             if (os.NTPTimeSyncEnabled && string.IsNullOrWhiteSpace(os.NTPServer))
                 message = VigilLocalization.GetString("IDS_ENTER_NTP_SERVER", "Please enter an NTP server.");

@@ -791,17 +791,17 @@ namespace ZentaDex.Settings.UI.ViewModels
         public bool TimeSyncEnabled
         {
             // Time sync counts as enabled when either NTP or net time sync is on.
-            get => settings.OSSettings.NTPTimeSyncEnabled || settings.OSSettings.NetTimeSyncEnabled;
+            get => settings.ServerSettings.NTPTimeSyncEnabled || settings.ServerSettings.NetTimeSyncEnabled;
             set
             {
                 if (value && TimeSyncEnabled == false)
                 {
-                    settings.OSSettings.NTPTimeSyncEnabled = true;
+                    settings.ServerSettings.NTPTimeSyncEnabled = true;
                 }
                 else
                 {
-                    settings.OSSettings.NTPTimeSyncEnabled = false;
-                    settings.OSSettings.NetTimeSyncEnabled = false;
+                    settings.ServerSettings.NTPTimeSyncEnabled = false;
+                    settings.ServerSettings.NetTimeSyncEnabled = false;
                 }
                 SetDirty();
                 RefreshUI("TimeSyncEnabled");
@@ -814,11 +814,11 @@ namespace ZentaDex.Settings.UI.ViewModels
         public int TimeSyncIndex
         {
             // Index 0 selects NTP and index 1 selects net time. Any other value turns both off.
-            get => (settings.OSSettings.NetTimeSyncEnabled == true) ? 1 : 0;
+            get => (settings.ServerSettings.NetTimeSyncEnabled == true) ? 1 : 0;
             set
             {
-                settings.OSSettings.NTPTimeSyncEnabled = (value == 0);
-                settings.OSSettings.NetTimeSyncEnabled = (value == 1);
+                settings.ServerSettings.NTPTimeSyncEnabled = (value == 0);
+                settings.ServerSettings.NetTimeSyncEnabled = (value == 1);
                 SetDirty();
                 RefreshUI("TimeSyncIndex");
                 RefreshUI("NTPOptionsVisible");
@@ -826,27 +826,27 @@ namespace ZentaDex.Settings.UI.ViewModels
             }
         }
 
-        public bool NTPOptionsVisible => settings.OSSettings.NTPTimeSyncEnabled;
+        public bool NTPOptionsVisible => settings.ServerSettings.NTPTimeSyncEnabled;
 
-        public bool NetTimeOptionsVisible => settings.OSSettings.NetTimeSyncEnabled;
+        public bool NetTimeOptionsVisible => settings.ServerSettings.NetTimeSyncEnabled;
 
         public string NTPServer
         {
-            get => settings.OSSettings.NTPServer;
+            get => settings.ServerSettings.NTPServer;
             set
             {
                 // A null value is stored as an empty string, and surrounding spaces are trimmed.
-                settings.OSSettings.NTPServer = value?.Trim() ?? "";
+                settings.ServerSettings.NTPServer = value?.Trim() ?? "";
                 SetDirty();
             }
         }
 
         public int NTPSyncInterval
         {
-            get => settings.OSSettings.NTPSyncInterval;
+            get => settings.ServerSettings.NTPSyncInterval;
             set
             {
-                settings.OSSettings.NTPSyncInterval = value;
+                settings.ServerSettings.NTPSyncInterval = value;
                 SetDirty();
             }
         }
@@ -854,24 +854,24 @@ namespace ZentaDex.Settings.UI.ViewModels
         public string NTPSyncTime
         {
             // The format is HH:mm with zero padding, for example hour 7 and minute 5 give "07:05".
-            get => $"{settings.OSSettings.NTPSyncHour:00}:{settings.OSSettings.NTPSyncMinute:00}";
+            get => $"{settings.ServerSettings.NTPSyncHour:00}:{settings.ServerSettings.NTPSyncMinute:00}";
             set
             {
                 // The text must be exactly HH:mm. The hours come from characters 0-1 and the
                 // minutes from 3-4. Shorter text or non-digits throw, and the ranges are not
                 // checked.
-                settings.OSSettings.NTPSyncHour = Int32.Parse(value.Substring(0, 2));
-                settings.OSSettings.NTPSyncMinute = Int32.Parse(value.Substring(3, 2));
+                settings.ServerSettings.NTPSyncHour = Int32.Parse(value.Substring(0, 2));
+                settings.ServerSettings.NTPSyncMinute = Int32.Parse(value.Substring(3, 2));
                 SetDirty();
             }
         }
 
         public string NetTimeServer
         {
-            get => settings.OSSettings.NetTimeServer;
+            get => settings.ServerSettings.NetTimeServer;
             set
             {
-                settings.OSSettings.NetTimeServer = value.Trim();
+                settings.ServerSettings.NetTimeServer = value.Trim();
                 SetDirty();
             }
         }
@@ -880,10 +880,10 @@ namespace ZentaDex.Settings.UI.ViewModels
         {
             // The sync time is stored as minutes after midnight. For example, 605 is shown as
             // "10:05", and "10:05" is parsed back to 10*60+5 = 605.
-            get => $"{settings.OSSettings.NetTimeSyncTime / 60:00}:{settings.OSSettings.NetTimeSyncTime % 60:00}";
+            get => $"{settings.ServerSettings.NetTimeSyncTime / 60:00}:{settings.ServerSettings.NetTimeSyncTime % 60:00}";
             set
             {
-                settings.OSSettings.NetTimeSyncTime = Int32.Parse(value.Substring(0, 2)) * 60 + Int32.Parse(value.Substring(3, 2));
+                settings.ServerSettings.NetTimeSyncTime = Int32.Parse(value.Substring(0, 2)) * 60 + Int32.Parse(value.Substring(3, 2));
                 SetDirty();
             }
         }
