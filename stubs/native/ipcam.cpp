@@ -1,6 +1,7 @@
 // Stand-in for the IP camera library "libvigilipcamerasettings.so" (005 ATLIPCAMERALib): a recorder
-// with no IP camera drivers. The type lists are empty (0-based, so 001's loops over them run no
-// step) and capabilities are all off.
+// with no IP camera drivers. The camera and audio type lists are empty (0-based, so 001's loops
+// over them run no step) and their capabilities are all off; the DIO and talk device types are
+// read from the store (DIOType<n>, IPAudioTalkTypes/-Names, store.cpp's defaults).
 #include "common.h"
 
 #define L_CAMCAPS "s2i25"
@@ -14,7 +15,12 @@ NEWDEL(CIPCam_, Obj)
 EMPTY_STRUCT(GetIPCamCapabilities, L_CAMCAPS, I64)
 EMPTY_STRUCT(GetIPCamDefaultSettings, L_CAMDEFAULTS, I64)
 EMPTY_STRUCT(GetIPCamStreamCapabilities, L_STREAMCAPS, I64, I64)
-EMPTY_STRUCT(GetDIOCapabilities, L_DIOCAPS, I64, I64)
+EXPORT BLOB(L_DIOCAPS) CIPCam__GetDIOCapabilities(Obj*, I64 type, I64) {
+  std::string v = setting("DIOType" + str(type));
+  BLOB(L_DIOCAPS) b;
+  pack(L_DIOCAPS, &b, split(v.empty() ? "Unknown" : v, '|'));
+  return b;
+}
 EMPTY_STRUCT(GetIPAudioCapabilities, L_AUDIOCAPS, I64)
 static void lists(Variant* names, Variant* types) {
   *names = make_var(VT_BSTR, {});
@@ -23,7 +29,10 @@ static void lists(Variant* names, Variant* types) {
 EXPORT void CIPCam__GetIPCamTypes(Obj*, Variant* names, Variant* types) { lists(names, types); }
 EXPORT void CIPCam__GetIPCamStreamTypes(Obj*, I64, Variant* names, Variant* types) { lists(names, types); }
 EXPORT void CIPCam__GetIPAudioTypes(Obj*, Variant* names, Variant* types) { lists(names, types); }
-EXPORT void CIPCam__GetIPAudioTalkTypes(Obj*, Variant* names, Variant* types) { lists(names, types); }
+EXPORT void CIPCam__GetIPAudioTalkTypes(Obj*, Variant* names, Variant* types) {
+  *names = make_var(VT_BSTR, split(setting("IPAudioTalkTypeNames"), '|'));
+  *types = make_var(VT_I4, split(setting("IPAudioTalkTypes"), '|'));
+}
 EXPORT char* CIPCam__GetCproBoardName(Obj*, I64) { return dup("0"); }       // read as a hex pointer
 EXPORT char* CIPCam__GetIPAudioTalkURL(Obj*, I64) { return dup("0"); }      // read as a hex pointer
 EXPORT char* CIPCam__GetIPAudioURL(Obj*, I64) { return dup(""); }

@@ -30,7 +30,7 @@ NEWDEL(CSettings_, Settings)
   X(IPPortChat) X(ServerPushInterval) X(ScreenSaverTimeout) X(MaxTotalIPCameraFPS) X(FootageCheckInterval) \
   X(HikMaxOverlayFPS) X(SMTPPort) X(AlarmPlaybackPreEvent) X(IPPortHTTP) X(HTTPThroughput) X(ReduceResolutionMaxCPU) \
   X(SentinelFootageCheckThreshold) X(ScavengerThresholdPercentage) X(AlarmPlaybackPostEvent) X(IPPortWebBrowser) \
-  X(POSPurgeMethod) X(HikCustomizedGOP) X(ChangeUserPasswordPerDays) X(MaxLockedFootagePercent) \
+  X(POSPurgeMethod) X(HikCustomizedGOP) X(NTPSyncFrequence) X(ChangeUserPasswordPerDays) X(MaxLockedFootagePercent) \
   X(RetentionLoginAuditMonths) X(MaxPlayback) X(MaxDefaultConnections)
 #define BOOLS(X) X(AutoStartRecorder) X(DebugMode) X(EnableLogging) X(ResolveClientName) X(ACCameras) X(Watchdog) \
   X(NTSCCameras) X(AdjustClientFeed) X(RealTimeVideoAuthentication) X(LiveViewerOnStartup) X(RunSentinel) \

@@ -30,6 +30,12 @@ static const std::map<std::string, std::string> DEFAULTS = {
     {"AudioChannelNames", "Audio %d"}, {"RecordSpeeds", "15"}, {"IsVariableRecordSpeeds", "0"},
     {"RootDataPaths", "/tmp/zentadex/footage"}, {"ActiveDataPaths", "/tmp/zentadex/footage"},
     {"AudioDataPaths", "/tmp/zentadex/audio"},
+    // Device types offered (ipcam.cpp, inputdevice.cpp). DIOType<n>: the DIOCapability fields of
+    // EnumDIODeviceType n joined by '|' (name|inputs|outputs|user|password|IP port|COM type|
+    // COM address|auth|serial|network|...); a type not listed is "Unknown".
+    {"DIOType1", "Network DIO|4|4|||502|0|0|0|0|1"}, {"DIOType2", "Serial DIO|4|4||||0|1|0|1"},
+    {"InputDeviceNames", "Serial keyboard|Joystick"},
+    {"IPAudioTalkTypes", "9|11"}, {"IPAudioTalkTypeNames", "Network talk device|SIP talk device"},
 };
 
 std::string default_of(const std::string& name) {

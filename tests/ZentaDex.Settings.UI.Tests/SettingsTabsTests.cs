@@ -66,6 +66,13 @@ sealed class SettingsWindow
         }
     }
 
+    /// <summary>Sends the window's settings to the server (SetSettings, as saving does) and returns what it then answers.</summary>
+    public async Task<VigilConfigurationRoot> SendAndReadBack()
+    {
+        Assert.True(await Server.SetSettings(Settings));
+        return (await Server.GetSettings()).Settings!;
+    }
+
     public T Find<T>(string name) where T : Control => Find<T>(View, name);
 
     public static T Find<T>(Control root, string name) where T : Control
@@ -284,6 +291,85 @@ public class SettingsTabsTests(ServerFixture fixture)
         await w.Press(media);
 
         Assert.Contains(w.Settings.MediaDrives.Destinations, d => d.Name == "USB" && d.Path == folder);
+        w.View.Close();
+    }
+
+    [AvaloniaFact]
+    public async Task OSTab_TimeSyncGoesToTheServerAndComesBack()
+    {
+        var w = await SettingsWindow.Open(fixture);
+        await w.Tab(SettingsTab.OSSettings);
+        w.Find<CheckBox>("CheckBoxTimeSyncEnabled").IsChecked = true;
+        w.Find<TextBox>("TextBoxNTPServer").Text = " pool.example.test ";
+        w.Find<NumericUpDown>("NumericUpDownNTPSyncInterval").Value = 6;
+
+        var back = await w.SendAndReadBack();
+        Assert.True(back.ServerSettings.NTPTimeSyncEnabled);
+        Assert.Equal("pool.example.test", back.ServerSettings.NTPServer);
+        Assert.Equal(6, back.ServerSettings.NTPSyncInterval);
+        // Sync off again, as the server had it.
+        back.ServerSettings.NTPTimeSyncEnabled = false;
+        Assert.True(await w.Server.SetSettings(back));
+        w.View.Close();
+    }
+
+    [AvaloniaFact]
+    public async Task KeyboardDialog_AddsADeviceOfTheChosenTypeAndEditsItInPlace()
+    {
+        var w = await SettingsWindow.Open(fixture);
+        await w.Tab(SettingsTab.ServerSettings);
+        var keyboards = await w.Dialog<KeyboardSettingsWindowViewModel>(w.VM.OnKeyboardSettings);
+        var add = await w.Dialog<EditKeyboardDeviceWindowViewModel>(keyboards.OnAdd);
+        add.SelectedKeyboardItem = add.KeyboardItems[1];
+        await w.Press(add);
+        keyboards.SelectedKeyboardItem = keyboards.KeyboardItems[0];
+        var edit = await w.Dialog<EditKeyboardDeviceWindowViewModel>(keyboards.OnEdit);
+        Assert.Equal(add.KeyboardItems[1], edit.SelectedKeyboardItem);
+        await w.Press(edit);
+        Assert.Equal(keyboards.KeyboardItems.Select(i => i.Device), keyboards.Settings.InputDevices);
+        await w.Press(keyboards);
+
+        var back = await w.SendAndReadBack();
+        Assert.Equal(1, back.ServerSettings.InputDevices[0].Type);
+        Assert.Equal(w.Settings.ServerSettings.InputDevices.Count, back.ServerSettings.InputDevices.Count);
+        w.View.Close();
+    }
+
+    [AvaloniaFact]
+    public async Task AuxDeviceDialog_AddsANetworkDeviceWithItsTypesDefaults_RefusingNoAddress()
+    {
+        var w = await SettingsWindow.Open(fixture);
+        await w.Tab(SettingsTab.RelaysAlarms);
+        var devices = await w.Dialog<AuxDeviceSettingsWindowViewModel>(w.VM.OnAuxDeviceSettings);
+        var add = await w.Dialog<EditAuxDeviceWindowViewModel>(devices.OnAddDevice);
+        var type = add.DeviceItems.First(d => d.IsNetworkDIO);
+        add.SelectedDeviceItem = type;
+        add.OnOK();
+        Assert.Equal("Please enter an IP address.", await w.Message());
+        add.IPAddress = "10.0.0.7";
+        await w.Press(add);
+        await w.Press(devices);
+
+        var device = (await w.SendAndReadBack()).RelaysAlarms.DIODevices.Last();
+        Assert.Equal((type.TypeID, "10.0.0.7", type.IPPort, type.InputCount), (device.DeviceType, device.IP, device.IPPort, device.NumInputs));
+        w.View.Close();
+    }
+
+    [AvaloniaFact]
+    public async Task TalkDeviceDialog_AddsADeviceOfTheShownTypeThatADeleteRemoves()
+    {
+        var w = await SettingsWindow.Open(fixture);
+        await w.Tab(SettingsTab.Audio);
+        var talk = await w.Dialog<AudioTalkWindowViewModel>(w.VM.OnAddAudioTalkDevice);
+        talk.Name = "Lobby talk";
+        talk.Address = "10.0.0.9";
+        await w.Press(talk);
+
+        var device = (await w.SendAndReadBack()).Audio.AudioTalkDevices.Single(d => d.DeviceName == "Lobby talk");
+        Assert.Equal((talk.SelectedAudioTalkDeviceItem!.TypeID, "10.0.0.9"), (device.IPAudioDevType, device.IP));
+        w.VM.SelectedAudioTalkDeviceItem = w.VM.AudioTalkDeviceItems.Single(i => i.Name == "Lobby talk");
+        w.VM.OnDeleteAudioTalkDevice();
+        Assert.DoesNotContain((await w.SendAndReadBack()).Audio.AudioTalkDevices, d => d.DeviceName == "Lobby talk");
         w.View.Close();
     }
 }

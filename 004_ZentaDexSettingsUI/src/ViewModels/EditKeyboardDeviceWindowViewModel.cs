@@ -21,6 +21,7 @@ public class EditKeyboardDeviceWindowViewModel: ViewModelBase
     public EditKeyboardDeviceWindowViewModel(VigilInputDevice device, ZentaDexCaps serverCaps, VigilCOMPortsRoot comPortSettings)
     {
         Device = device?.Clone() ?? new VigilInputDevice();
+        comPorts = comPortSettings.COMPorts;
         Title = device == null ? VigilLocalization.GetString("IDS_ADDKEYBOARD", "Add Keyboard") : VigilLocalization.GetString("IDS_EDITKEYBOARD", "Edit Keyboard");
 
         foreach (string name in serverCaps.InputDeviceNames.Values)
@@ -60,6 +61,7 @@ public class EditKeyboardDeviceWindowViewModel: ViewModelBase
     }
 
     public VigilInputDevice Device { get; private set; }
+    private readonly List<VigilCOMPort> comPorts;
     public string Title { get; private set; }
 
     private readonly ObservableCollection<string> keyboardItems = new();
@@ -84,6 +86,9 @@ public class EditKeyboardDeviceWindowViewModel: ViewModelBase
 
     public void OnOK()
     {
+        if (selectedKeyboardItem != null)
+            Device.Type = keyboardItems.IndexOf(selectedKeyboardItem);
+        Device.COMPort = comPorts.FirstOrDefault(c => c.Name == selectedCOMPortItem)?.Number ?? Device.COMPort;
         OK = true;
         Close();
     }

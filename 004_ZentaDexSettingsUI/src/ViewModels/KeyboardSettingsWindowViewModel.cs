@@ -63,9 +63,9 @@ namespace ZentaDex.Settings.UI.ViewModels
                 if (item != null)
                 {
                     insertAtIndex = keyboardItems.IndexOf(item);
-                    // This removes context.Device, not item.Device. The two lists stay in the same
-                    // order because every insert and remove is done on both.
-                    Settings.InputDevices.Remove(context.Device);
+                    // The two lists stay in the same order because every insert and remove is done
+                    // on both.
+                    Settings.InputDevices.Remove(item.Device);
                     keyboardItems.Remove(item);
                 }
                 Settings.InputDevices.Insert(insertAtIndex, context.Device);

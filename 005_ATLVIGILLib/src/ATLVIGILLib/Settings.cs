@@ -1446,8 +1446,8 @@ namespace ATLVIGILLib {
         }
 
         public int NTPSyncFrequence {
-            get => CSettings__get_HikCustomizedGOP(m_oNativeHandle);
-            set => CSettings__put_HikCustomizedGOP(m_oNativeHandle, value);
+            get => CSettings__get_NTPSyncFrequence(m_oNativeHandle);
+            set => CSettings__put_NTPSyncFrequence(m_oNativeHandle, value);
         }
 
         public int[] POSUDPPorts {

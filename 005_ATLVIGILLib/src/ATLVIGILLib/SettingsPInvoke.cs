@@ -866,6 +866,10 @@ public static class SettingsPInvoke
     [DllImport("vigilrecorder", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
     public static extern void CSettings__put_HikCustomizedGOP([In, Out] HandleRef self, int newVal);
     [DllImport("vigilrecorder", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
+    public static extern int CSettings__get_NTPSyncFrequence([In, Out] HandleRef self);
+    [DllImport("vigilrecorder", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
+    public static extern void CSettings__put_NTPSyncFrequence([In, Out] HandleRef self, int newVal);
+    [DllImport("vigilrecorder", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
     public static extern Variant CSettings__get_POSUDPPorts([In, Out] HandleRef self);
     [DllImport("vigilrecorder", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
     public static extern void CSettings__put_POSUDPPorts([In, Out] HandleRef self, Variant newVal);

@@ -60,6 +60,7 @@ namespace ZentaDex.Core.DataPort.RequestHandlers
                 RegistryUtil.WriteIntValue(Vigil.PInvoke.RegistryHive.LocalMachine, regPath, "ChannelMaxDaysStorage", device.ChannelMaxDaysStorage, Vigil.PInvoke.RegistryView.Default, false);
             }
 
+            RegistryUtil.ClearRegKey(Vigil.PInvoke.RegistryHive.LocalMachine, "Software\\ZenleBex\\Vigil DVR\\AudioDev", true, Vigil.PInvoke.RegistryView.Default);
             for (int i = 0; i < settings.AudioTalkDevices.Count; i++)
             {
                 VigilAudioTalkDevice device = settings.AudioTalkDevices[i];
