@@ -20,6 +20,7 @@ public class VigilRequest {
         eCheckServer = 1,
         eSystemReboot = 11,
         eGetInfoforHMonitor = 22,
+        eRunSequence = 54,
         eGetSequenceNames = 55,
         eCompressedRequest = 103,
         eAnalogMux = 113,

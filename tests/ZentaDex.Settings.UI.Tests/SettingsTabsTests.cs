@@ -229,7 +229,7 @@ public class SettingsTabsTests(ServerFixture fixture)
     }
 
     [AvaloniaFact]
-    public async Task DataTab_AddsAnIgnoreFieldAndAFilter()
+    public async Task DataTab_AddsAnIgnoreFieldAFilterAndAPriorityCamera()
     {
         var w = await SettingsWindow.Open(fixture);
         await w.Tab(SettingsTab.Data);
@@ -241,9 +241,17 @@ public class SettingsTabsTests(ServerFixture fixture)
         var filter = await w.Dialog<POSFilterWindowViewModel>(w.VM.OnPOSFilterSettings);
         filter.NoSale = true;
         await w.Press(filter);
+        var priority = await w.Dialog<POSPriorityCamerasWindowViewModel>(w.VM.OnPriorityCameraSettings);
+        var camera = await w.Dialog<POSPriorityCameraSettingsWindowViewModel>(priority.OnAdd);
+        camera.Register = 3;
+        camera.SelectedCameraItem = camera.CameraItems.Last();
+        await w.Press(camera);
+        await w.Press(priority);
 
-        Assert.Contains(w.Settings.Data.POSIgnoreFields, f => f.Text == "TRAINING");
-        Assert.True(w.Settings.Data.POSConnectionSettings[1].AlarmFilter.NoSale);
+        var back = (await w.SendAndReadBack()).Data;
+        Assert.Contains(back.POSIgnoreFields, f => f.Text == "TRAINING");
+        Assert.True(back.POSConnectionSettings[1].AlarmFilter.NoSale);
+        Assert.Contains(back.PriorityCameras[camera.Connection], p => p.Register == 3 && p.Camera == camera.SelectedCameraItem.Channel + 1);
         w.View.Close();
     }
 
@@ -263,15 +271,23 @@ public class SettingsTabsTests(ServerFixture fixture)
     }
 
     [AvaloniaFact]
-    public async Task EmailTab_AddsAnAddressToTheMasterList()
+    public async Task EmailTab_AddsAnAddressToTheMasterListAndARecipientOfIt()
     {
         var w = await SettingsWindow.Open(fixture);
         await w.Tab(SettingsTab.EmailOverview);
         var address = await w.Dialog<EmailAddressWindowViewModel>(w.VM.OnAddMasterListItem);
         address.Address = "guard@example.test";
         await w.Press(address);
-
         Assert.Contains("guard@example.test", w.Settings.EmailOverview.EmailMasterList);
+
+        var recipient = await w.Dialog<EmailRecipientWindowViewModel>(w.VM.OnAddEmailRecipientItem);
+        recipient.SelectedAddressItem = "guard@example.test";
+        recipient.SelectedNotificationTypeItem = recipient.NotificationTypeItems.First(t => t.ID == (int)EnumEmailNotificationType.VP_VIDEOLOSS_NOTIFICATION);
+        recipient.SelectedCameraItem = recipient.CameraItems.Last();
+        await w.Press(recipient);
+
+        var back = (await w.SendAndReadBack()).EmailOverview.EmailRecipients.Last();
+        Assert.Equal(("guard@example.test", EnumEmailNotificationType.VP_VIDEOLOSS_NOTIFICATION, recipient.SelectedCameraItem.ID), (back.Address, back.NotificationType, back.Camera));
         w.View.Close();
     }
 
@@ -370,6 +386,101 @@ public class SettingsTabsTests(ServerFixture fixture)
         w.VM.SelectedAudioTalkDeviceItem = w.VM.AudioTalkDeviceItems.Single(i => i.Name == "Lobby talk");
         w.VM.OnDeleteAudioTalkDevice();
         Assert.DoesNotContain((await w.SendAndReadBack()).Audio.AudioTalkDevices, d => d.DeviceName == "Lobby talk");
+        w.View.Close();
+    }
+
+    [AvaloniaFact]
+    public async Task ServerTabDialogs_StillShotsFTPPortsAndUserAudit_WriteBackWhatTheServerThenKeeps()
+    {
+        var w = await SettingsWindow.Open(fixture);
+        await w.Tab(SettingsTab.ServerSettings);
+        var shots = await w.Dialog<ScheduledStillShotsWindowViewModel>(w.VM.OnScheduledStillShotsSettings);
+        shots.RunInterval = true;
+        shots.Interval = 45;
+        var ftp = await w.Dialog<FTPSettingsWindowViewModel>(shots.OnFTPSettings);
+        ftp.OnOK();
+        Assert.Equal("IDS_INPUT_IP_DNS", await w.Message());
+        ftp.Address = " ftp.example.test ";
+        await w.Press(ftp);
+        await w.Press(shots);
+        var ports = await w.Dialog<TCPIPPortsWindowViewModel>(w.VM.OnTCPIPPorts);
+        int http = ports.HTTPPort + 100;
+        ports.HTTPPort = http;
+        ports.OnOK();
+        Assert.StartsWith("Note: Changing the TCP/IP ports", await w.Message());
+        await SettingsWindow.Pump(100);
+        var audit = await w.Dialog<UserAuditSettingsWindowViewModel>(w.VM.OnUserAuditSettings);
+        audit.IdleTimeout = 7;
+        audit.UserMode = true;
+        audit.SelectedUserOrGroupItem = audit.UserOrGroupItems[0];
+        // Ticking a criterion opens its editor.
+        var criteria = await w.Dialog<EditUserAuditCriteriaWindowViewModel>(() => audit.CriteriaItems[1].Enabled = true);
+        criteria.MinValue = 12;
+        await w.Press(criteria);
+        await w.Press(audit);
+
+        var back = (await w.SendAndReadBack()).ServerSettings;
+        Assert.Equal((45, "ftp.example.test", http), (back.ScheduledStillShotsSettings.Interval, back.ScheduledStillShotsSettings.FTPAddress, back.IPPortSettings.HTTPPort));
+        Assert.Equal(7000, back.UserAuditSettings.IdleTimeout);
+        Assert.Contains(back.UserAuditSettings.Criteria, c => c.CriteriaValue == 12 && c.ReportID == audit.CriteriaItems[1].ReportID && c.Username == audit.UserOrGroupItems[0]);
+        w.View.Close();
+    }
+
+    [AvaloniaFact]
+    public async Task SequenceControlAndMultiplexer_SwitchTheServersSequenceAndKeepTheScreensCamera()
+    {
+        var w = await SettingsWindow.Open(fixture);
+        await w.Tab(SettingsTab.ServerSettings, "TabItemSequence");
+        // A monitor's sequence runs only with cameras in it.
+        await w.Press(await w.Dialog<SequenceCameraWindowViewModel>(w.VM.OnAddSequence));
+        await w.SendAndReadBack();
+        var control = await w.Dialog<SequenceControlWindowViewModel>(w.VM.OnSequenceControl);
+        await SettingsWindow.Pump(300);
+        bool running = control.Monitor1Enabled;
+        control.Monitor1Enabled = !running;
+        await SettingsWindow.Pump(300);
+        await w.Press(control, "OnClose");
+        control = await w.Dialog<SequenceControlWindowViewModel>(w.VM.OnSequenceControl);
+        await SettingsWindow.Pump(300);
+        Assert.Equal(!running, control.Monitor1Enabled);
+        control.Monitor1Enabled = running;
+        await SettingsWindow.Pump(300);
+        await w.Press(control, "OnClose");
+
+        var mux = await w.Dialog<AnalogMultiplexerWindowViewModel>(w.VM.OnAnalogMultiplexer);
+        var camera = w.Settings.CameraSetup.CameraSettings.First();
+        mux.SelectCamera(0, camera.Name);
+        await SettingsWindow.Pump(500);
+        var kept = (await w.Server.GetAnalogMultiplexerSettings())!.Monitors.Values.First();
+        Assert.Equal(camera.Channel, kept.LayoutPageScreenCamera[0][0][0]);
+        await w.Press(mux, "OnClose");
+        w.View.Close();
+    }
+
+    [AvaloniaFact]
+    public async Task AudioRecorder_StartsAndStopsTheSelectedChannelOnTheServer()
+    {
+        var w = await SettingsWindow.Open(fixture);
+        await w.Tab(SettingsTab.Audio);
+        var recorder = await w.Dialog<AudioRecorderWindowViewModel>(w.VM.OnAudioRecorderSettings);
+        recorder.SelectedRecordingDeviceItem = recorder.RecordingDeviceItems[0];
+        recorder.OnStart();
+        await SettingsWindow.Pump(500);
+        Assert.True((await w.Server.GetAudioChannelStatus(-1))!.Recording[0]);
+        recorder.OnStop();
+        await SettingsWindow.Pump(500);
+        Assert.False((await w.Server.GetAudioChannelStatus(-1))!.Recording[0]);
+        await w.Press(recorder);
+        w.View.Close();
+    }
+
+    [AvaloniaFact]
+    public async Task VigilConnectRegion_EndsInItsOwnMessageWithNoCloudServer()
+    {
+        var w = await SettingsWindow.Open(fixture);
+        await w.Tab(SettingsTab.ServerSettings, "TabItemVigilConnect");
+        w.VM.OnVigilConnectRegionSettings();
+        Assert.Equal("Failed to load VIGIL Connect Region settings.", await w.Message(seconds: 60));
         w.View.Close();
     }
 }

@@ -230,7 +230,7 @@ public partial class ZentaDexService
         => (await Rss("SETIPCAMERASETTINGS", "", ("Channel", camera), ("SettingsJSON", settings.ToJson()), ("UseUserSettings", useUserSettings)))?.Ok == true;
 
     public async Task ToggleSequence(int monitor, bool enabled)
-        => await Rss("ANALOGSEQUENCER", enabled ? "STARTSEQUENCE" : "STOPSEQUENCE", ("Monitor", monitor));
+        => await Send(Command.eRunSequence, [("Monitor", monitor), ("Action", enabled ? "START" : "STOP")]);
 
     /// <summary>Whether each analog output monitor (0-based) runs its sequence; null when not answered.</summary>
     public async Task<List<bool>?> GetSequenceStatus()

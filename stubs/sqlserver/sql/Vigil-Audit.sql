@@ -24,12 +24,22 @@ CREATE TABLE IF NOT EXISTS audit_criteria (
 -- @seed
 INSERT INTO audit_reports (report_idx, ids_report, keyword, summary, criteria) VALUES
     (1, 0, 'LOGIN_HISTORY', 0, 0),
-    (2, 1, 'LOGIN_FAILED', 0, 0),
+    (2, 1, 'LOGIN_FAILED', 0, 1),
     (3, 2, 'USER_EVENTS', 0, 0),
     (4, 3, 'IDLE_TIME_SUM', 1, 1),
     (5, 4, 'TIME_LOGGED_IN_SUM', 1, 1),
     (6, 5, 'ACTIVE_TIME_SUM', 1, 1),
-    (7, 6, 'POS_QUERY_SUM', 1, 1);
+    (7, 6, 'POS_QUERY_SUM', 1, 1),
+    -- The other reports the settings client sets criteria for (its ReportIDs 8 to 14).
+    (8, 7, 'FRAMES_VIEWED', 0, 1),
+    (9, 8, 'SEARCHES_DONE', 0, 1),
+    (10, 9, 'POS_QUERY', 0, 1),
+    (11, 10, 'ACTIVE_TIME', 0, 1),
+    (12, 11, 'VPOS_EVENTS_FLAGGED', 0, 1),
+    (13, 12, 'PERCENT_VPOS_EVENTS_FLAGGED', 0, 1),
+    (14, 13, 'SHIFT_ANALYSIS_TAGS_VIEWED', 0, 1);
+-- The seeded admin of Vigil-DVR, as sp_sync_audit_users copies it.
+INSERT INTO audit_users (name, groupname) VALUES ('admin', 'Administrators');
 
 -- The audit users are the users of Vigil-DVR with their group.
 CREATE PROCEDURE sp_sync_audit_users
