@@ -49,6 +49,8 @@ std::string dir();
 std::string path(const std::string& file);   // a file in the store folder (created on demand)
 void append(const std::string& file, const std::vector<std::string>& fields);   // one tab-separated line
 }
+// The registry key of VIGIL Connect (EasyLink) under HKLM.
+#define EASYLINK_KEY "Vigil DVR\\EasyLink"
 std::string default_of(const std::string& name);   // the defaults table (store.cpp)
 std::string setting(const std::string& name);      // a CSettings value from the store, else its default
 int setting_int(const std::string& name);

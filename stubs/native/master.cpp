@@ -6,6 +6,9 @@
 #include <sys/sysinfo.h>
 #include <sys/utsname.h>
 #include <unistd.h>
+#include <arpa/inet.h>
+#include <netdb.h>
+#include <sys/socket.h>
 #include <fstream>
 
 static const int VERSION = 1240;
@@ -25,7 +28,7 @@ EXPORT Variant CMaster__AudioDevices(Obj*) {
   X(Hik43xxCardSlotNum) X(MDITVOutNumbers) X(Hik43xxCardChannelTotalNum)
 #define M_BOOLS(X) X(TVOutBoard) X(VoiceBoard) X(VFSCacheError) X(IsOverlayLightInstalled) X(IsHeraInstalled) \
   X(HikSupportNonRealTime) X(HikNonRealTime)
-#define M_STRS(X) X(HardwareId) X(BoardRevisionId) X(FPGARevID) X(GUID) X(SerialNo) X(ModelNo)
+#define M_STRS(X) X(HardwareId) X(BoardRevisionId) X(FPGARevID) X(SerialNo) X(ModelNo)
 #define M_INT(N) GET(CMaster, int, N)
 #define M_BOOL(N) GET(CMaster, BOOL, N)
 #define M_STR(N) GET(CMaster, STR, N)
@@ -33,6 +36,15 @@ M_INTS(M_INT)
 M_BOOLS(M_BOOL)
 M_STRS(M_STR)
 PROP(CMaster, STR, AppPath)
+// The recorder's id, which the client takes for its serial number and compares with MAC addresses:
+// this machine's MAC (vigilmac).
+extern "C" int GetMacAddress(char* out, int cap);
+static std::string mac() {
+  char m[13] = "";
+  GetMacAddress(m, sizeof m);
+  return m;
+}
+EXPORT char* CMaster__get_GUID(Obj*) { return dup(mac()); }
 PROP(CMaster, BOOL, IsV250AnalogUtilityRunning)
 
 EXPORT int CMaster__get_Ram(Obj*) {
@@ -119,16 +131,125 @@ struct Logger : Obj {};
 NEWDEL(CLogger_, Logger)
 NOP(CLogger__LogItem, Obj*, const char*, const char*)
 
-// CVigilConnect: the relay agent; nothing is reachable from here, so a test reports no relay server.
+// CVigilConnect: the recorder's relay agent. Its relay is the endpoint last found working (EasyLink
+// LastWorkingIP/LastWorkingPort). With VIGIL Connect enabled it reports the recorder there
+// (SubCommand 0) when it is created and on ReportInformation; TestVIGILConnect asks the relay where
+// an alias is (SubCommand 2) and tries that data port. Requests and answers go through vigilrequest
+// and vigilparser, in the data port's framing.
+extern "C" {
+void* CRequest_new();
+void CRequest_delete(void*);
+void CRequest_put_ServerCommand(void*, int);
+void CRequest_AddParam(void*, const char*, const char*);
+char* CRequest_Data(void*);
+void* CParser_new();
+void CParser_delete(void*);
+void CParser_SetData(void*, const char*);
+void CParser_EndData(void*);
+char* CParser_GetFieldName(void*, int);
+char* CParser_GetFieldByFieldName(void*, const char*);
+}
+enum { eCheckServer = 1, eEasyLinkCommand = 138 };
+typedef std::vector<std::pair<std::string, std::string>> Fields;
+
+static bool read_frame(int fd, std::string& out) {
+  std::string head;
+  char c;
+  while (head.size() < 64 && recv(fd, &c, 1, 0) == 1) {
+    head += c;
+    size_t at = head.find("[[");
+    if (at == std::string::npos || head.size() < at + 4 || head.compare(head.size() - 2, 2, "]]") != 0) continue;
+    out.resize(strtoul(head.c_str() + at + 2, nullptr, 10));
+    for (size_t got = 0; got < out.size();) {
+      ssize_t n = recv(fd, &out[got], out.size() - got, 0);
+      if (n <= 0) return false;
+      got += n;
+    }
+    return true;
+  }
+  return false;
+}
+
+// One request to host:port and the first row of its answer; false when nothing answers. With
+// `local` set, the address this machine reaches the host from goes with it as the field IP.
+static bool ask(const std::string& host, int port, int command, Fields fields,
+                std::map<std::string, std::string>* answer = nullptr, bool local = false) {
+  addrinfo hints{}, *ai = nullptr;
+  hints.ai_family = AF_INET;
+  hints.ai_socktype = SOCK_STREAM;
+  if (host.empty() || port <= 0 || getaddrinfo(host.c_str(), std::to_string(port).c_str(), &hints, &ai) != 0) return false;
+  int fd = socket(AF_INET, SOCK_STREAM, 0);
+  timeval tv{5, 0};
+  setsockopt(fd, SOL_SOCKET, SO_RCVTIMEO, &tv, sizeof tv);
+  setsockopt(fd, SOL_SOCKET, SO_SNDTIMEO, &tv, sizeof tv);   // bounds connect() too
+  bool ok = connect(fd, ai->ai_addr, ai->ai_addrlen) == 0;
+  freeaddrinfo(ai);
+  std::string text;
+  if (ok) {
+    sockaddr_in me{};
+    socklen_t n = sizeof me;
+    if (local && getsockname(fd, (sockaddr*)&me, &n) == 0) fields.push_back({"IP", inet_ntoa(me.sin_addr)});
+    void* r = CRequest_new();
+    CRequest_put_ServerCommand(r, command);
+    for (auto& f : fields) CRequest_AddParam(r, f.first.c_str(), f.second.c_str());
+    char* d = CRequest_Data(r);
+    char head[16];
+    snprintf(head, sizeof head, "[[%010d]]", (int)strlen(d));
+    std::string msg = head + std::string(d);
+    free(d);
+    CRequest_delete(r);
+    ok = send(fd, msg.data(), msg.size(), MSG_NOSIGNAL) == (ssize_t)msg.size() && read_frame(fd, text);
+  }
+  close(fd);
+  if (ok && answer) {
+    void* p = CParser_new();
+    CParser_SetData(p, text.c_str());
+    CParser_EndData(p);
+    for (int i = 0; char* name = CParser_GetFieldName(p, i); i++) {
+      char* v = CParser_GetFieldByFieldName(p, name);
+      (*answer)[name] = str(v);
+      free(v);
+      free(name);
+    }
+    CParser_delete(p);
+  }
+  return ok;
+}
+
+static std::string easylink(const char* name) {
+  std::string v;
+  store::get("HKLM", EASYLINK_KEY, name, v);
+  return v;
+}
+static bool ask_relay(Fields fields, std::map<std::string, std::string>* answer = nullptr, bool local = false) {
+  return ask(easylink("LastWorkingIP"), val<int>(easylink("LastWorkingPort")), eEasyLinkCommand, fields, answer, local);
+}
+static void report() {
+  if (val<int>(easylink("EasyLinkEnabled")))
+    ask_relay({{"SubCommand", "0"}, {"SerialNumber", mac()}, {"Alias", easylink("EasyLinkAlias")},
+               {"DataPort", setting("IPPortData")}, {"LivePort", setting("IPPortLive")},
+               {"PlaybackPort", setting("IPPortPlayback")}, {"CameraControlPort", setting("IPPortCameraControl")},
+               {"HTTPPort", setting("IPPortHTTP")}}, nullptr, true);
+}
+
 struct VigilConnect : Obj {};
-NEWDEL(CVigilConnect_, VigilConnect)
+EXPORT void* CVigilConnect__new() {
+  report();
+  return new VigilConnect();
+}
+EXPORT void CVigilConnect__delete(Obj* s) { if (!s->owned) delete s; }
 PROP(CVigilConnect, PTR, StatusWnd)
 GET(CVigilConnect, BOOL, IsSupportUPnP)
 GET(CVigilConnect, BOOL, IsUpdating)
 GET(CVigilConnect, STR, GetStatus)
 EXPORT BOOL CVigilConnect__UpdateUPNP(Obj*) { return 0; }
-EXPORT int CVigilConnect__TestVIGILConnect(Obj*, const char*) { return 3; }   // eFailedToGetRelayServer
+// 0 success, 3 eFailedToGetRelayServer, 5 eFailedToConnectDvr.
+EXPORT int CVigilConnect__TestVIGILConnect(Obj*, const char* alias) {
+  std::map<std::string, std::string> found;
+  if (!ask_relay({{"SubCommand", "2"}, {"Alias", str(alias)}}, &found)) return 3;
+  return found["Result"] == "1" && ask(found["IP"], val<int>(found["DataPort"]), eCheckServer, {}) ? 0 : 5;
+}
 NOP(CVigilConnect__Start, Obj*)
 NOP(CVigilConnect__Stop, Obj*)
 NOP(CVigilConnect__TestVigilConnectAsync, Obj*, const char*)
-NOP(CVigilConnect__ReportInformation, Obj*)
+EXPORT void CVigilConnect__ReportInformation(Obj*) { report(); }

@@ -73,7 +73,24 @@ SPROPX(CSettings, POSLoggingSettings, "ib")
 SPROPX(CSettings, PosAlarmSettings, "i3b2i2b2i3")
 SPROPX(CSettings, CodecSettings, "i20")
 SPROP(CSettings, SubStreamSettings, "i6")
-SPROP(CSettings, EasyLinkSettings, "i2si11s")
+// VIGIL Connect's enable flag and alias are the registry values the server's managed code reads
+// (Vigil DVR\EasyLink: EasyLinkEnabled, EasyLinkAlias); its other fields stay in the settings.
+#define L_EASYLINK "i2si11s"
+EXPORT BLOB(L_EASYLINK) CSettings__get_EasyLinkSettings(Obj* s) {
+  std::vector<std::string> f = split(s->get("EasyLinkSettings"), 0x1f);
+  f.resize(15);
+  store::get("HKLM", EASYLINK_KEY, "EasyLinkEnabled", f[0]);
+  store::get("HKLM", EASYLINK_KEY, "EasyLinkAlias", f[2]);
+  BLOB(L_EASYLINK) b;
+  pack(L_EASYLINK, &b, f);
+  return b;
+}
+EXPORT void CSettings__put_EasyLinkSettings(Obj* s, BLOB(L_EASYLINK) v) {
+  std::vector<std::string> f = unpack(L_EASYLINK, &v);
+  store::put("HKLM", EASYLINK_KEY, "EasyLinkEnabled", f[0]);
+  store::put("HKLM", EASYLINK_KEY, "EasyLinkAlias", f[2]);
+  s->set("EasyLinkSettings", join(f, 0x1f));
+}
 
 static int pos() { return 256; }
 static int audios() { return setting_int("AudioChannels"); }

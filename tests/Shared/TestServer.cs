@@ -13,7 +13,8 @@ namespace ZentaDex.Tests;
 
 /// <summary>
 /// The server in this process on free ports, with a fresh ZENTADEX_HOME (store, SQL data, run folder), the SQL
-/// Server stand-in as a child process and, when asked, the integrity stand-in.
+/// Server and VIGIL Connect stand-ins as child processes and, when asked, the integrity stand-in; its mailer program
+/// is the mailer stand-in.
 /// </summary>
 public sealed class TestServer : IDisposable
 {
@@ -39,6 +40,8 @@ public sealed class TestServer : IDisposable
     public int DiagnosticPort { get; } = FreePort();
     public int HttpPort { get; } = FreePort();
     public int SqlPort { get; } = FreePort();
+    public int VigilConnectPort { get; } = FreePort();
+    public const string EasyLinkKey = @"Software\ZENLELIX Tech\Vigil DVR\EasyLink";
 
     public TestServer(bool autoFind = false, bool integrity = false)
     {
@@ -53,6 +56,7 @@ public sealed class TestServer : IDisposable
         SetVariable("ZENTADEX_SQL_DATA", Path.Combine(Home, "sql"));
         SetVariable("ZENTADEX_SQL_PORT", SqlPort.ToString());
         SetVariable("ZENTADEX_RUN", Path.Combine(Home, "run"));
+        SetVariable("ZENTADEX_VC_PORT", VigilConnectPort.ToString());
         SetVariable("PATH", Path.Combine(Root, "stubs", "bin") + ":" + Environment.GetEnvironmentVariable("PATH"));
 
         // The diagnostic port has no setter: its line goes into the store file before the first native call.
@@ -72,11 +76,16 @@ public sealed class TestServer : IDisposable
             settings.AllowAutoDetect = autoFind;
         }
         RegistryUtil.WriteIntValue(RegistryHive.LocalMachine, @"Software\ZENLELIX Tech\Vigil DVR\Database", "Port", SqlPort);
+        RegistryUtil.WriteStringValue(RegistryHive.LocalMachine, RegistryUtil.Subkey, "VigilMailerExe",
+            Path.Combine(Root, "stubs", "mailer", "bin", Configuration, "net10.0", "MailerStandIn"));
+        RegistryUtil.WriteStringValue(RegistryHive.LocalMachine, EasyLinkKey, "LastWorkingIP", "127.0.0.1");
+        RegistryUtil.WriteIntValue(RegistryHive.LocalMachine, EasyLinkKey, "LastWorkingPort", VigilConnectPort);
 
         try
         {
             StartChild("sqlserver", "SqlServerStandIn.dll");
-            WaitFor(() => Connects(SqlPort), "the SQL Server stand-in");
+            StartChild("vigilconnect", "VigilConnectStandIn.dll");
+            WaitFor(() => Connects(SqlPort) && Connects(VigilConnectPort), "the SQL Server and VIGIL Connect stand-ins");
             if (integrity)
                 StartChild("integrity", "IntegrityStandIn.dll");
             Start();

@@ -100,7 +100,7 @@ public class LoginTests
     }
 
     /// <summary>Presses the login window's OK and returns the message it prompts, or null when it closes.</summary>
-    static async Task<string?> PressOK(AppLoginWindowViewModel vm)
+    internal static async Task<string?> PressOK(AppLoginWindowViewModel vm)
     {
         var window = new AppLoginWindowView { DataContext = vm };
         vm.UIService = window;

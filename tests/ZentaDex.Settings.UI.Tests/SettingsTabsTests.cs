@@ -473,14 +473,4 @@ public class SettingsTabsTests(ServerFixture fixture)
         await w.Press(recorder);
         w.View.Close();
     }
-
-    [AvaloniaFact]
-    public async Task VigilConnectRegion_EndsInItsOwnMessageWithNoCloudServer()
-    {
-        var w = await SettingsWindow.Open(fixture);
-        await w.Tab(SettingsTab.ServerSettings, "TabItemVigilConnect");
-        w.VM.OnVigilConnectRegionSettings();
-        Assert.Equal("Failed to load VIGIL Connect Region settings.", await w.Message(seconds: 60));
-        w.View.Close();
-    }
 }

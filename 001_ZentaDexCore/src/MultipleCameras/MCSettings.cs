@@ -39,13 +39,16 @@ class MCSettings : IDisposable
             m_hSettingMutex.Dispose();
         }
         // Named system objects, so every process that uses the same channel number shares this
-        // lock and event. The event starts signalled and auto-resets.
+        // lock and event. The event starts signalled and auto-resets; where named events are not
+        // supported (off Windows) it is local to this process.
         m_hSettingMutex = new Mutex(false, $"MCSetting{ChannelBasedOne}Mutex");
         if (m_hSettingEvent != null)
         {
             m_hSettingEvent.Dispose();
         }
-        m_hSettingEvent = new EventWaitHandle(true, EventResetMode.AutoReset, $"MCSetting{ChannelBasedOne}Event");
+        m_hSettingEvent = OperatingSystem.IsWindows()
+            ? new EventWaitHandle(true, EventResetMode.AutoReset, $"MCSetting{ChannelBasedOne}Event")
+            : new EventWaitHandle(true, EventResetMode.AutoReset);
     }
 
     public void Save()

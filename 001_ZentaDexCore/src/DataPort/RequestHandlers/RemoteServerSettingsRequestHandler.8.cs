@@ -235,9 +235,10 @@ namespace ZentaDex.Core.DataPort.RequestHandlers {
 
         private bool SetServerSettingsResponse() {
             try {
-                VigilConfigurationRoot? newSettings = VigilConfigurationRoot.FromJson(Request.Field(@"SettingsJSON"));
+                VigilConfigurationRoot? newSettings = System.Text.Json.JsonSerializer.Deserialize<VigilConfigurationRoot>(Request.Field(@"SettingsJSON"));
 
-                // Missing or unparsable JSON returns false before anything is changed.
+                // Missing or unparsable JSON throws (caught below) or gives null, and returns false
+                // before anything is changed.
                 if (newSettings == null) {
                     return false;
                 }

@@ -1,0 +1,100 @@
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using ZentaDex.Net;
+using ZentaDex.Settings.Configuration;
+using ZentaDex.Tests;
+
+namespace ZentaDex.Core.Tests;
+
+/// <summary>Multi-view, reboot, e-mail and a settings save with bad JSON, asked of the test server's data port.</summary>
+[Collection("Server")]
+public class ServerFaultTests(ServerFixture fixture)
+{
+    readonly TestServer server = fixture.Server;
+
+    [Fact]
+    public void MultiViewIsClaimedRefusedToAnotherClientAndClosedByItsOwner()
+    {
+        VigilParser claim = server.Ask("eGetMultiView", ("Channel", "256"), ("GUID", "owner-guid"), ("IsSeizeLockedChannel", "1"),
+            ("RowsCount", "1"), ("Row1SubChannelsCount", "1"), ("Row1SubChannel1Camera", "2"));
+        Assert.Equal(("256", "OK"), (claim.Field("Channel"), claim.Field("Result")));
+        Assert.Equal("IsLockedByAnotherClient", server.Ask("eGetMultiView", ("Channel", "256"), ("GUID", "other-guid")).Field("Result"));
+        Assert.Equal("NoPermission", server.Ask("eCloseMultiView", ("Channel", "256"), ("GUID", "other-guid")).Field("Result"));
+        Assert.Equal("OK", server.Ask("eCloseMultiView", ("Channel", "256"), ("GUID", "OWNER-GUID")).Field("Result"));
+    }
+
+    /// <summary>The service manager's reboot is recorded by the systemctl stand-in, never carried out.</summary>
+    [Fact]
+    public void RebootGoesToTheServiceManager()
+    {
+        string record = Path.Combine(server.Home, "run", "reboots");
+        Assert.Equal("OK", server.Ask("eSystemReboot").Field("Result"));
+        TestServer.WaitFor(() => File.Exists(record), "the reboot record", 10);
+    }
+
+    [Fact]
+    public void TestEmailReachesTheSmtpServerAndAClosedPortFails()
+    {
+        using var sink = new SmtpSink();
+        (string, string)[] message = [("Operation", "TestEmail"), ("SMTPServerLocation", "127.0.0.1"), ("FromAddress", "dvr@site.test"),
+            ("To", "ops@site.test;boss@site.test"), ("Subject", "Test subject"), ("Body", "Test body")];
+        Assert.Equal("OK", server.Ask("eEmailCommand", [.. message, ("SMTPPort", sink.Port.ToString())]).Field("Result"));
+        Assert.Equal(["<ops@site.test>", "<boss@site.test>"], sink.Recipients);
+        Assert.Contains("Subject: Test subject", sink.Data);
+        Assert.Contains("Test body", sink.Data);
+
+        VigilParser failed = server.Ask("eEmailCommand", [.. message, ("SMTPPort", TestServer.FreePort().ToString())]);
+        Assert.Equal("FAIL", failed.Field("Result"));
+        Assert.Contains("Failure sending mail", failed.Field("Error"));
+    }
+
+    /// <summary>Missing or unparsable settings JSON is refused before any section is saved: the admin still logs on.</summary>
+    [Fact]
+    public void SettingsSaveWithBadJsonFailsAndChangesNothing()
+    {
+        string before = server.Ask("eRemoteServerSettingsCommand", ("Operator", "GETSERVERSETTINGS")).Field("SettingsJSON");
+        Assert.Equal("FAIL", server.Ask("eRemoteServerSettingsCommand", ("Operator", "SETSERVERSETTINGS"), ("SettingsJSON", "{bad")).Field("Result"));
+        Assert.Equal("FAIL", server.Ask("eSetServerSettings").Field("Result"));
+        Assert.Equal(VigilConfigurationRoot.FromJson(before).Users.ToJson(),
+            VigilConfigurationRoot.FromJson(server.Ask("eRemoteServerSettingsCommand", ("Operator", "GETSERVERSETTINGS")).Field("SettingsJSON")).Users.ToJson());
+        Assert.Equal("True", server.Ask("eLogin", ("UserName", "admin"), ("Password", "zentadex-admin")).Last("logged_on"));
+    }
+
+    /// <summary>An SMTP server on loopback that accepts one message and keeps its recipients and text.</summary>
+    sealed class SmtpSink : IDisposable
+    {
+        readonly TcpListener listener = new(IPAddress.Loopback, 0);
+        public int Port => ((IPEndPoint)listener.LocalEndpoint).Port;
+        public List<string> Recipients { get; } = new();
+        public string Data { get; private set; } = "";
+
+        public SmtpSink()
+        {
+            listener.Start();
+            Task.Run(() =>
+            {
+                using TcpClient client = listener.AcceptTcpClient();
+                using var reader = new StreamReader(client.GetStream(), Encoding.ASCII);
+                using var writer = new StreamWriter(client.GetStream(), Encoding.ASCII) { AutoFlush = true, NewLine = "\r\n" };
+                writer.WriteLine("220 sink");
+                for (string? line; (line = reader.ReadLine()) != null;)
+                {
+                    if (line.StartsWith("RCPT TO:"))
+                        Recipients.Add(line[8..].Trim());
+                    if (line == "DATA")
+                    {
+                        writer.WriteLine("354 go on");
+                        for (string? text; (text = reader.ReadLine()) != ".";)
+                            Data += text + "\n";
+                    }
+                    writer.WriteLine(line == "QUIT" ? "221 bye" : "250 ok");
+                    if (line == "QUIT")
+                        break;
+                }
+            });
+        }
+
+        public void Dispose() => listener.Stop();
+    }
+}
