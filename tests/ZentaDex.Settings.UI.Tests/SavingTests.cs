@@ -154,6 +154,8 @@ public class SavingTests(ServerFixture fixture)
         Assert.Equal("ZentaDex will now be rebooted.", await w.Message());
         await Until(() => !w.View.IsVisible, 20);
         Assert.False(w.VM.ServerRebootOnExit);
+        // The service manager's stand-in records the reboot.
+        await Until(() => File.Exists(Path.Combine(fixture.Server.Home, "run", "reboots")), 10);
     }
 
     [AvaloniaFact]

@@ -291,6 +291,21 @@ public class SettingsTabsTests(ServerFixture fixture)
         w.View.Close();
     }
 
+    /// <summary>Test Email goes through the server's mailer to the SMTP server of the tab's (unsaved) settings.</summary>
+    [AvaloniaFact]
+    public async Task EmailTab_TestEmailArrivesAtTheSmtpServer()
+    {
+        using var sink = new ZentaDex.Tests.SmtpSink();
+        var w = await SettingsWindow.Open(fixture, s => (s.EmailOverview.SMTPServerLocation, s.EmailOverview.SMTPPort, s.EmailOverview.DefaultEmailAddress) = ("127.0.0.1", sink.Port, "dvr@example.test"));
+        await w.Tab(SettingsTab.EmailOverview);
+        var address = await w.Dialog<EmailAddressWindowViewModel>(w.VM.OnTestEmail);
+        address.Address = "ops@example.test";
+        await w.Press(address);
+        Assert.Equal("The test email message has been sent.", await w.Message());
+        Assert.Equal(["<ops@example.test>"], sink.Recipients);
+        w.View.Close();
+    }
+
     [AvaloniaFact]
     public async Task StorageTab_AnExportDestinationTakesTheFolderChosenOnTheServer()
     {
