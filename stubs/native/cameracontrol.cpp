@@ -1,6 +1,7 @@
 // Stand-in for the PTZ library "libvigilcameracontrol.so" (005 ATLCAMERACONTROLLib): every camera
 // is a digital PTZ (eDigitalPTZ) that keeps the presets, patterns, sequences and tour set on it.
-// Items are chosen by number (1-based) or by name, sent as a one-element I4 or BSTR array.
+// Items are chosen by number (1-based) or by name, sent as a one-element I4 or BSTR array. The
+// protocols offered are the store's CameraControlNames (store.cpp).
 #include "common.h"
 
 enum { CC_OK = 1, E_GEN_FAIL = (int)0xFFFFD8F0, E_NO_SUCH_PRESET = (int)0xFFFFD8F4, E_NO_SUCH_PATTERN = (int)0xFFFFD8F7,
@@ -48,7 +49,7 @@ EXPORT BLOB("i20") CCameraControlImpl__GetCameraControlCapabilities(Obj*, int, i
   pack("i20", &b, {"0", "0", "1", "0", "1", "1", "0", "0", "1", "0", "0", "1", "1", "0", "1"});
   return b;
 }
-EXPORT Variant CCameraControlImpl__GetCameraControlDisplayNames(Obj*) { return make_var(VT_BSTR, {}); }
+EXPORT Variant CCameraControlImpl__GetCameraControlDisplayNames(Obj*) { return make_var(VT_BSTR, split(setting("CameraControlNames"), '|')); }
 EXPORT Variant CCameraControlImpl__GetAuxCmdNames(Obj*, int) { return make_var(VT_BSTR, {}); }
 EXPORT Variant CCameraControlImpl__GetPresetNames(Obj* s, int cam) { return make_var(VT_BSTR, items(s, "Preset", cam)); }
 EXPORT Variant CCameraControlImpl__GetPatternNames(Obj* s, int cam) { return make_var(VT_BSTR, items(s, "Pattern", cam)); }

@@ -36,6 +36,20 @@ static const std::map<std::string, std::string> DEFAULTS = {
     {"DIOType1", "Network DIO|4|4|||502|0|0|0|0|1"}, {"DIOType2", "Serial DIO|4|4||||0|1|0|1"},
     {"InputDeviceNames", "Serial keyboard|Joystick"},
     {"IPAudioTalkTypes", "9|11"}, {"IPAudioTalkTypeNames", "Network talk device|SIP talk device"},
+    // CameraControlNames: the camera control protocols by EnumCameraType number ('|' between names,
+    // number 0 unused), read by cameracontrol.cpp.
+    {"CameraControlNames",
+      "|Pelco D|DynaColor|Pelco CC1400|Pelco CM6700|Panasonic CS854|Panasonic MP204|"
+      "Pelco Genex|Pelco CM6700 Local|VCL|Kalatel|Sensormatic|Megapower Matrix|ScanDome|Axis|"
+      "SmartScan|Panasonic NM100|Pelco CM6800|Pelco CM6800 Local|Panasonic NW474s|"
+      "Panasonic NP1004|Pelco D Fixed ZF Speed|Sony RZ25|LG Speed Dome|Toshiba IK-WB21A|"
+      "Merit Lilin|Bosch Autodome|Pelco P|Canon VB-C50x|Samsung PTZ|Sanyo P95|"
+      "Merit Lilin Serial|Vivotek PT7137|HikVision|Panasonic WJ-SX550A|"
+      "Panasonic WJ-SX550A Local|Pelco IP110|Digital PTZ|PanaPTZ|GSP IP7425D|Axis Encoder|"
+      "Bosch VG5|Sanyo HD4600|Samsung IP|Brickcom IP|Brickcom Motorized Lens IP|HikVision 2|"
+      "VideoIQ|ONVIF PTZ|Vivotek PZ7111|Vivotek SD8362|Panasonic HCM581|Dedicated Micros|"
+      "ACTi Motorized Lens|PanaPTZ Ex|Axis Ex|Cpro IP|Reserved|DVTEL|Immervision|ONVIF Packet|"
+      "Camera"},
 };
 
 std::string default_of(const std::string& name) {

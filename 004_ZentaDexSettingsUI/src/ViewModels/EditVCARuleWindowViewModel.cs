@@ -296,6 +296,9 @@ namespace ZentaDex.Settings.UI.ViewModels
                     this.RefreshUI(nameof(DetectionMode));
                     this.RefreshUI(nameof(PolygonMode));
                     this.RefreshUI(nameof(ZoneMaskAvailable));
+                    this.RefreshUI(nameof(RelayOutputAvailable));
+                    this.RefreshUI(nameof(TriggerAvailable));
+                    this.RefreshUI(nameof(TriggerIntervalAvailable));
                 }
             }
         }
@@ -1122,7 +1125,7 @@ namespace ZentaDex.Settings.UI.ViewModels
                 {
                     this.ruleEventAction.TCPEvent = value;
                     this.RefreshUI(nameof(TriggerAvailable));
-                    this.RefreshUI(nameof(TriggeredAtInterval));
+                    this.RefreshUI(nameof(TriggerIntervalAvailable));
                 }
             }
         }
@@ -1136,7 +1139,7 @@ namespace ZentaDex.Settings.UI.ViewModels
                 {
                     this.ruleEventAction.HTTPEvent = value;
                     this.RefreshUI(nameof(TriggerAvailable));
-                    this.RefreshUI(nameof(TriggeredAtInterval));
+                    this.RefreshUI(nameof(TriggerIntervalAvailable));
                 }
             }
         }

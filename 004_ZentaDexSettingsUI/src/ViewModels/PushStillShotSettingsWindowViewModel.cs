@@ -91,10 +91,11 @@ namespace ZentaDex.Settings.UI.ViewModels
             get => Settings.Path;
             set
             {
-                // Path changes can switch the type, so the type index and the auth flag are
-                // refreshed.
+                // Path changes can switch the type, so the type index, the FTP flag and the auth
+                // flag are refreshed.
                 Settings.Path = value.Trim();
                 RefreshUI(nameof(TypeIndex));
+                RefreshUI(nameof(FTPEnabled));
                 RefreshUI(nameof(IsAuthAvailable));
             }
         }

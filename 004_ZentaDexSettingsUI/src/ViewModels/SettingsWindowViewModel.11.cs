@@ -73,8 +73,8 @@ namespace ZentaDex.Settings.UI.ViewModels
         public bool AllowAutoDetect { get => ServerSettingsRoot.AllowAutoDetect; set { ServerSettingsRoot.AllowAutoDetect = value; SetDirty(); } }
         public bool NetworkLogging { get => ServerSettingsRoot.NetworkLogging; set { ServerSettingsRoot.NetworkLogging = value; SetDirty(); } }
         public bool RedundantServer { get => ServerSettingsRoot.RedundantServer; set { ServerSettingsRoot.RedundantServer = value; SetDirty(); } }
-        public bool UserAuditEnabled { get => ServerSettingsRoot.UserAuditSettings.Enabled; set { ServerSettingsRoot.UserAuditSettings.Enabled = value; SetDirty(); } }
-        public bool Watchdog { get => ServerSettingsRoot.Watchdog; set { ServerSettingsRoot.Watchdog = value; SetDirty(); } }
+        public bool UserAuditEnabled { get => ServerSettingsRoot.UserAuditSettings.Enabled; set { ServerSettingsRoot.UserAuditSettings.Enabled = value; SetDirty(); RefreshUI(nameof(UserAuditEnabled)); } }
+        public bool Watchdog { get => ServerSettingsRoot.Watchdog; set { ServerSettingsRoot.Watchdog = value; SetDirty(); RefreshUI(nameof(Watchdog)); } }
         public bool ShowAcknowledgeableErrors { get => ServerSettingsRoot.ShowAcknowledgeableErrors; set { ServerSettingsRoot.ShowAcknowledgeableErrors = value; SetDirty(); } }
 
         /// <summary>A timeout of 0 means the screen saver is off.</summary>
@@ -86,30 +86,31 @@ namespace ZentaDex.Settings.UI.ViewModels
                 ServerSettingsRoot.ScreenSaverTimeout = value ? Math.Max(1, ServerSettingsRoot.ScreenSaverTimeout) : 0;
                 SetDirty();
                 RefreshUI(nameof(ScreenSaverTimeout));
+                RefreshUI(nameof(ScreenSaverEnabled));
             }
         }
         public int ScreenSaverTimeout { get => ServerSettingsRoot.ScreenSaverTimeout; set { ServerSettingsRoot.ScreenSaverTimeout = value; SetDirty(); RefreshUI(nameof(ScreenSaverEnabled)); } }
 
         public bool RunSentinel { get => ServerSettingsRoot.RunSentinel; set { ServerSettingsRoot.RunSentinel = value; SetDirty(); } }
-        public bool SentinelFootageCheckEnabled { get => ServerSettingsRoot.SentinelFootageCheckEnabled; set { ServerSettingsRoot.SentinelFootageCheckEnabled = value; SetDirty(); } }
+        public bool SentinelFootageCheckEnabled { get => ServerSettingsRoot.SentinelFootageCheckEnabled; set { ServerSettingsRoot.SentinelFootageCheckEnabled = value; SetDirty(); RefreshUI(nameof(SentinelFootageCheckEnabled)); } }
         public int SentinelFootageCheckThreshold { get => ServerSettingsRoot.SentinelFootageCheckThreshold; set { ServerSettingsRoot.SentinelFootageCheckThreshold = value; SetDirty(); } }
         public bool KioskModeEnabled { get => ServerSettingsRoot.KioskModeEnabled; set { ServerSettingsRoot.KioskModeEnabled = value; SetDirty(); } }
         public bool DisableClientControlBox { get => ServerSettingsRoot.DisableClientControlBox; set { ServerSettingsRoot.DisableClientControlBox = value; SetDirty(); } }
         public bool DisableClientMinMaxButtons { get => ServerSettingsRoot.DisableClientMinMaxButtons; set { ServerSettingsRoot.DisableClientMinMaxButtons = value; SetDirty(); } }
         public bool LogonLimitEnabled { get => ServerSettingsRoot.LogonLimitEnabled; set { ServerSettingsRoot.LogonLimitEnabled = value; SetDirty(); } }
-        public bool RebootEnabled { get => ServerSettingsRoot.RebootEnabled; set { ServerSettingsRoot.RebootEnabled = value; SetDirty(); } }
+        public bool RebootEnabled { get => ServerSettingsRoot.RebootEnabled; set { ServerSettingsRoot.RebootEnabled = value; SetDirty(); RefreshUI(nameof(RebootEnabled)); } }
         public int RebootPeriod { get => ServerSettingsRoot.RebootPeriod; set { ServerSettingsRoot.RebootPeriod = value; SetDirty(); } }
         /// <summary>The stored interval (0 days, 1 weeks) and day (a DayOfWeek, 0 Sunday) are the combo box indexes.</summary>
         public int RebootPeriodIntervalIndex { get => ServerSettingsRoot.RebootPeriodInterval; set { if (value >= 0) { ServerSettingsRoot.RebootPeriodInterval = value; SetDirty(); } } }
-        public bool RebootDayEnabled { get => ServerSettingsRoot.RebootDayEnabled; set { ServerSettingsRoot.RebootDayEnabled = value; SetDirty(); } }
+        public bool RebootDayEnabled { get => ServerSettingsRoot.RebootDayEnabled; set { ServerSettingsRoot.RebootDayEnabled = value; SetDirty(); RefreshUI(nameof(RebootDayEnabled)); } }
         public int RebootDayIndex { get => ServerSettingsRoot.RebootDay; set { if (value >= 0) { ServerSettingsRoot.RebootDay = value; SetDirty(); } } }
-        public bool RebootHourEnabled { get => ServerSettingsRoot.RebootHourEnabled; set { ServerSettingsRoot.RebootHourEnabled = value; SetDirty(); } }
+        public bool RebootHourEnabled { get => ServerSettingsRoot.RebootHourEnabled; set { ServerSettingsRoot.RebootHourEnabled = value; SetDirty(); RefreshUI(nameof(RebootHourEnabled)); } }
         public int RebootHour { get => ServerSettingsRoot.RebootHour; set { ServerSettingsRoot.RebootHour = value; SetDirty(); } }
 
         public bool LimitSearchToOneDay { get => ServerSettingsRoot.LimitSearchToOneDay; set { ServerSettingsRoot.LimitSearchToOneDay = value; SetDirty(); } }
         public bool RealTimeVideoAuthentication { get => ServerSettingsRoot.RealTimeVideoAuthentication; set { ServerSettingsRoot.RealTimeVideoAuthentication = value; SetDirty(); } }
         public bool DisplayPOSDataOSD { get => ServerSettingsRoot.DisplayPOSDataOSD; set { ServerSettingsRoot.DisplayPOSDataOSD = value; SetDirty(); } }
-        public bool ExportAuditing { get => ServerSettingsRoot.ExportAuditing; set { ServerSettingsRoot.ExportAuditing = value; SetDirty(); } }
+        public bool ExportAuditing { get => ServerSettingsRoot.ExportAuditing; set { ServerSettingsRoot.ExportAuditing = value; SetDirty(); RefreshUI(nameof(ExportAuditing)); } }
         public string ExportAuditFileDir { get => ServerSettingsRoot.ExportAuditFileDir; set { ServerSettingsRoot.ExportAuditFileDir = value ?? ""; SetDirty(); RefreshUI(nameof(ExportAuditFileDir)); } }
 
         /// <summary>The video standard of analog cameras; a change takes effect after a reboot.</summary>
@@ -138,14 +139,14 @@ namespace ZentaDex.Settings.UI.ViewModels
         public bool DetectMotionOnSubStream { get => ServerSettingsRoot.DetectMotionOnSubStream; set { ServerSettingsRoot.DetectMotionOnSubStream = value; SetDirty(); } }
         public int CustomizedGOPInterval { get => ServerSettingsRoot.CustomizedGOPInterval; set { ServerSettingsRoot.CustomizedGOPInterval = value; SetDirty(); } }
         public bool NonRealTimeCapture { get => ServerSettingsRoot.NonRealTimeCapture; set { ServerSettingsRoot.NonRealTimeCapture = value; SetDirty(); } }
-        public bool CheckHardDriveTemperature { get => ServerSettingsRoot.CheckHardDriveTemperature; set { ServerSettingsRoot.CheckHardDriveTemperature = value; SetDirty(); } }
+        public bool CheckHardDriveTemperature { get => ServerSettingsRoot.CheckHardDriveTemperature; set { ServerSettingsRoot.CheckHardDriveTemperature = value; SetDirty(); RefreshUI(nameof(CheckHardDriveTemperature)); } }
         public int HardDriveTemperatureThreshold { get => ServerSettingsRoot.HardDriveTemperatureThreshold; set { ServerSettingsRoot.HardDriveTemperatureThreshold = value; SetDirty(); } }
         public int ScavengerThresholdPercentage { get => ServerSettingsRoot.ScavengerThresholdPercentage; set { ServerSettingsRoot.ScavengerThresholdPercentage = value; SetDirty(); } }
         public int MaxLockedFootagePercent { get => ServerSettingsRoot.MaxLockedFootagePercent; set { ServerSettingsRoot.MaxLockedFootagePercent = value; SetDirty(); } }
 
-        public bool ChangeUserPasswordEnabled { get => ServerSettingsRoot.ChangeUserPasswordEnabled; set { ServerSettingsRoot.ChangeUserPasswordEnabled = value; SetDirty(); } }
+        public bool ChangeUserPasswordEnabled { get => ServerSettingsRoot.ChangeUserPasswordEnabled; set { ServerSettingsRoot.ChangeUserPasswordEnabled = value; SetDirty(); RefreshUI(nameof(ChangeUserPasswordEnabled)); } }
         public int ChangeUserPasswordDays { get => ServerSettingsRoot.ChangeUserPasswordDays; set { ServerSettingsRoot.ChangeUserPasswordDays = value; SetDirty(); } }
-        public bool UserLoginAttemptsRetentionEnabled { get => ServerSettingsRoot.UserLoginAttemptsRetentionEnabled; set { ServerSettingsRoot.UserLoginAttemptsRetentionEnabled = value; SetDirty(); } }
+        public bool UserLoginAttemptsRetentionEnabled { get => ServerSettingsRoot.UserLoginAttemptsRetentionEnabled; set { ServerSettingsRoot.UserLoginAttemptsRetentionEnabled = value; SetDirty(); RefreshUI(nameof(UserLoginAttemptsRetentionEnabled)); } }
         public int UserLoginAttemptsRetentionMonths { get => ServerSettingsRoot.UserLoginAttemptsRetentionMonths; set { ServerSettingsRoot.UserLoginAttemptsRetentionMonths = value; SetDirty(); } }
 
         public async void OnTCPIPPorts()
@@ -182,6 +183,11 @@ namespace ZentaDex.Settings.UI.ViewModels
                 SetDirty();
                 InitializeRelaysAlarms();
                 InitializePOSAlarmRelayItems();
+                // The Cameras tab's video-loss trigger and the Data tab's POS relay read the outputs;
+                // the trigger's relay is read back, not overwritten, when its output list is rebuilt.
+                RefreshingUI = true;
+                RefreshUI(new List<string> { nameof(VideoLossTriggerAvailable), nameof(VideoLossTriggerOutputDevices), nameof(VideoLossTriggerOutputIndex), nameof(POSOutputRelayAvailable) });
+                RefreshingUI = false;
             }
         }
 
@@ -296,7 +302,7 @@ namespace ZentaDex.Settings.UI.ViewModels
 
         #region VIGIL Connect
 
-        public bool VigilConnectEnabled { get => ServerSettingsRoot.VigilConnectSettings.Enabled; set { ServerSettingsRoot.VigilConnectSettings.Enabled = value; SetDirty(); } }
+        public bool VigilConnectEnabled { get => ServerSettingsRoot.VigilConnectSettings.Enabled; set { ServerSettingsRoot.VigilConnectSettings.Enabled = value; SetDirty(); RefreshUI(nameof(VigilConnectEnabled)); } }
         public string VigilConnectAlias { get => ServerSettingsRoot.VigilConnectSettings.Alias; set { ServerSettingsRoot.VigilConnectSettings.Alias = value ?? ""; SetDirty(); } }
         public bool VigilConnectTryDirect { get => ServerSettingsRoot.VigilConnectSettings.TryDirect; set { ServerSettingsRoot.VigilConnectSettings.TryDirect = value; SetDirty(); } }
 
@@ -456,7 +462,7 @@ namespace ZentaDex.Settings.UI.ViewModels
 
         #region Offsite backup
 
-        public bool OffsiteBackupEnabled { get => ServerSettingsRoot.OffsiteBackupEnabled; set { ServerSettingsRoot.OffsiteBackupEnabled = value; SetDirty(); } }
+        public bool OffsiteBackupEnabled { get => ServerSettingsRoot.OffsiteBackupEnabled; set { ServerSettingsRoot.OffsiteBackupEnabled = value; SetDirty(); RefreshUI(nameof(OffsiteBackupEnabled)); } }
         public string OffsiteBackupPath { get => ServerSettingsRoot.OffsiteBackupPath; set { ServerSettingsRoot.OffsiteBackupPath = value ?? ""; SetDirty(); RefreshUI(nameof(OffsiteBackupPath)); } }
         /// <summary>The digital input that starts a backup, as an index of DIOInputItems.</summary>
         public int OffsiteBackupInput { get => ServerSettingsRoot.OffsiteBackupInput; set { if (value >= 0) { ServerSettingsRoot.OffsiteBackupInput = value; SetDirty(); } } }

@@ -61,7 +61,7 @@ namespace ZentaDex.Settings.UI.ViewModels
             RefreshUI(new List<string> { nameof(DIOInputItems), nameof(DIOPredicateInputItems), nameof(DIOOutputItems), nameof(LatchRelayOutputEnabled), nameof(LatchRelayOutputNum) });
         }
 
-        public bool LatchRelayOutputEnabled { get => settings.RelaysAlarms.LatchRelayOutputEnabled; set { settings.RelaysAlarms.LatchRelayOutputEnabled = value; SetDirty(); } }
+        public bool LatchRelayOutputEnabled { get => settings.RelaysAlarms.LatchRelayOutputEnabled; set { settings.RelaysAlarms.LatchRelayOutputEnabled = value; SetDirty(); RefreshUI(nameof(LatchRelayOutputEnabled)); } }
         /// <summary>The latched relay output as an index of DIOOutputItems (0 is none).</summary>
         public int LatchRelayOutputNum { get => settings.RelaysAlarms.LatchRelayOutputNum; set { if (value >= 0 && !RefreshingUI) { settings.RelaysAlarms.LatchRelayOutputNum = value; SetDirty(); } } }
 
@@ -154,7 +154,7 @@ namespace ZentaDex.Settings.UI.ViewModels
             }
         }
 
-        public bool DIOEnabled { get => CurrentDIOSettings?.DioEnabled ?? false; set => SetDIO(d => d.DioEnabled = value); }
+        public bool DIOEnabled { get => CurrentDIOSettings?.DioEnabled ?? false; set { SetDIO(d => d.DioEnabled = value); RefreshUI(nameof(DIOEnabled)); } }
         public bool DIONormalOpen { get => CurrentDIOSettings?.NormalOpen ?? false; set => SetDIO(d => d.NormalOpen = value); }
         public int DIODwellSeconds { get => CurrentDIOSettings?.DwellSeconds ?? 0; set => SetDIO(d => d.DwellSeconds = value); }
         public int DIOAutoAckTimeout { get => CurrentDIOSettings?.AutoAckTimeout ?? 0; set => SetDIO(d => d.AutoAckTimeout = value); }
@@ -163,8 +163,8 @@ namespace ZentaDex.Settings.UI.ViewModels
         public bool DIOOutputPulsed { get => CurrentDIOSettings?.DOPulsed ?? false; set => SetDIO(d => d.DOPulsed = value); }
         public bool DIOLocalAlarm { get => CurrentDIOSettings?.LocalAlarm ?? false; set => SetDIO(d => d.LocalAlarm = value); }
         public int DIOAlarmPriority { get => CurrentDIOSettings?.AlarmPriority ?? 1; set => SetDIO(d => d.AlarmPriority = value); }
-        public bool DIOScheduledEnabled { get => CurrentDIOSettings?.ScheduledEnabled ?? false; set => SetDIO(d => d.ScheduledEnabled = value); }
-        public bool DIOEmailSleepEnabled { get => CurrentDIOSettings?.EmailSleepEnabled ?? false; set => SetDIO(d => d.EmailSleepEnabled = value); }
+        public bool DIOScheduledEnabled { get => CurrentDIOSettings?.ScheduledEnabled ?? false; set { SetDIO(d => d.ScheduledEnabled = value); RefreshUI(nameof(DIOScheduledEnabled)); } }
+        public bool DIOEmailSleepEnabled { get => CurrentDIOSettings?.EmailSleepEnabled ?? false; set { SetDIO(d => d.EmailSleepEnabled = value); RefreshUI(nameof(DIOEmailSleepEnabled)); } }
         public int DIOEmailSleepTimeout { get => CurrentDIOSettings?.EmailSleepTimeout ?? 0; set => SetDIO(d => d.EmailSleepTimeout = value); }
 
         public async void OnDIOSchedule()
@@ -245,7 +245,7 @@ namespace ZentaDex.Settings.UI.ViewModels
             }
         }
 
-        public bool OutputPulsed { get => CurrentDIOOutput is (VigilDIODevice d, int i) && d.OutputPulsed[i]; set => SetOutput((d, i) => d.OutputPulsed[i] = value); }
+        public bool OutputPulsed { get => CurrentDIOOutput is (VigilDIODevice d, int i) && d.OutputPulsed[i]; set { SetOutput((d, i) => d.OutputPulsed[i] = value); RefreshUI(nameof(OutputPulsed)); } }
         public int OutputDwell { get => CurrentDIOOutput is (VigilDIODevice d, int i) ? d.OutputDwell[i] : 0; set => SetOutput((d, i) => d.OutputDwell[i] = value); }
         public bool OutputNotifyEnabled { get => CurrentDIOOutput is (VigilDIODevice d, int i) && d.OutputNotifyEnabled[i]; set => SetOutput((d, i) => d.OutputNotifyEnabled[i] = value); }
         public bool OutputNormalOpen { get => CurrentDIOOutput is (VigilDIODevice d, int i) && d.OutputNormalOpen[i]; set => SetOutput((d, i) => d.OutputNormalOpen[i] = value); }

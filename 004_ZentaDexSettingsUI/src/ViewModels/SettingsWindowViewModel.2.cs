@@ -87,7 +87,7 @@ namespace ZentaDex.Settings.UI.ViewModels
 			LoadPriorityAudioChannelItems();
 			LoadPriorityAudioTalkDevicesItems();
 			RefreshingUI = false;
-			RefreshUI(new List<string> { "PriorityAudioChannelIndex", "PriorityAudioTalkDeviceIndex" });
+			RefreshUI(new List<string> { "PriorityAudioChannelIndex", "PriorityAudioTalkDeviceIndex", "OtherAudioSettingsAvailable" });
 		}
 
 		private void DeleteAudioChannel()

@@ -420,6 +420,7 @@ namespace ZentaDex.Settings.UI.ViewModels
                     RefreshUI(nameof(IsCameraControlRequiresLogin));
                     RefreshUI(nameof(CameraLensTypeAvailable));
                     RefreshUI(nameof(CustomCameraFOVAvailable));
+                    RefreshUI(nameof(CameraControlSupportsCamera));
                     UpdateCameraItem(currentCamera);
                 }
             }

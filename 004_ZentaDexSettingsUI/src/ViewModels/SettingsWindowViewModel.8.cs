@@ -529,6 +529,7 @@ namespace ZentaDex.Settings.UI.ViewModels
                     videoDestItems.Remove(selectedVideoDestItem);
 
                     SetDirty();
+                    RefreshUI("PartitionPriorityEnabled");
                 }
             }
         }
