@@ -1,7 +1,6 @@
 using Xunit;
 using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
-using Avalonia.LogicalTree;
 using ZentaDex.Settings.Capabilities;
 using ZentaDex.Settings.Configuration.MediaDrives;
 using ZentaDex.Settings.Configuration.RelaysAlarms;
@@ -32,18 +31,10 @@ public class GateTests(ServerFixture fixture)
         }
     }
 
-    static async Task Page(SettingsWindow w, string header)
-    {
-        var item = w.View.GetLogicalDescendants().OfType<TabItem>().First(t => t.Name == header || t.Header as string == header);
-        ((TabControl)item.Parent!).SelectedItem = item;
-        await SettingsWindow.Pump(150);
-    }
-
     [AvaloniaFact]
     public async Task ServerTab_EachCheckboxEnablesItsControls()
     {
         var w = await SettingsWindow.Open(fixture);
-        await w.Tab(SettingsTab.ServerSettings);
         (string Page, string Box, string[] Gated)[] gates =
         [
             ("TabItemGeneral", "CheckBoxUserAuditEnabled", ["ButtonUserAuditSettings"]),
@@ -61,7 +52,7 @@ public class GateTests(ServerFixture fixture)
         ];
         foreach (var (page, box, gated) in gates)
         {
-            await Page(w, page);
+            await w.Tab(SettingsTab.ServerSettings, page);
             await Toggle(w.View, box, gated);
         }
         w.View.Close();

@@ -60,7 +60,7 @@ sealed class SettingsWindow
         await Pump(200);
         if (inner != null)
         {
-            var item = Find<TabItem>(inner);
+            var item = View.GetLogicalDescendants().OfType<TabItem>().First(t => t.Name == inner || t.Header as string == inner);
             ((TabControl)item.Parent!).SelectedItem = item;
             await Pump(200);
         }

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using Vigil.Avalonia;
 using Vigil.Localization;
 using ZentaDex.Settings.Configuration;
@@ -131,12 +132,14 @@ namespace ZentaDex.Settings.UI.ViewModels
         public ObservableCollection<DIOAlarmChannelItem> DIOAlarmCameraItems => dioAlarmCameraItems;
         public ObservableCollection<DIOAlarmChannelItem> DIOAlarmAudioChannelItems => dioAlarmAudioChannelItems;
 
-        private void SetDIO(Action<VigilDIOSettings> set)
+        /// <summary>Stores a value of the selected input and raises the property, which the controls it enables read too.</summary>
+        private void SetDIO(Action<VigilDIOSettings> set, [CallerMemberName] string property = "")
         {
             if (CurrentDIOSettings != null && !RefreshingUI)
             {
                 set(CurrentDIOSettings);
                 SetDirty();
+                RefreshUI(property);
             }
         }
 
@@ -154,7 +157,7 @@ namespace ZentaDex.Settings.UI.ViewModels
             }
         }
 
-        public bool DIOEnabled { get => CurrentDIOSettings?.DioEnabled ?? false; set { SetDIO(d => d.DioEnabled = value); RefreshUI(nameof(DIOEnabled)); } }
+        public bool DIOEnabled { get => CurrentDIOSettings?.DioEnabled ?? false; set => SetDIO(d => d.DioEnabled = value); }
         public bool DIONormalOpen { get => CurrentDIOSettings?.NormalOpen ?? false; set => SetDIO(d => d.NormalOpen = value); }
         public int DIODwellSeconds { get => CurrentDIOSettings?.DwellSeconds ?? 0; set => SetDIO(d => d.DwellSeconds = value); }
         public int DIOAutoAckTimeout { get => CurrentDIOSettings?.AutoAckTimeout ?? 0; set => SetDIO(d => d.AutoAckTimeout = value); }
@@ -163,8 +166,8 @@ namespace ZentaDex.Settings.UI.ViewModels
         public bool DIOOutputPulsed { get => CurrentDIOSettings?.DOPulsed ?? false; set => SetDIO(d => d.DOPulsed = value); }
         public bool DIOLocalAlarm { get => CurrentDIOSettings?.LocalAlarm ?? false; set => SetDIO(d => d.LocalAlarm = value); }
         public int DIOAlarmPriority { get => CurrentDIOSettings?.AlarmPriority ?? 1; set => SetDIO(d => d.AlarmPriority = value); }
-        public bool DIOScheduledEnabled { get => CurrentDIOSettings?.ScheduledEnabled ?? false; set { SetDIO(d => d.ScheduledEnabled = value); RefreshUI(nameof(DIOScheduledEnabled)); } }
-        public bool DIOEmailSleepEnabled { get => CurrentDIOSettings?.EmailSleepEnabled ?? false; set { SetDIO(d => d.EmailSleepEnabled = value); RefreshUI(nameof(DIOEmailSleepEnabled)); } }
+        public bool DIOScheduledEnabled { get => CurrentDIOSettings?.ScheduledEnabled ?? false; set => SetDIO(d => d.ScheduledEnabled = value); }
+        public bool DIOEmailSleepEnabled { get => CurrentDIOSettings?.EmailSleepEnabled ?? false; set => SetDIO(d => d.EmailSleepEnabled = value); }
         public int DIOEmailSleepTimeout { get => CurrentDIOSettings?.EmailSleepTimeout ?? 0; set => SetDIO(d => d.EmailSleepTimeout = value); }
 
         public async void OnDIOSchedule()
@@ -236,16 +239,18 @@ namespace ZentaDex.Settings.UI.ViewModels
 
         public ObservableCollection<DIOAlarmChannelItem> DIOOutputCameraItems => dioOutputCameraItems;
 
-        private void SetOutput(Action<VigilDIODevice, int> set)
+        /// <summary>Stores a value of the selected output and raises the property, which the controls it enables read too.</summary>
+        private void SetOutput(Action<VigilDIODevice, int> set, [CallerMemberName] string property = "")
         {
             if (CurrentDIOOutput is (VigilDIODevice device, int i) && !RefreshingUI)
             {
                 set(device, i);
                 SetDirty();
+                RefreshUI(property);
             }
         }
 
-        public bool OutputPulsed { get => CurrentDIOOutput is (VigilDIODevice d, int i) && d.OutputPulsed[i]; set { SetOutput((d, i) => d.OutputPulsed[i] = value); RefreshUI(nameof(OutputPulsed)); } }
+        public bool OutputPulsed { get => CurrentDIOOutput is (VigilDIODevice d, int i) && d.OutputPulsed[i]; set => SetOutput((d, i) => d.OutputPulsed[i] = value); }
         public int OutputDwell { get => CurrentDIOOutput is (VigilDIODevice d, int i) ? d.OutputDwell[i] : 0; set => SetOutput((d, i) => d.OutputDwell[i] = value); }
         public bool OutputNotifyEnabled { get => CurrentDIOOutput is (VigilDIODevice d, int i) && d.OutputNotifyEnabled[i]; set => SetOutput((d, i) => d.OutputNotifyEnabled[i] = value); }
         public bool OutputNormalOpen { get => CurrentDIOOutput is (VigilDIODevice d, int i) && d.OutputNormalOpen[i]; set => SetOutput((d, i) => d.OutputNormalOpen[i] = value); }
