@@ -298,10 +298,14 @@ namespace ZentaDex.Core.Alarms
             StartSequence();
 
             // Index 0 is the oldest entry, so the list is trimmed to MAX_ALARMS by dropping the
-            // earliest alarm.
+            // earliest alarm that no monitor, audio or auto-ack list still holds.
             if (m_colAlarmData.Count > MAX_ALARMS)
             {
-               m_colAlarmData.RemoveAt(0);
+               var oOldest = m_colAlarmData.FirstOrDefault(a => !m_colAudioSequence.Contains(a) && !m_colAutoAckAlarms.ContainsKey(a.Key) && !m_arrAlarmSequenceCollection.Any(s => s.Contains(a)));
+               if (oOldest != null)
+               {
+                  m_colAlarmData.Remove(oOldest);
+               }
             }
          }
       }
