@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using Vigil.PInvoke;
 using ZentaDex.Core.Utils;
 
@@ -58,7 +59,7 @@ internal class VARuleRegion
         foreach (Point2D cPoint in m_cPoints)
         {
             // Each point becomes "x,y; ", so (1.5,2) and (3,4) give "1.5,2; 3,4; ".
-            text = text + cPoint.X + "," + cPoint.Y + "; ";
+            text = text + cPoint.X.ToString(CultureInfo.InvariantCulture) + "," + cPoint.Y.ToString(CultureInfo.InvariantCulture) + "; ";
         }
 
         return text;
