@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Vigil.PInvoke;
 using Vigil.Utils;
@@ -66,7 +67,7 @@ namespace ZentaDex.Core.Analytics
             var sPoints = "";
             foreach (Point2D cPoint in m_colorCoordinatePoints)
             {
-                sPoints += cPoint.X + "," + cPoint.Y + "; ";
+                sPoints += string.Format(CultureInfo.InvariantCulture, "{0},{1}; ", cPoint.X, cPoint.Y);
             }
             return sPoints;
         }
@@ -162,7 +163,7 @@ namespace ZentaDex.Core.Analytics
             // This deletes indices 0 through 16 inclusive.
             for (var i = 0; i <= 16; i++)
             {
-                RegistryUtil.DeleteKey(RegistryHive.HKEY_LOCAL_MACHINE, sKey + VideoAnalytics.VARuleRegionKey(i));                
+                RegistryUtil.DeleteKey(RegistryHive.HKEY_LOCAL_MACHINE, sKey + VideoAnalytics.VASkeletonRegionKey(i));                
             }
         }
 
