@@ -356,7 +356,8 @@ namespace ZentaDex.Core.CameraControlPort
 
         private void SendResponse(Request response)
         {
-            string sNewBuffer = $"[[{response.Data().Length:0000000000}]]{response.Data()}";
+            string sData = response.Data();
+            string sNewBuffer = $"[[{System.Text.Encoding.Default.GetByteCount(sData):0000000000}]]{sData}";
 
             byte[] pSendData = System.Text.Encoding.Default.GetBytes(sNewBuffer);
             this.socket.Send(pSendData);
