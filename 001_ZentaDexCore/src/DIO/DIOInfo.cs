@@ -131,7 +131,7 @@ namespace ZentaDex.Core.DIO
             var name = "";
             if (n > 0 && n <= NumInputs)
             {
-                name = inputNames[n - 1];
+                name = inputNames[n - 1] ?? "";
             }
             // Stored names that look generated are rebuilt here, so a change in start number is
             // reflected.
@@ -270,7 +270,7 @@ namespace ZentaDex.Core.DIO
             var name = "";
             if (n > 0 && n <= NumOutputs)
             {
-                name = outputNames[n - 1];
+                name = outputNames[n - 1] ?? "";
             }
             if (name.Length == 0 || IsDefaultName(name))
             {
