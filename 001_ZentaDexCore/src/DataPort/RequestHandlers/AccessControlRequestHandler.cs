@@ -120,7 +120,7 @@ namespace ZentaDex.Core.DataPort.RequestHandlers
 
                     string username = $"[Refresh]{lastLoggedUser}";
 
-                    if (String.IsNullOrEmpty(lastLoggedUser) && !User.UserExists(lastLoggedUser))
+                    if (!String.IsNullOrEmpty(lastLoggedUser) && !User.UserExists(lastLoggedUser))
                         username = $"[Deleted]{lastLoggedUser}";
 
                     try
