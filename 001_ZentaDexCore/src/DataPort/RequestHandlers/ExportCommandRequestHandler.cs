@@ -65,7 +65,7 @@ namespace ZentaDex.Core.DataPort.RequestHandlers
             var cameras = sv.Split(svSplitChar).ToList();
             foreach (var c in cameras)
             {
-                var kv = c.Split(camSplitChar);
+                var kv = c.Split(new[] { camSplitChar }, 2);
                 if (kv != null && kv.Length == 2)
                 {
                     d[kv[0]] = kv[1];
