@@ -28,7 +28,7 @@ namespace ZentaDex.Core.DataPort.RequestHandlers
             string[] saNames = ServerContext.Settings.CameraNames;
             int[] iStatus = ServerContext.Recorder.ActiveCameras;
             string[] strSpeeds = ServerContext.Settings.RecordSpeeds;
-            var useruser = User.GetUser(Request.Field("UserName", ""), Request.Field("Password", ""), false, true);
+            var useruser = User.GetUser(Request.Field("UserName", ""), Request.Field("Password", ""), false, IgnoreUserValidation);
 
             var manager = new DigitalPresetsManager(ServerContext);
             manager.LoadDigitalPresets();
