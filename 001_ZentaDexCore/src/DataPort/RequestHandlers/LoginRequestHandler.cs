@@ -124,7 +124,7 @@ namespace ZentaDex.Core.DataPort.RequestHandlers
 
             validLogin = VerifyLogin(out isFailSafeAdmin, out isAdministratorAccount, out activeDirectoryAuthFailed, out ignoreLogon);
             // Add user auditing failed login event.
-            if (validLogin == false)
+            if (validLogin == false && ignoreLogon)
             {
                 UserAudit.AddUserAuditLoginFailedEvent(this.ServerContext, userName, "CLIENT", GetRemoteHostIP(), this.IsFromRelayServer());
             }
