@@ -32,7 +32,7 @@ namespace ZentaDex.Core.DataPort.RequestHandlers
                         Request.MoveFirst();
 
                         camCount = 0;
-                        while (Request.Field("Mon" + i.ToString() + "CameraNumber", "") != "" && Request.Field("Mon" + i.ToString() + "Dwell", "") != "")
+                        while (camCount < seqCams.Length && Request.Field("Mon" + i.ToString() + "CameraNumber", "") != "" && Request.Field("Mon" + i.ToString() + "Dwell", "") != "")
                         {
                             seqCams[camCount] = Vigil.Utils.NoneExceptionConvert.ToInt32WithDefault(Request.Field("Mon" + i.ToString() + "CameraNumber", ""), 0);
                             seqDwells[camCount] = Vigil.Utils.NoneExceptionConvert.ToInt32WithDefault(Request.Field("Mon" + i.ToString() + "Dwell", ""), 0);
