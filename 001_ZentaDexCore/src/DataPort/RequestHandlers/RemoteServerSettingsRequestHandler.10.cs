@@ -187,8 +187,8 @@ namespace ZentaDex.Core.DataPort.RequestHandlers {
             // copy device settings to registry
             xdioSettings.SaveSettings ("Software\\ZENLELIX Tech\\Vigil DVR\\DIO");
 
-            // Each database step logs and swallows its own error, so the method carries on and the
-            // server settings at the end are saved even when the database writes fail.
+            // The alarm clear and insert steps log and swallow their own errors, but an error in the
+            // final batch is logged and rethrown, so the server settings at the end are then not saved.
             using (SqlConnection xsqlConn = DatabaseUtil.GetVigilDvrDB ()) {
                 try {
                     // delete all alarm_ins records
@@ -300,6 +300,7 @@ namespace ZentaDex.Core.DataPort.RequestHandlers {
                     }
                 } catch (Exception e) {
                     Log.Error (e.ToString ());
+                    throw;
                 }
 
                 // save server settings
