@@ -134,7 +134,7 @@ namespace ZentaDex.Core.DataPort.RequestHandlers
                     bstrUserName = networkCameraSettings.UserName,
                     bSubStream = (short)(networkCameraSettings.SubStream ? 1 : 0),
                     eStreamType = networkCameraSettings.StreamType,
-                    eSubStreamType = networkCameraSettings.StreamType,
+                    eSubStreamType = networkCameraSettings.SubStreamType,
                     nChannel = networkCameraSettings.Channel,
                     nIPPort = networkCameraSettings.IPPort,
                     nResolution = networkCameraSettings.Resolution,
@@ -438,8 +438,9 @@ namespace ZentaDex.Core.DataPort.RequestHandlers
                     // The schedule rewrite runs last, on one connection, after every other setting
                     // has been applied. Its outcome does not undo anything above.
                     using (var cn = DatabaseUtil.GetVigilDvrDB())
+                    using (var tx = cn.BeginTransaction())
                     {
-                        using (var cmd = new SqlCommand(recordScheduleDeleteQuery, cn))
+                        using (var cmd = new SqlCommand(recordScheduleDeleteQuery, cn, tx))
                         {
                             // The delete runs before any insert, so spans sent in this request
                             // replace the stored ones rather than adding to them.
@@ -450,7 +451,7 @@ namespace ZentaDex.Core.DataPort.RequestHandlers
                             // The parameters bind by position: channel, day, start minute, end
                             // minute, mode, schedule type. This is the order of the arrays built
                             // in the loop.
-                            using (var cmd = new SqlCommand("exec sp_schedule_insert @p0, @p1, @p2, @p3, @p4, @p5", cn))
+                            using (var cmd = new SqlCommand("exec sp_schedule_insert @p0, @p1, @p2, @p3, @p4, @p5", cn, tx))
                             {
                                 for (var i = 0; i < values.Length; i++)
                                 {
@@ -459,13 +460,15 @@ namespace ZentaDex.Core.DataPort.RequestHandlers
                                 cmd.ExecuteNonQuery();
                             }
                         }
+                        tx.Commit();
                     }
                 }
                 catch (Exception ex)
                 {
-                    // A failure here is only logged. Inserts after the failing statement are
-                    // skipped, and the caller is not told.
+                    // A failure here is logged and passed on to the caller. The delete and any
+                    // inserts are rolled back, so the stored schedules stay as they were.
                     Log.Error(ex.ToString());
+                    throw;
                 }
             }
         }
