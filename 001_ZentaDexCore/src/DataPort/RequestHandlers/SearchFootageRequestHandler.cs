@@ -148,8 +148,13 @@ namespace ZentaDex.Core.DataPort.RequestHandlers
 
             string[] cameraNames = ServerContext.Settings.CameraNames;
             DateTime requestStartTime, requestEndTime;
-            DateTime.TryParse(Request.Field("StartTime"), out requestStartTime);
-            DateTime.TryParse(Request.Field("EndTime"), out requestEndTime);
+            string requestStart = Request.Field("StartTime");
+            string requestEnd = Request.Field("EndTime");
+            string currenttime = Request.Field("CurrentTime");
+            if (currenttime.Length > 0)
+                AdjustToAbsolutTime(currenttime, ref requestStart, ref requestEnd);
+            DateTime.TryParse(requestStart, out requestStartTime);
+            DateTime.TryParse(requestEnd, out requestEndTime);
 
             int lastCam = -1;
             bool userHasPermission = false;
@@ -194,8 +199,13 @@ namespace ZentaDex.Core.DataPort.RequestHandlers
         {            
             string[] cameraNames = ServerContext.Settings.CameraNames;
             DateTime requestStartTime, requestEndTime;
-            DateTime.TryParse(Request.Field("StartTime"), out requestStartTime);
-            DateTime.TryParse(Request.Field("EndTime"), out requestEndTime);
+            string requestStart = Request.Field("StartTime");
+            string requestEnd = Request.Field("EndTime");
+            string currenttime = Request.Field("CurrentTime");
+            if (currenttime.Length > 0)
+                AdjustToAbsolutTime(currenttime, ref requestStart, ref requestEnd);
+            DateTime.TryParse(requestStart, out requestStartTime);
+            DateTime.TryParse(requestEnd, out requestEndTime);
 
             int lastCam = -1;
             bool userHasPermission = false;
