@@ -232,7 +232,7 @@ namespace ZentaDex.Core.DataPort
                         s = ((Guid)o).ToString();
                     }
                     else {
-                        s = (string)o;
+                        s = o.ToString();
                     }
 
                     request.AddParam(col, s);
