@@ -151,13 +151,13 @@ namespace ZentaDex.Core.Destinations
         public string Name
         {
             get => name;
-            set => name = value.Replace("\\", "/");
+            set => name = value?.Replace("\\", "/");
         }
 
         public string KeyName
         {
             get => keyName;
-            set => keyName = value.Replace("\\", "/");
+            set => keyName = value?.Replace("\\", "/");
         }
 
         /// <summary>
