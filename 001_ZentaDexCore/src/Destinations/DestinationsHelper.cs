@@ -164,8 +164,12 @@ internal static class DestinationsHelper
                     break;
                 case Destination.DestinationDriveType.eVFSDest:
                     // Keeps everything before the last case-sensitive "Data". A path without
-                    // "Data" makes Substring throw.
-                    oDest.RootPath = oDest.Path.Substring(0, oDest.Path.LastIndexOf("Data"));
+                    // "Data" leaves RootPath empty.
+                    int iDataIndex = oDest.Path.LastIndexOf("Data");
+                    if (iDataIndex >= 0)
+                    {
+                        oDest.RootPath = oDest.Path.Substring(0, iDataIndex);
+                    }
                     break;
                 case Destination.DestinationDriveType.eNetwork:
                     oDest.RootPath = oDest.Path;
