@@ -99,8 +99,8 @@ namespace ZentaDex.Core.ExportAuditing
     public Global.DriveType GetMediaType(string strExportDrive)
     {
       Global.DriveType eDriveType = Global.GetDriveType(strExportDrive);
-      // Paths starting with "||" that fail lookup are treated as remote.
-      if (eDriveType == Global.DriveType.Error && strExportDrive.StartsWith("||"))
+      // UNC ("\\") and VFS ("||") paths that fail lookup are treated as remote.
+      if (eDriveType == Global.DriveType.Error && Global.IsNetworkPath(strExportDrive))
       {
         eDriveType = Global.DriveType.Remote;
       }
