@@ -33,11 +33,12 @@ namespace ZentaDex.Core
         /// </summary>
         private static void MigrateVigil32To64()
         {
-            // The done-flag is written in the finally block, so this runs at most once, even when
-            // the migration throws.
+            // The done-flag is written in the finally block only when the migration completes, so
+            // a run that throws is retried on the next call.
             if (RegistryUtil.ReadBoolValue(RegistryHive.LocalMachine, Global.REG_KEY_VIGIL_DVR, "MigratedTo64Bit", false, RegistryView.Registry64))
                 return;
 
+            bool bCompleted = false;
             try
             {
                 // First, check HKLM64
@@ -99,6 +100,7 @@ namespace ZentaDex.Core
 
                     Log.Information("Settings migration completed.");
                 }
+                bCompleted = true;
             }
             catch (Exception ex)
             {
@@ -106,8 +108,11 @@ namespace ZentaDex.Core
             }
             finally
             {
-                RegistryUtil.WriteBoolValue(RegistryHive.LocalMachine, Global.REG_KEY_VIGIL_DVR, "MigratedTo64Bit", true, RegistryView.Registry64, false);
-                RegistryUtil.WriteBoolValue(RegistryHive.LocalMachine, @"SOFTWARE\ZENLELIX Tech\ExternalAnalytics", "MigratedTo64Bit", true, RegistryView.Registry64, false);
+                if (bCompleted)
+                {
+                    RegistryUtil.WriteBoolValue(RegistryHive.LocalMachine, Global.REG_KEY_VIGIL_DVR, "MigratedTo64Bit", true, RegistryView.Registry64, false);
+                    RegistryUtil.WriteBoolValue(RegistryHive.LocalMachine, @"SOFTWARE\ZENLELIX Tech\ExternalAnalytics", "MigratedTo64Bit", true, RegistryView.Registry64, false);
+                }
             }
         }
 
@@ -235,8 +240,8 @@ namespace ZentaDex.Core
         }
 
         /// <summary>
-        /// The done-flag is written after the block even when a command fails, so this runs at most
-        /// once.
+        /// The done-flag is written after the block only when no command fails, so a failed run is
+        /// retried.
         /// </summary>
         private static void MigratePermissions()
         {
@@ -279,6 +284,7 @@ namespace ZentaDex.Core
                 catch (Exception e)
                 {
                     Log.Warning($"MigratePermissions error: {e}");
+                    return;
                 }
             }
 
