@@ -204,7 +204,7 @@ namespace ZentaDex.Core.MultipleCameras
                 {
                     status = EnumGetMultiViewStatus.eGetMultiView_2nd_WithPermission;
                 }
-                else if (bIsSeizeLockedMultiCam)
+                else if (bIsSeizeLockedMultiCam && camera >= 256 && camera < 264)
                 {
                     status = EnumGetMultiViewStatus.eGetMultiView_2nd_SeizeMultiCam;
                 }
