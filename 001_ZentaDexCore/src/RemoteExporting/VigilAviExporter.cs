@@ -84,9 +84,8 @@ internal class VigilAviExporter : IDisposable
             {
                 try
                 {
-                    // Kills every process with the exporter's name, not only the one this instance
-                    // started.
-                    Process[] exporterProcesses = Process.GetProcessesByName(Path.GetFileNameWithoutExtension(GetVigilAviExporterExe()));
+                    // Kills only the process this instance started, if it is still running.
+                    Process[] exporterProcesses = IsRunning() ? new[] { this.exporterProcess } : Array.Empty<Process>();
                     foreach (Process exporterProcess in exporterProcesses)
                     {
                         exporterProcess.Kill();
