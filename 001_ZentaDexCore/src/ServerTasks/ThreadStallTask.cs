@@ -55,9 +55,9 @@ namespace ZentaDex.Core.ServerTasks
 
 			// reset the capture
 			serverContext.StopCapture();
-			// threadStalledSince is not cleared here; it resets only when a later check finds no
-			// stalled thread.
+			// threadStalledSince restarts from now, so a further restart waits a full new interval.
 			serverContext.StartCapture();
+			threadStalledSince = DateTime.UtcNow;
 
 			// convert the thread bits to a string array
 			string thread = "";
