@@ -29,12 +29,12 @@ namespace ZentaDex.Core.Utils
                 };
                 client = new WebClient()
                 {
-                    Credentials = credentialCache.GetCredential(new Uri(uriPrefix), "Digest")
+                    Credentials = credentialCache
                 };
 
                 // Any failure, including an HTTP error status, is logged and yields an empty
                 // string.
-                return client.DownloadString(new Uri(requestUri));
+                return client.DownloadString(new Uri(new Uri(uriPrefix), requestUri));
             }
             catch (Exception e) {
                 Log.Error(e.ToString());
