@@ -70,7 +70,8 @@ namespace ZentaDex.Core.Utils
                 if (LookupPrivilegeValue(null, name, ref tokenPrivileges.Privileges[0].Luid)) {
                     // Zero buffer length and null pointers mean the previous state is not
                     // returned.
-                    tokenAdjusted = AdjustTokenPrivileges(tokenHandle, false, ref tokenPrivileges, 0, IntPtr.Zero, IntPtr.Zero);
+                    tokenAdjusted = AdjustTokenPrivileges(tokenHandle, false, ref tokenPrivileges, 0, IntPtr.Zero, IntPtr.Zero)
+                        && Marshal.GetLastWin32Error() == 0;
                 }
                 // The token handle is closed whether or not the lookup or adjustment succeeded.
                 CloseHandle(tokenHandle);
