@@ -137,7 +137,7 @@ namespace ZentaDex.Core.Utils
 
             if (!bSent)
             {
-                if (m_forcePort == 0 || m_forcePort == 22703)
+                if (m_forcePort == 0 || m_forcePort == 22703 || m_forcePort == 22700)
                 {
                     // || stops at the first relay that answers. response holds that reply, or null
                     // if every attempt fails.
