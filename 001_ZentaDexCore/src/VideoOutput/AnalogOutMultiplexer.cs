@@ -248,17 +248,18 @@ namespace ZentaDex.Core.VideoOutput
                         serverContext.Recorder.ChangeAnalogOutMultiplexerShape(MonitorNumber, eAnalogMultiplexerShapes.eAnalogMultiplexerShape13, (eAnalogMultiplexerOutputType)nOutputType);
                         break;
                 }
-                // This is saved before KillAllFeeds, so KillAllFeeds stops the screens of the new
-                // layout.
-                CurrentLayout = nLayout;
                 // On CPro, layouts 1 to 3 return here, leaving the feeds and CurrentPage
                 // unchanged.
                 if (serverContext.IsCpro && (nLayout == 1 || nLayout == 2 || nLayout == 3)) {
+                    CurrentLayout = nLayout;
                     // Lower shapes are part of higher shapes
                     return;
                 }
 
+                // This is saved after KillAllFeeds, so KillAllFeeds stops the screens of the old
+                // layout.
                 KillAllFeeds();
+                CurrentLayout = nLayout;
                 if (!serverContext.IsMuxChannel(MonitorNumber) && nLayout == 0 && nPage >= 0) {
 
                     // For non HIK systems, layout 0 is special, sorta. This is for support of a channel change. The
