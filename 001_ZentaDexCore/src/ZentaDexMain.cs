@@ -120,14 +120,15 @@ namespace ZentaDex.Core
             // The first pass runs immediately because dueTime starts at zero. After that, each
             // Update returns the wait before the next pass, and the loop ends as soon as stopEvent
             // is set.
-            new Thread(() =>
+            var updateThread = new Thread(() =>
             {
                 TimeSpan dueTime = TimeSpan.Zero;
                 while (!stopEvent.WaitOne(dueTime))
                 {
                     dueTime = serverContext.Update();
                 }
-            }).Start();
+            });
+            updateThread.Start();
 
             // Create event so application like VigilReports will know that
             // Vigil is running.
@@ -138,6 +139,7 @@ namespace ZentaDex.Core
             // listener fields are assigned.
             appRunEvent.Set();
             stopEvent.WaitOne();
+            updateThread.Join();
 
             // Reset event to signal that Vigil is not running.
             vigilRunningEvent?.Reset();
