@@ -171,7 +171,7 @@ public static class VigilConnect {
         VigilParser? parser = null;
 
         // First, try the last successful connection
-        if (LoadBalancerInUse && LastConnectedServer != null) {
+        if (LastConnectedServer != null) {
             parser = await VigilSocket.GetParserAsync(LastConnectedServer.IP, LastConnectedServer.Port, req, timeout);
         }
 
