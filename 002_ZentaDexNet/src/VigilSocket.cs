@@ -168,7 +168,7 @@ public static class VigilSocket
             return combined;
         }
 
-        return Encoding.Default.GetBytes($"[[{request.Data.Length:0000000000}]]{request.Data}");
+        return Encoding.Default.GetBytes($"[[{Encoding.Default.GetByteCount(request.Data):0000000000}]]{request.Data}");
     }
     #endregion
 
