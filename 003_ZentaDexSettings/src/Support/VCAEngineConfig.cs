@@ -1,4 +1,5 @@
 using System.Runtime.Serialization;
+using System.Text.Json.Serialization;
 
 namespace ZentaDex.Settings.Support
 {
@@ -22,28 +23,36 @@ namespace ZentaDex.Settings.Support
 		public VCAEngineAdvanced advanced { get; set; } = new VCAEngineAdvanced();
 	}
 
+	[DataContract]
 	public class VCAEngineSupport
 	{
 		/// <summary>
 		/// The DataMember names are the hyphenated keys. The C# names use underscores instead.
 		/// </summary>
 		[DataMember(Name = "dl-object-tracker")]
+		[JsonPropertyName("dl-object-tracker")]
 		public int dl_object_tracker { get; set; }
 		[DataMember(Name = "dl-people-tracker")]
+		[JsonPropertyName("dl-people-tracker")]
 		public int dl_people_tracker { get; set; }
 	}
 
+	[DataContract]
 	public class VCAEngineMode
 	{
 		[DataMember(Name = "dl-object-tracker")]
+		[JsonPropertyName("dl-object-tracker")]
 		public string dl_object_tracker { get; set; } = "";
 		[DataMember(Name = "dl-people-tracker")]
+		[JsonPropertyName("dl-people-tracker")]
 		public string dl_people_tracker { get; set; } = "";
 	}
 
+	[DataContract]
 	public class VCAEngineAdvanced
 	{
 		[DataMember(Name = "dl-people-tracker")]
+		[JsonPropertyName("dl-people-tracker")]
 		public VCAEngineAdvancedPeopleTracker dl_people_tracker { get; set; } = new VCAEngineAdvancedPeopleTracker();
 	}
 
