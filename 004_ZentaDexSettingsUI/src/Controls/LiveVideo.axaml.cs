@@ -114,8 +114,10 @@ namespace ZentaDex.Settings.UI.Controls
                 // Turning zoom off resets the scale and the pan values.
                 if (!value)
                 {
+                    bool zoomed = scale > 1.0;
                     scale = 1.0;
                     translateX = translateY = 0;
+                    if (zoomed) UpdateVideo(0, 0, 0);
                 }
                 SetAndRaise(ZoomEnabledProperty, ref zoomEnabled, value);
             }
