@@ -202,10 +202,9 @@ public static class AxisUtil
 
     public static string GetTriggerType(AxisScenario scenario)
     {
-        // && binds tighter than ||, so occupancyInArea always gets includeArea. A motion scenario
-        // gets it only with a non-empty classification list. Motion in Area, with null
-        // classifications, falls through to the empty string.
-        if (scenario.type == "motion" && scenario.objectClassifications?.Count > 0 || scenario.type == "occupancyInArea")
+        // Every motion scenario, Motion in Area with null classifications included, and every
+        // occupancyInArea scenario gets includeArea.
+        if (scenario.type == "motion" || scenario.type == "occupancyInArea")
         {
             return "includeArea";
         }
