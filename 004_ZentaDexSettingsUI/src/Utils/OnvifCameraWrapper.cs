@@ -647,13 +647,13 @@ namespace ZentaDex.Settings.UI.Utils
         {
             if(!videoSourceSettings.ContainsKey(videoSourceToken))
             {
-                // All configs are fetched and only the one for this token is kept; SingleOrDefault
-                // throws if the camera returns two for the same source.
+                // All configs are fetched and only the first one for this token is kept, even if
+                // the camera returns several for the same source.
                 var settings = await serverService.GetOnvifVideoSourceConfigs(ip, port, https, username, password);
 
                 if(settings != null)
                 {
-                    var s = settings.SingleOrDefault(s => s.SourceToken == videoSourceToken);
+                    var s = settings.FirstOrDefault(s => s.SourceToken == videoSourceToken);
                     if(s != null)
                         videoSourceSettings[videoSourceToken] = s;
                 }
