@@ -154,7 +154,7 @@ namespace ZentaDex.Settings.UI.ViewModels
                 {
                     // Monitor 2 covers cameras 16 to 31, clipped to both the analog channel count
                     // and the configured camera count.
-                    int first = (CurrentMonitor - 1) * 16;
+                    int first = Math.Max(0, (CurrentMonitor - 1) * 16);
                     for (int i = first; i < Math.Min(first + 16, Math.Min(serverCaps.AnalogChannelCount, camSettings.CameraSettings.Count)); ++i)
                         if (!camSettings.CameraSettings[i].NetworkCameraSettings.Enable)
                             ActiveCameraNames.Add(camSettings.CameraSettings[i].Name);
