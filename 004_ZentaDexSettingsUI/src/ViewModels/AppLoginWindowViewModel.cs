@@ -7,6 +7,7 @@ using Vigil.Avalonia;
 using Vigil.Avalonia.ViewModels;
 using Vigil.Localization;
 using ZentaDex.Net;
+using ZentaDex.Settings.Support;
 
 namespace ZentaDex.Settings.UI.ViewModels
 {
@@ -98,7 +99,7 @@ namespace ZentaDex.Settings.UI.ViewModels
                 defaultString = result.UserLocked ? "Maximum login attempts exceeded. Please wait 1 hour before attempting to login again." : "Login failed. The User Name or Password is incorrect.";
                 icon = VigilMessageBox.Icon.Stop;
             }
-            else if (result.ServerVersion.CompareTo("12.40.0000") < 0)
+            else if (new VigilVersion(result.ServerVersion).CompareTo("12.40.0000") < 0)
             {
                 strString = "IDS_ZENTADEX_NOT_SUPPORT_APP";
                 defaultString = "This ZentaDex does not support this application.";
