@@ -129,7 +129,7 @@ public class ArecontSettingsWindowViewModel : ViewModelBase
 
         /// <summary>
         /// Gives -1 when the key is absent or its value is not a whole number. Callers' range
-        /// checks and "== 0" defaults rely on this -1.
+        /// checks and "&lt;= 0" defaults rely on this -1.
         /// </summary>
         private static int ParserHTTPParamI(string sURL, string sParam, string sSeperator = "&")
         {
@@ -251,24 +251,23 @@ public class ArecontSettingsWindowViewModel : ViewModelBase
                 }
 
                 Bitrate = ParserHTTPParamI(url, "bitrate=", "&");
-                // Only an explicit 0 is replaced. An absent bitrate stays -1.
-                Bitrate = Bitrate == 0 ? 4096 : Bitrate;
+                // An explicit 0 or an absent bitrate is replaced.
+                Bitrate = Bitrate <= 0 ? 4096 : Bitrate;
 
 
                 // The channel number follows "sdp" directly and ends at '?'. For example,
-                // "/h264.sdp2?res=full" gives 2. Without a digit the result is -1 and ChannelIndex
-                // keeps its previous value.
+                // "/h264.sdp2?res=full" gives 2. Without a digit channel 1 is used.
                 Channel = ParserHTTPParamI(url, "sdp", "?");
-                Channel = Channel == 0 ? 1 : Channel;
+                Channel = Channel <= 0 ? 1 : Channel;
                 if (Channel > 0)
                     ChannelIndex = Channel - 1;
 
-                // FPS is stored zero-based. For example, fps=15 is kept as 14, and an absent key
-                // stays -1.
-                FPS = ParserHTTPParamI(url, "fps=", "&");
-                FPS = FPS == 0 ? 30 : FPS;
-                if (FPS > 0)
-                    FPS--;
+                // FPS is stored zero-based. For example, fps=15 is kept as 14, fps=0 as 29, and an
+                // absent key keeps the value InitView set.
+                int fps = ParserHTTPParamI(url, "fps=", "&");
+                fps = fps == 0 ? 30 : fps;
+                if (fps > 0)
+                    FPS = fps - 1;
             }
             else if ((eStreamType == eIPCameraStreamType.eIPCameraJPEG3) || (eStreamType == eIPCameraStreamType.eIPCameraJPEG2K))
             {
@@ -377,9 +376,9 @@ public class ArecontSettingsWindowViewModel : ViewModelBase
 
                 sParameters += $"&x0={TopLeft.X}&y0={TopLeft.Y}&x1={BottomRight.X}&y1={BottomRight.Y}";
 
-                // ssn here is a fresh random stream id on every build. Random.Shared.Next() is at
-                // most int.MaxValue - 1, so adding 1 cannot overflow.
-                sParameters += $"&qp={QualitySlider}&ssn={System.Random.Shared.Next() + 1}&bitrate={Bitrate}&fps={FPS + 1}";
+                // ssn here is a fresh random stream id on every build. Random.Shared.Next(65535) is
+                // at most 65534, so ssn stays within 1..65535.
+                sParameters += $"&qp={QualitySlider}&ssn={System.Random.Shared.Next(65535) + 1}&bitrate={Bitrate}&fps={FPS + 1}";
             }
             else if (eStreamType == eIPCameraStreamType.eIPCameraH264)
             {
