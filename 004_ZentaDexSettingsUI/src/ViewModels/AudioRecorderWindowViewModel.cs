@@ -24,6 +24,7 @@ public class AudioRecorderWindowViewModel : ViewModelBase
     private RecordingDeviceItem? selectedRecordingDeviceItem;
     private readonly DispatcherTimer updateTimer;
     private int monitorVolume;
+    private bool closed;
 
     public class RecordingDeviceItem
     {
@@ -51,6 +52,7 @@ public class AudioRecorderWindowViewModel : ViewModelBase
 
         Closing += (s, e) =>
         {
+            closed = true;
             updateTimer.Stop();
         };
     }
@@ -139,7 +141,7 @@ public class AudioRecorderWindowViewModel : ViewModelBase
         if (status != null)
         {
             int selIndex = selectedRecordingDeviceItem != null ? recordingDeviceItems.IndexOf(selectedRecordingDeviceItem) : -1;
-            if (selIndex >= 0)
+            if (selIndex >= 0 && selIndex < status.AverageVolume.Count)
                 MonitorVolume = status.AverageVolume[selIndex];
 
             // Bounded by the shorter list so a reply with fewer channels than configured devices
@@ -172,7 +174,8 @@ public class AudioRecorderWindowViewModel : ViewModelBase
             }
         }
 
-        updateTimer.Start();
+        if (!closed)
+            updateTimer.Start();
     }
 
     /// <summary>
