@@ -48,7 +48,11 @@ public class AudioTalkWindowViewModel : ViewModelBase
         {
             // Picks the caps entry matching the device's stored type, falling back to the first in
             // display-name order; SingleOrDefault throws if two caps share a TypeID.
-            selectedAudioTalkDeviceItem = audioTalkDeviceItems.SingleOrDefault(d => d.TypeID == Device.IPAudioDevType) ?? audioTalkDeviceItems[0];
+            var match = audioTalkDeviceItems.SingleOrDefault(d => d.TypeID == Device.IPAudioDevType);
+            if (match != null)
+                selectedAudioTalkDeviceItem = match;
+            else
+                SelectedAudioTalkDeviceItem = audioTalkDeviceItems[0];
             Device.IPAudioDevType = selectedAudioTalkDeviceItem.TypeID;
         }
     }
