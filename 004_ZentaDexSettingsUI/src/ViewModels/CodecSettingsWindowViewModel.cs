@@ -50,7 +50,7 @@ namespace ZentaDex.Settings.UI.ViewModels
             isCPro = Hardware.IsCProCard(serverCaps.BoardTypeID);
             isHik = Hardware.IsHikCard(serverCaps.BoardTypeID);
             // Stored one-based; Camera converts back to the zero-based channel, while the Hik
-            // bitrate calls pass camera + 1.
+            // bitrate calls pass camera as is.
             camera = camSettings.Channel + 1;
             // If RecordSpeeds.Max does not parse, TryParse sets fps to 0 and overrides the default
             // of 30, so a Hik card then offers only the hardware codec.
@@ -397,7 +397,7 @@ namespace ZentaDex.Settings.UI.ViewModels
         /// resolution, frame rate and card layout.
         /// </summary>
         public string HikBitrateLabel =>
-            $"{Hardware.HikBitRate(Settings.HikBitrate, camSettings.Resolution, fps, serverCaps.HardwareID, camera + 1, serverCaps.Hik43xxCardSlotNum, serverCaps.Hik43xxCardChannelTotalNum)} kbps";
+            $"{Hardware.HikBitRate(Settings.HikBitrate, camSettings.Resolution, fps, serverCaps.HardwareID, camera, serverCaps.Hik43xxCardSlotNum, serverCaps.Hik43xxCardChannelTotalNum)} kbps";
 
         /// <summary>
         /// The bitrate can be edited in constant bitrate mode, or in variable bitrate mode only
@@ -413,7 +413,7 @@ namespace ZentaDex.Settings.UI.ViewModels
                     return Hardware.MinCProBitRate();
                 // On Hik cards the range runs from index 1 to index 100, converted through the
                 // same formula as the label.
-                return Hardware.HikBitRate(1, camSettings.Resolution, fps, serverCaps.HardwareID, camera + 1, serverCaps.Hik43xxCardSlotNum, serverCaps.Hik43xxCardChannelTotalNum);
+                return Hardware.HikBitRate(1, camSettings.Resolution, fps, serverCaps.HardwareID, camera, serverCaps.Hik43xxCardSlotNum, serverCaps.Hik43xxCardChannelTotalNum);
             }
         }
 
@@ -423,7 +423,7 @@ namespace ZentaDex.Settings.UI.ViewModels
             {
                 if (isCPro)
                     return Hardware.MaxCProBitRate(serverCaps.HardwareID);
-                return Hardware.HikBitRate(100, camSettings.Resolution, fps, serverCaps.HardwareID, camera + 1, serverCaps.Hik43xxCardSlotNum, serverCaps.Hik43xxCardChannelTotalNum);
+                return Hardware.HikBitRate(100, camSettings.Resolution, fps, serverCaps.HardwareID, camera, serverCaps.Hik43xxCardSlotNum, serverCaps.Hik43xxCardChannelTotalNum);
             }
         }
 
