@@ -373,7 +373,7 @@ namespace ZentaDex.Settings.UI.ViewModels
         {
             if (selectedCameraItem != null)
             {
-                PlatformUtil.LaunchURL($"http://{selectedCameraItem.IP}:{selectedCameraItem.HTTPPort}");
+                PlatformUtil.LaunchURL($"{(selectedCameraItem.HTTPS ? "https" : "http")}://{selectedCameraItem.IP}:{selectedCameraItem.HTTPPort}");
             }
         }
 
