@@ -111,8 +111,15 @@ namespace ZentaDex.Settings.UI.ViewModels
 
             // Load initial files.
 
+            LoadInitialFiles(startPath);
+        }
+
+        private async Task LoadInitialFiles(string startPath)
+        {
+            // Yield first so that properties set in an object initializer are applied.
+            await Task.Yield();
             if (isLinux && AllowAllFolders && string.IsNullOrEmpty(startPath)) startPath = "/";
-            LoadFiles(startPath);
+            await LoadFiles(startPath);
         }
 
         /// <summary>
