@@ -124,11 +124,12 @@ namespace ZentaDex.Settings.UI.ViewModels
 
                 if (value != null)
                 {
+                    var oldRoot = Destination.RootPath;
                     Destination.RootPath = value.DriveCaps.DriveName;
-                    // Path is read here before the new root is applied, so the folder part of the
-                    // old path is kept and moved onto the new drive. On Windows only the drive
+                    // The folder part of the old path is kept and moved onto the new drive. On
+                    // Linux it is everything below the old root. On Windows only the drive
                     // letter and colon of RootPath are used.
-                    Destination.Path = serverCaps.IsLinux ? Destination.RootPath + Path : Destination.RootPath.Substring(0, 2) + Path;
+                    Destination.Path = serverCaps.IsLinux ? Destination.RootPath + LinuxFolderPart(oldRoot) : Destination.RootPath.Substring(0, 2) + Path;
                     // Whole GB, truncated: a drive of 1.5 GB gives 1, and one under 1 GB gives 0,
                     // which makes the reserved-percent properties divide by zero.
                     maxDiskSpaceGB = (int)(value.DriveCaps.DiskSizeBytes / (1024 * 1024 * 1024));
@@ -342,6 +343,24 @@ namespace ZentaDex.Settings.UI.ViewModels
         #endregion
 
         #region Private methods
+        /// <summary>
+        /// Folder part of Destination.Path below oldRoot, starting with a separator, or "" when the
+        /// path is the root itself. Falls back to Path when the path is not under oldRoot.
+        /// </summary>
+        private string LinuxFolderPart(string oldRoot)
+        {
+            var sep = serverCaps.DirectorySeparator;
+            var full = Destination.Path ?? "";
+            if (!string.IsNullOrEmpty(oldRoot) && full.StartsWith(oldRoot, StringComparison.Ordinal))
+            {
+                var tail = full[oldRoot.Length..];
+                if (tail.Length == 0 || tail[0] == sep)
+                    return tail;
+                if (oldRoot.EndsWith(sep))
+                    return sep + tail;
+            }
+            return Path;
+        }
         /// <summary>
         /// Builds the drive list, picks the initial drive and default path, and selects the export
         /// mode. Writes the fields directly and calls the SelectedDriveItem setter only once, at
