@@ -68,9 +68,8 @@ namespace ZentaDex.Settings.UI.ViewModels
                     && double.TryParse(pts[2], out double p2x) 
                     && double.TryParse(pts[3], out double p2y))
                 {
-                    // IsNormal is false for zero, so any coordinate that is exactly 0 gives mask
-                    // 0, not only the all-zero vector.
-                    if (double.IsNormal(p1x) && double.IsNormal(p1y) && double.IsNormal(p2x) && double.IsNormal(p2y))
+                    // Only finite coordinates are used; the all-zero vector gives mask 0.
+                    if (double.IsFinite(p1x) && double.IsFinite(p1y) && double.IsFinite(p2x) && double.IsFinite(p2y))
                     {
                         if (p1x != 0 || p1y != 0 || p2x != 0 || p2y != 0)
                         {
