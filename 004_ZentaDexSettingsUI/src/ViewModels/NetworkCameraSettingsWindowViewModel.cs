@@ -282,7 +282,7 @@ namespace ZentaDex.Settings.UI.ViewModels
             // URLs are returned without a scheme or host. For RTSP-capable stream types the camera
             // address is put in front. The sub URL is prefixed only when the type supports a sub
             // stream.
-            if (CurrentCameraCaps != null && CurrentCameraCaps.SupportRTSP && CurrentCameraCaps.StreamTypes[Settings.StreamType].SupportsRTSP)
+            if (CurrentCameraCaps != null && CurrentCameraCaps.SupportRTSP && CurrentCameraCaps.StreamTypes.TryGetValue(Settings.StreamType, out VigilIPCameraCaps.VigilStreamType rtspType) && rtspType.SupportsRTSP)
             {
                 mainUrl = "rtsp://" + Settings.Address + mainUrl;
                 if (CurrentCameraCaps.SubStreamEnabled)
@@ -2350,10 +2350,9 @@ namespace ZentaDex.Settings.UI.ViewModels
                     // newer. Older versions lead to the update prompt below.
                     VCASupported = new VigilVersion(vcaPluginInf.Version).CompareTo(MIN_VCA_PLUGIN_VERSION) >= 0;
                     VCAPluginInfo = vcaPluginInf.Name + " " + vcaPluginInf.Version;
-                    // This looks for the first plugin of any name whose status is "running". It is
-                    // not limited to the VCA plugin matched above. Status is compared
-                    // case-insensitively.
-                    var running = plugins?.FirstOrDefault(p => p.Status.ToLower() == "running");
+                    // This looks for the first VCA plugin matched above whose status is "running".
+                    // Status is compared case-insensitively.
+                    var running = plugin.FirstOrDefault(p => p.Status.ToLower() == "running");
                     if (running != null)
                     {
                         vcaEnabled = true;
