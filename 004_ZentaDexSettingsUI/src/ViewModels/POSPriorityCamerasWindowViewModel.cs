@@ -121,7 +121,7 @@ public class POSPriorityCamerasWindowViewModel : ViewModelBase
       }
       else
       {
-        PriorityCameras[context.Connection].Insert(insertAt, context.PriorityCamera);
+        PriorityCameras[context.Connection].Insert(System.Math.Min(insertAt, PriorityCameras[context.Connection].Count), context.PriorityCamera);
       }
 
       // The display list is rebuilt from scratch, so the current selection item no longer belongs
