@@ -132,11 +132,13 @@ public class ScheduleWindowViewModel: ViewModelBase
 
    #region Commands
    /// <summary>
-   /// Picks the schedule by the selected index, which must fall within deviceSchedules; the spans
-   /// are copied into a new list.
+   /// Picks the schedule by the selected index and does nothing when it falls outside deviceSchedules;
+   /// the spans are copied into a new list.
    /// </summary>
    public void OnImport()
       {
+      if(selectedDeviceItemIndex < 0 || selectedDeviceItemIndex >= deviceSchedules.Count)
+         return;
       Schedule = [.. deviceSchedules[selectedDeviceItemIndex]];
       RefreshUI("Schedule");
       }
