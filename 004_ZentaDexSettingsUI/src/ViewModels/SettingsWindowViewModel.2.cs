@@ -493,6 +493,7 @@ namespace ZentaDex.Settings.UI.ViewModels
 			// It is the Digital PTZ choice.
 			cameraControlItems.Insert(0, new VigilCameraControlCaps { DisplayName = "<" + VigilLocalization.GetString("IDS_DIGITAL_PTZ", "Digital PTZ") + ">" });
 
+			this.cameraLensTypeItems.Clear();
 			var cameraLenses = new List<VigilCameraLensCaps>(caps.CameraLensCaps.Values);
 			if (cameraLenses.Count > 0)
 			{
