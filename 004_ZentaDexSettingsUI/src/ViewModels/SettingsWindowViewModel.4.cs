@@ -238,8 +238,8 @@ namespace ZentaDex.Settings.UI.ViewModels
 			foreach (VigilCameraSettings cam in settings.CameraSetup.CameraSettings) {
 				if (string.IsNullOrEmpty(cam.Name)) {
 					await Prompt(VigilLocalization.GetString("IDS_EMPTY_CAMERA_NAME", "Camera names cannot be left blank."));
-					// The lookup uses cam.Channel as an index into the display-order list.
-					SelectedCameraItem = cameraItemsByDisplayOrder[cam.Channel];
+					// The lookup uses cam.Channel as an index into the channel-order list.
+					SelectedCameraItem = cameraItemsByChannelOrder[cam.Channel];
 					valid = false;
 					break;
 				}
@@ -247,14 +247,14 @@ namespace ZentaDex.Settings.UI.ViewModels
 					// A name of exactly "-" is rejected, but a dash inside a longer name is
 					// allowed.
 					await Prompt(VigilLocalization.GetString("IDS_CAMNAMES_NOT_BE_X", "Camera names may not be '[XXX]'.").Replace("[XXX]", "-"));
-					SelectedCameraItem = cameraItemsByDisplayOrder[cam.Channel];
+					SelectedCameraItem = cameraItemsByChannelOrder[cam.Channel];
 					valid = false;
 					break;
 				}
 				foreach (char invalidChar in invalidChars) {
 					if (cam.Name.Contains(invalidChar)) {
 						await Prompt(VigilLocalization.GetString("IDS_CAMNAMES_NOT_CONTAIN_CHAR_X", "Camera names may not contain the character '[XXX]'.").Replace("[XXX]", invalidChar.ToString()));
-						SelectedCameraItem = cameraItemsByDisplayOrder[cam.Channel];
+						SelectedCameraItem = cameraItemsByChannelOrder[cam.Channel];
 						valid = false;
 						break;
 					}
@@ -268,7 +268,7 @@ namespace ZentaDex.Settings.UI.ViewModels
 				// camera keeps the name and the later one is flagged.
 				if (camNames.ContainsKey(cam.Name.ToLower())) {
 					await Prompt(VigilLocalization.GetString("IDS_CAMNAMES_MUST_BE_UNIQUE", "Camera names must be unique."));
-					SelectedCameraItem = cameraItemsByDisplayOrder[cam.Channel];
+					SelectedCameraItem = cameraItemsByChannelOrder[cam.Channel];
 					valid = false;
 					break;
 				} else {
@@ -279,7 +279,7 @@ namespace ZentaDex.Settings.UI.ViewModels
 				if (IsCameraEnabled(cam.Channel) && cam.LimitMaximumStorage && cam.MinimumStorageEnabled && (cam.MinimumStorageDays > cam.LimitMaximumStorageDays)) {
 					// Minimum storage days for a channel cannot be greater than Maximum storage days.
 					await Prompt(VigilLocalization.GetString("IDS_CHANNEL_MIN_DAYS_MORE_THAN_MAX", "A channel's minimum storage days cannot be greater than its maximum storage days."));
-					SelectedCameraItem = cameraItemsByDisplayOrder[cam.Channel];
+					SelectedCameraItem = cameraItemsByChannelOrder[cam.Channel];
 					valid = false;
 					break;
 				}
