@@ -264,8 +264,8 @@ namespace ZentaDex.Settings.UI.ViewModels
                 {
                     settings.CameraSetup.CameraSettings.ForEach(c => {
                         // RecordModeItems holds three entries (indexes 0 to 2), so a value of 3
-                        // reaches RecordModeItems[value] and goes past the end of the list.
-                        c.RecordingModeSettings.RecordingMode = RecordModeItems[value].ID;
+                        // stores the motion recording mode together with the flag below.
+                        c.RecordingModeSettings.RecordingMode = RecordModeItems[value == 3 ? 1 : value].ID;
                         // MotionAlarmRecordOnly is true only when the index is 3; every other
                         // index clears it.
                         c.RecordingModeSettings.MotionAlarmRecordOnly = value == 3;
@@ -274,7 +274,7 @@ namespace ZentaDex.Settings.UI.ViewModels
                 }
                 else
                 {
-                    CurrentCameraSettings.RecordingModeSettings.RecordingMode = RecordModeItems[value].ID;
+                    CurrentCameraSettings.RecordingModeSettings.RecordingMode = RecordModeItems[value == 3 ? 1 : value].ID;
                     CurrentCameraSettings.RecordingModeSettings.MotionAlarmRecordOnly = value == 3;
                     UpdateCameraItem(currentCamera);
                 }
