@@ -219,7 +219,7 @@ namespace ZentaDex.Settings.UI.ViewModels
                 try
                 {
                     string message = VigilLocalization.GetString("IDS_DRIVE_CLEAN_UP", "Detected misconfiguration drive registration.\n\n[XXX]\n\nDo you want to do a clean up?")
-                        .Replace("[XXX]", NewDriverCandidates[index+1]);
+                        .Replace("[XXX]", NewDriverCandidates[Math.Min(index + 1, NewDriverCandidates.Count - 1)]);
 
                     VigilMessageBox.Result msgResult = await Prompt(message, null, VigilMessageBox.Icon.Warning, VigilMessageBox.Buttons.YesNo);
 
@@ -255,6 +255,8 @@ namespace ZentaDex.Settings.UI.ViewModels
                 }
                 catch (Exception ex)
                 {
+                    CloseBusy();
+                    await Prompt(VigilLocalization.GetString("IDS_DRIVE_CLEAN_UP_FAIL", "Could not clean up drive registration.") + "\n\n" + ex.Message, null, VigilMessageBox.Icon.Error, VigilMessageBox.Buttons.OK);
                     acceptedCleanUp = false;
                 }
             }
