@@ -125,7 +125,7 @@ namespace ZentaDex.Settings.UI.ViewModels
 		public POSCurrencySymbolItem SelectedPOSCurrencySymbolItem
 		{
 #pragma warning disable CA1062 // Validate arguments of public methods
-			get { return posCurrencySymbolItems.Count > 0 ? posCurrencySymbolItems.FirstOrDefault(i => i.Name == settings.Data.POSCurrencySymbol) ?? posCurrencySymbolItems.First() : null ; }
+			get { return posCurrencySymbolItems.Count > 0 ? posCurrencySymbolItems.FirstOrDefault(i => i.Symbol == settings.Data.POSCurrencySymbol) ?? posCurrencySymbolItems.First() : null ; }
 #pragma warning restore CA1062 // Validate arguments of public methods
 			set { settings.Data.POSCurrencySymbol = value?.Symbol ?? "" ; SetDirty() ; }
 		}
