@@ -733,7 +733,7 @@ namespace ZentaDex.Settings.UI.ViewModels
 
             VigilMessageBox.Result result = await Prompt(message, null, VigilMessageBox.Icon.Exclamation, VigilMessageBox.Buttons.YesNoCancel);
 
-            DHCPFactoryConfig = (result == VigilMessageBox.Result.No);
+            DHCPFactoryConfig = (result == VigilMessageBox.Result.Yes);
             if (DHCPFactoryConfig)
             {
                 IsDHCPServerEnabled = IsDHCPServerEnabledByDefault;
@@ -750,7 +750,7 @@ namespace ZentaDex.Settings.UI.ViewModels
                     "Do you want to clean up all older reserved IP's?\n\n(Yes to clean up, No to preserve)?");
 
                 VigilMessageBox.Result result = await Prompt(message, null, VigilMessageBox.Icon.Exclamation, VigilMessageBox.Buttons.YesNoCancel);
-                DHCPClearLeases = (result == VigilMessageBox.Result.No);
+                DHCPClearLeases = (result == VigilMessageBox.Result.Yes);
             }
         }
 
