@@ -248,18 +248,20 @@ namespace ZentaDex.Settings.UI.ViewModels
         {
             if (Hardware.IsCProHD4000Card(serverCaps.HardwareID))
             {
-                // Only the backing field is changed, so no property setter runs. UpdateResolution
+                // Only backing fields are changed, so no property setter runs. UpdateResolution
                 // and the full refresh below make the UI match.
                 vga = true;
+                disabled = qvga = qcif = cif = false;
                 Settings.Bitrate = 256000;
                 Settings.FPS = 15;
                 Settings.CompressRatio = 40;
                 Settings.RestrictMaxBitrate = false;
                 Settings.VBR = true;
             }
-            else if (Hardware.IsCProHD4000Card(serverCaps.HardwareID))
+            else if (IsCPro)
             {
                 qvga = true;
+                disabled = vga = qcif = cif = false;
                 Settings.Bitrate = 256000;
                 Settings.FPS = 15;
                 Settings.CompressRatio = 40;
