@@ -33,15 +33,15 @@ public class VCABIASettingsWindowViewModel : ViewModelBase
 
     /// <summary>
     /// The three stream options share one streamid field, where "0", "1" and "2" select a stream.
-    /// Unticking any of them sets "-1", which matches none of the three.
+    /// Unticking the selected one sets "-1", which matches none of the three.
     /// </summary>
     public bool MainStream {
         get => Settings.streamid == "0";
         set
         {
-            // Unticking writes "-1" even when another stream option owns the field, so the order
-            // of bound updates decides the final value.
-            Settings.streamid = value ? "0" : "-1";
+            // Unticking writes "-1" only when this option owns the field, so the order
+            // of bound updates does not decide the final value.
+            Settings.streamid = value ? "0" : (Settings.streamid == "0" ? "-1" : Settings.streamid);
             RefreshUI(nameof(MainStream));
         }
     }
@@ -50,7 +50,7 @@ public class VCABIASettingsWindowViewModel : ViewModelBase
         get => Settings.streamid == "1";
         set
         {
-            Settings.streamid = value ? "1" : "-1";
+            Settings.streamid = value ? "1" : (Settings.streamid == "1" ? "-1" : Settings.streamid);
             RefreshUI(nameof(SubStream));
         }
     }
@@ -60,7 +60,7 @@ public class VCABIASettingsWindowViewModel : ViewModelBase
         get => Settings.streamid == "2";
         set
         {
-            Settings.streamid = value ? "2" : "-1";
+            Settings.streamid = value ? "2" : (Settings.streamid == "2" ? "-1" : Settings.streamid);
             RefreshUI(nameof(ThirdStream));
         }
     }
