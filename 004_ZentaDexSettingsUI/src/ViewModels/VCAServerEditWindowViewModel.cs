@@ -80,7 +80,9 @@ namespace ZentaDex.Settings.UI.ViewModels
       {
         // Replaces the edited copy with the detected device, so any name, address or credentials
         // typed so far are discarded.
+        var id = VCAServer.ID;
         VCAServer = vm.VCAServer;
+        VCAServer.ID = id;
         RefreshUI();
       }
     }
