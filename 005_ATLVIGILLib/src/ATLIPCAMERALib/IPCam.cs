@@ -20,13 +20,13 @@ namespace ATLIPCAMERALib
 		#endregion
 		#region METHODS
 		/// <summary>
-		/// The native side returns a hex string that is turned into a pointer. Convert.ToInt32
-		/// limits it to 32 bits and throws on text that is not hex or on null.
+		/// The native side returns a hex string that is turned into a pointer. Parsing follows
+		/// the process pointer size and throws on text that is not hex or on null.
 		/// </summary>
 		public IntPtr GetCproBoardName(EnumCproDIOBoardType Type)
         {
             string pVal = IPCamPInvoke.CIPCam__GetCproBoardName(m_oNativeHandle, (int)Type);
-            return new IntPtr(Convert.ToInt32(pVal, 16));
+            return IntPtr.Size == 8 ? new IntPtr(Convert.ToInt64(pVal, 16)) : new IntPtr(Convert.ToInt32(pVal, 16));
         }
 
         /// <summary>
@@ -61,13 +61,13 @@ namespace ATLIPCAMERALib
         }
 
         /// <summary>
-        /// Returns a pointer parsed from a hex string, with the same 32-bit limit and exceptions as
+        /// Returns a pointer parsed from a hex string, with the same pointer-size parsing and exceptions as
         /// GetCproBoardName.
         /// </summary>
         public IntPtr GetIPAudioTalkURL(EnumIPAudioTalkType AudioTalkType)
         {
             string pVal = IPCamPInvoke.CIPCam__GetIPAudioTalkURL(m_oNativeHandle, (int)AudioTalkType);
-            return new IntPtr(Convert.ToInt32(pVal, 16));
+            return IntPtr.Size == 8 ? new IntPtr(Convert.ToInt64(pVal, 16)) : new IntPtr(Convert.ToInt32(pVal, 16));
         }
 
         public void GetIPAudioTypes(out Object pVal1, out Object pVal2)
