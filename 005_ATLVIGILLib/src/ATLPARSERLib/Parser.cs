@@ -95,6 +95,7 @@ namespace ATLPARSERLib
                 // it.
                 DataReopen();
                 DataChunk(bar);
+                DataEnd();
                 return true;
             }
             catch (Exception e)
