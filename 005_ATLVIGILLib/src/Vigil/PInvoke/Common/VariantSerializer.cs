@@ -66,10 +66,11 @@ namespace Vigil.PInvoke.Common
                                 ms.Write(BitConverter.GetBytes(0));
                             else
                             {
-                                ms.Write(BitConverter.GetBytes(((string)((object)item)).Length).AsSpan());
-                                // Length is the character count, and ASCII encoding gives one byte
-                                // per character, so the two agree.
-                                ms.Write(Encoding.ASCII.GetBytes((string)((object)item)));
+                                byte[] strBytes = Encoding.UTF8.GetBytes((string)((object)item));
+                                ms.Write(BitConverter.GetBytes(strBytes.Length).AsSpan());
+                                // Length is the byte count of the UTF-8 encoding, so it matches
+                                // the bytes written.
+                                ms.Write(strBytes);
                             }
                         }
                     }
@@ -124,7 +125,7 @@ namespace Vigil.PInvoke.Common
                             {
                                 int len = BitConverter.ToInt32(bytes.Slice(seek, 4));
                                 seek += 4;
-                                list.Add(Encoding.ASCII.GetString(bytes.Slice(seek, len).ToArray()));
+                                list.Add(Encoding.UTF8.GetString(bytes.Slice(seek, len).ToArray()));
                                 seek += len;
                             }
 
