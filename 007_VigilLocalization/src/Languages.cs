@@ -146,12 +146,34 @@ namespace Vigil.Localization
         IntPtr junk = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(IntPtr)));
 
 	dGetLangText(id, junk, ref pLength);
-	string sString = Marshal.PtrToStringAnsi(( IntPtr )Marshal.PtrToStructure( junk, typeof( IntPtr ) ) );
+	IntPtr pText = ( IntPtr )Marshal.PtrToStructure( junk, typeof( IntPtr ) );
+	// Hebrew text is code page 1255, which GetString rebuilds from one char per byte.
+	string sString = IsRightToLeftWritingSystem() ? PtrToStringSingleByte(pText) : Marshal.PtrToStringAnsi(pText);
 	Marshal.FreeHGlobal(junk);
 	// EnsureCapacity only reserves room; the text appended is whatever the native string holds up
 	// to its terminator, not pLength characters.
 	rcItem.EnsureCapacity(pLength);
 	rcItem.Append(sString);
+        }
+
+        // Reads a native null-terminated string, mapping each byte to one char of the same value.
+        private static string PtrToStringSingleByte(IntPtr ptr)
+        {
+            if (ptr == IntPtr.Zero)
+            {
+                return null;
+            }
+            int len = 0;
+            while (Marshal.ReadByte(ptr, len) != 0)
+            {
+                ++len;
+            }
+            char[] chars = new char[len];
+            for (int i = 0; i < len; ++i)
+            {
+                chars[i] = (char)Marshal.ReadByte(ptr, i);
+            }
+            return new string(chars);
         }
 
         //Check if the usre interface is RTL
