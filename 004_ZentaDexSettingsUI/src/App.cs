@@ -5,6 +5,7 @@ using Vigil.Avalonia;
 using Vigil.Localization;
 using ZentaDex.Settings.Capabilities;
 using ZentaDex.Settings.Configuration;
+using ZentaDex.Settings.Support;
 using ZentaDex.Settings.UI.Crypto;
 using ZentaDex.Settings.UI.ViewModels;
 using ZentaDex.Settings.UI.Views;
@@ -184,9 +185,7 @@ public class App : Application
             var changeTime = "";
 
             var settingsUser = new SettingsUser(username, checkLogin.GroupName, checkLogin.IsAdmin, checkLogin.Perms);
-            // Ordinal string comparison, which only orders versions correctly while every version
-            // keeps the fixed-width "NN.NN.NNNN" shape of the minimum.
-            var vsmuSupported = checkLogin.ServerVersion.CompareTo(Global.MINIMUM_SUPPORTED_SERVER_VERSION) >= 0;
+            var vsmuSupported = new VigilVersion(checkLogin.ServerVersion).CompareTo(Global.MINIMUM_SUPPORTED_SERVER_VERSION) >= 0;
             if (checkLogin.LoggedOn == true && vsmuSupported && settingsUser.CanChangeSettings)
             {
                 var r = await server.GetSettings();
