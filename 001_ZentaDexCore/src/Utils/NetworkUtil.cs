@@ -63,9 +63,9 @@ internal static class NetworkUtil
 
     public static Parser SendRequest(Request request, string ip, int port, int receiveTimeout = 30000)
     {
-        // Frame is "[[" plus a 10-digit zero-padded length plus "]]" plus the data, e.g. "abc"
+        // Frame is "[[" plus a 10-digit zero-padded byte count plus "]]" plus the data, e.g. "abc"
         // becomes "[[0000000003]]abc".
-        var message = $"[[{request.Data().Length:0000000000}]]{request.Data()}";
+        var message = $"[[{Encoding.Default.GetByteCount(request.Data()):0000000000}]]{request.Data()}";
         byte[] sendData = Encoding.Default.GetBytes(message);
 
         using TcpClient client = new TcpClient();
@@ -79,7 +79,7 @@ internal static class NetworkUtil
 
     public static Parser SendRequest(Request request, Stream stream, bool getResponse = true)
     {
-        var message = $"[[{request.Data().Length:0000000000}]]{request.Data()}";
+        var message = $"[[{Encoding.Default.GetByteCount(request.Data()):0000000000}]]{request.Data()}";
         var sendData = Encoding.Default.GetBytes(message);
 
         stream.Write(sendData, 0, sendData.Length);
