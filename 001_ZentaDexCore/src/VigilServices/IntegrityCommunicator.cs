@@ -36,8 +36,8 @@ namespace ZentaDex.Core.VigilServices
                     pipe.Connect(5000);
 
                     // The frame is a ten-digit, zero-padded length in double brackets, then the
-                    // data. For example, 42 characters of data start with "[[0000000042]]".
-                    var buff = $"[[{req.Data().Length:0000000000}]]{req.Data()}";
+                    // data. For example, 42 bytes of data start with "[[0000000042]]".
+                    var buff = $"[[{Encoding.Default.GetByteCount(req.Data()):0000000000}]]{req.Data()}";
 
                     var buff2 = Encoding.Default.GetBytes(buff);
                     pipe.Write(buff2, 0, buff2.Length);
