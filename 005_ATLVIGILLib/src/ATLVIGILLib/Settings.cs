@@ -152,14 +152,13 @@ namespace ATLVIGILLib {
 
         /// <summary>
         /// The native side stores this value as a hex string, and the getter parses it into a
-        /// pointer. For example, "1A2B" becomes 0x1A2B, and "FFFFFFFF" becomes -1 because base-16
-        /// parsing fills all 32 bits. Text that is not hex, or longer than 8 hex digits, throws.
-        /// Results are limited to 32 bits even in a 64-bit process.
+        /// pointer. For example, "1A2B" becomes 0x1A2B. Parsing follows the process pointer size,
+        /// and text that is not hex, or too long for a pointer, throws.
         /// </summary>
         public IntPtr LogFile {
             get {
                 var temp = CSettings__get_LogFile(m_oNativeHandle);
-                return new IntPtr(Convert.ToInt32(temp, 16));
+                return IntPtr.Size == 8 ? new IntPtr(Convert.ToInt64(temp, 16)) : new IntPtr(Convert.ToInt32(temp, 16));
             }
             // The setter does not store the pointer's numeric value. It reads the text the pointer
             // points at (platform default encoding) and stores that string.
@@ -558,7 +557,7 @@ namespace ATLVIGILLib {
         public IntPtr CustomHelpAction {
             get {
                 var temp = CSettings__get_CustomHelpAction(m_oNativeHandle);
-                return new IntPtr(Convert.ToInt32(temp, 16));
+                return IntPtr.Size == 8 ? new IntPtr(Convert.ToInt64(temp, 16)) : new IntPtr(Convert.ToInt32(temp, 16));
             }
             set {
                 var temp = Marshal.PtrToStringAnsi(value);
@@ -567,13 +566,13 @@ namespace ATLVIGILLib {
         }
 
         /// <summary>
-        /// The getter parses a hex string into a 32-bit pointer value. The setter sends the ANSI
+        /// The getter parses a hex string into a pointer value. The setter sends the ANSI
         /// text at the pointer, not the pointer itself.
         /// </summary>
         public IntPtr CustomHelpMenuText {
             get {
                 var temp = CSettings__get_CustomHelpMenuText(m_oNativeHandle);
-                return new IntPtr(Convert.ToInt32(temp, 16));
+                return IntPtr.Size == 8 ? new IntPtr(Convert.ToInt64(temp, 16)) : new IntPtr(Convert.ToInt32(temp, 16));
             }
             set {
                 var temp = Marshal.PtrToStringAnsi(value);
@@ -594,7 +593,7 @@ namespace ATLVIGILLib {
         public IntPtr CloseLiveOnPlayback {
             get {
                 var temp = CSettings__get_CloseLiveOnPlayback(m_oNativeHandle);
-                return new IntPtr(Convert.ToInt32(temp, 16));
+                return IntPtr.Size == 8 ? new IntPtr(Convert.ToInt64(temp, 16)) : new IntPtr(Convert.ToInt32(temp, 16));
             }
             set {
                 var temp = Marshal.PtrToStringAnsi(value);
@@ -646,7 +645,7 @@ namespace ATLVIGILLib {
         public IntPtr DVRDateFormat {
             get {
                 var temp = CSettings__get_DVRDateFormat(m_oNativeHandle);
-                return new IntPtr(Convert.ToInt32(temp, 16));
+                return IntPtr.Size == 8 ? new IntPtr(Convert.ToInt64(temp, 16)) : new IntPtr(Convert.ToInt32(temp, 16));
             }
             set {
                 var temp = Marshal.PtrToStringAnsi(value);
@@ -828,7 +827,7 @@ namespace ATLVIGILLib {
         public IntPtr ClosePlaybackOnLive {
             get {
                 var temp = CSettings__get_ClosePlaybackOnLive(m_oNativeHandle);
-                return new IntPtr(Convert.ToInt32(temp, 16));
+                return IntPtr.Size == 8 ? new IntPtr(Convert.ToInt64(temp, 16)) : new IntPtr(Convert.ToInt32(temp, 16));
             }
             set {
                 var temp = Marshal.PtrToStringAuto(value);
