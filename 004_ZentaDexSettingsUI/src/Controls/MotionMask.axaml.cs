@@ -189,10 +189,9 @@ public partial class MotionMask : UserControl {
     }
 
     private static void AddArrowLine(Canvas canvas, Point src, Point dst, double arrowLength, double arrowWidth) {
-        // A zero-length drag would give 0/0 in the slope. IsNormal also rejects 0, so any point on
-        // the left or top edge (X or Y exactly 0) draws no arrow, as does NaN from a zero-sized
-        // canvas.
-        if (src == dst || !double.IsNormal(src.X) || !double.IsNormal(src.Y) || !double.IsNormal(dst.X) || !double.IsNormal(dst.Y)) {
+        // A zero-length drag would give 0/0 in the slope, so it draws no arrow, as does NaN from a
+        // zero-sized canvas.
+        if (src == dst || !double.IsFinite(src.X) || !double.IsFinite(src.Y) || !double.IsFinite(dst.X) || !double.IsFinite(dst.Y)) {
             return;
         }
         // slope = m = (y2-y1) / (x2-x1)
@@ -245,8 +244,8 @@ public partial class MotionMask : UserControl {
         }
         var parts = vectorCoords.Split(',');
         if (parts.Length >= 4) {
-            // Unparsable parts are left at 0 rather than aborting, and 0 coordinates are then
-            // rejected by AddArrowLine, so bad input draws nothing.
+            // Unparsable parts are left at 0 rather than aborting; an all-zero vector gives
+            // src == dst, which AddArrowLine rejects, so it draws nothing.
             _ = double.TryParse(parts[0], NumberStyles.Float, CultureInfo.InvariantCulture, out var startX);
             _ = double.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out var startY);
             _ = double.TryParse(parts[2], NumberStyles.Float, CultureInfo.InvariantCulture, out var endX);
