@@ -133,14 +133,21 @@ public class DataPortTests(ServerFixture fixture)
         VigilConfigurationRoot settings = VigilConfigurationRoot.FromJson(answer.Field("SettingsJSON"));
         string siteName = settings.ServerSettings.SiteName;
         settings.ServerSettings.SiteName = "Changed Site";
+        var network = settings.CameraSetup.CameraSettings[0].NetworkCameraSettings;
+        var streams = (network.StreamType, network.SubStreamType);
+        (network.StreamType, network.SubStreamType) = (1, 3);
         try
         {
             Assert.Equal("OK", Rss("SETSERVERSETTINGS", ("SettingsJSON", settings.ToJson())).Field("Result"));
-            Assert.Equal("Changed Site", VigilConfigurationRoot.FromJson(Rss("GETSERVERSETTINGS").Field("SettingsJSON")).ServerSettings.SiteName);
+            VigilConfigurationRoot back = VigilConfigurationRoot.FromJson(Rss("GETSERVERSETTINGS").Field("SettingsJSON"));
+            Assert.Equal("Changed Site", back.ServerSettings.SiteName);
+            var backNetwork = back.CameraSetup.CameraSettings[0].NetworkCameraSettings;
+            Assert.Equal((1, 3), (backNetwork.StreamType, backNetwork.SubStreamType));
         }
         finally
         {
             settings.ServerSettings.SiteName = siteName;
+            (network.StreamType, network.SubStreamType) = streams;
             Rss("SETSERVERSETTINGS", ("SettingsJSON", settings.ToJson()));
         }
     }
@@ -235,11 +242,21 @@ public class DataPortTests(ServerFixture fixture)
         Assert.Equal(expected, server.Ask(command).Field(field));
     }
 
-    [Fact]
-    public void AudioChannelInfoNeedsAValidUser()
+    [Theory]
+    [InlineData("eAudioChannelInfo", "AudioChannelCount", "2")]
+    [InlineData("eGetCameraNames", "camera_count", "4")]
+    public void ChannelListsNeedAValidUser(string command, string field, string expected)
     {
-        Assert.Equal("2", server.Ask("eAudioChannelInfo", ("UserName", Admin), ("Password", AdminPassword)).Field("AudioChannelCount"));
-        Assert.Equal(["Command"], server.Ask("eAudioChannelInfo", ("UserName", Admin), ("Password", "wrong")).FieldNames);
+        Assert.Equal(expected, server.Ask(command, ("UserName", Admin), ("Password", AdminPassword)).Field(field));
+        Assert.Equal(["Command"], server.Ask(command, ("UserName", Admin), ("Password", "wrong")).FieldNames);
+    }
+
+    /// <summary>A server-local export takes each camera's times, which hold colons themselves.</summary>
+    [Fact]
+    public void ServerLocalExportTakesEachCamerasTimes()
+    {
+        Assert.Equal("OK", server.Ask("eExportCommand", ("Operation", "ServerLocalExport"), ("CameraNumber", "0"), ("StartTime", "0:2031-03-03 10:00:00"),
+            ("EndTime", "0:2031-03-03 10:05:00"), ("FileName", "0:cam0.avi")).Field("Result"));
     }
 
     /// <summary>An acknowledgeable entry (level 30) leaves an unacknowledged error until the errors are cleared.</summary>

@@ -411,7 +411,7 @@ public class DatabaseJobTests(ServerFixture fixture)
     {
         VigilConfigurationRoot original = GetSettings();
         VigilConfigurationRoot config = original.Clone();
-        config.RelaysAlarms.DIODevices.Add(new VigilDIODevice { DeviceType = 8, DeviceNumber = 1, NumInputs = 2, StartInputNum = 1, InputNames = new() { "Door", "Gate" } });
+        config.RelaysAlarms.DIODevices.Add(new VigilDIODevice { DeviceType = 8, DeviceNumber = 1, NumInputs = 2, StartInputNum = 1, InputNames = new() { "Door" } }); // the second input is unnamed
         config.RelaysAlarms.DIOSettings.Add(new VigilDIOSettings { DioEnabled = true, DwellSeconds = 7, AlarmCameras = new() { 1, 2 }, AlarmAudioChannels = new() { 1 },
             ScheduledEnabled = true, Schedule = new() { new VigilScheduleSpan { Day = 1, StartMinute = 0, EndMinute = 600, Mode = 1 } } });
         config.RelaysAlarms.DIOSettings.Add(new VigilDIOSettings { AlarmCameras = new() { 4 } });
@@ -424,6 +424,8 @@ public class DatabaseJobTests(ServerFixture fixture)
         {
             Assert.Equal("OK", SetSettings(config));
             VigilConfigurationRoot saved = GetSettings();
+            Assert.Equal("Door", saved.RelaysAlarms.DIODevices.Last().InputNames[0]);
+            Assert.EndsWith(" - 2", saved.RelaysAlarms.DIODevices.Last().InputNames[1]);
             VigilDIOSettings door = saved.RelaysAlarms.DIOSettings[0];
             Assert.Equal((true, 7), (door.DioEnabled, door.DwellSeconds));
             Assert.Equal(new[] { 1, 2 }, door.AlarmCameras);

@@ -31,9 +31,10 @@ public class VigilSocketTests
     }
 
     [Theory]
-    [InlineData(false)]
-    [InlineData(true)]
-    public async Task GetParserAsyncReturnsTheParsedAnswer(bool compressed)
+    [InlineData(false, "admin")]
+    [InlineData(true, "admin")]
+    [InlineData(false, "José")]
+    public async Task GetParserAsyncReturnsTheParsedAnswer(bool compressed, string user)
     {
         var listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
@@ -43,13 +44,13 @@ public class VigilSocketTests
             var server = ServeOnce(listener, _ => VigilSocket.PrepareVigilRequestData(Answer(), compressed));
 
             var req = new VigilRequest { ServerCommand = VigilRequest.Command.eCheckServer };
-            req.AddParam("Username", "admin");
+            req.AddParam("Username", user);
             var p = await VigilSocket.GetParserAsync("127.0.0.1", port, req, 10);
 
             var sent = new VigilParser { Data = await server };
             sent.DataEnd();
             Assert.Equal("eCheckServer", sent.Field("Command"));
-            Assert.Equal("admin", sent.Field("Username"));
+            Assert.Equal(user, sent.Field("Username"));
 
             Assert.NotNull(p);
             Assert.Equal("eCheckServer", p.Field("Command"));

@@ -138,6 +138,7 @@ public class LoginTests
     [InlineData("True", "Failed", "Administrators", "12.40.0000", "Login failed. The User Name or Password is incorrect.")]
     [InlineData("False", "Invalid", "Administrators", "12.40.0000", "Maximum login attempts exceeded. Please wait 1 hour before attempting to login again.")]
     [InlineData("True", "OK", "Administrators", "12.30.0000", "This ZentaDex does not support this application.")]
+    [InlineData("True", "OK", "Administrators", "9.99.0000", "This ZentaDex does not support this application.")]
     [InlineData("True", "OK", "Operators", "12.40.0000", "This user does not have permission to change settings.")]
     [InlineData("True", "OK", "Operators", "13.00.0000", null)]
     public async Task LoginWindow_ReportsTheServersAnswer(string loggedOn, string result, string group, string version, string? message)

@@ -344,6 +344,22 @@ public class SettingsTabsTests(ServerFixture fixture)
         w.View.Close();
     }
 
+    /// <summary>Yes to the DHCP server's prompts cleans up old leases and asks for the factory configuration.</summary>
+    [AvaloniaFact]
+    public async Task OSTab_DHCPServerDoesWhatItsPromptsAreAnswered()
+    {
+        var w = await SettingsWindow.Open(fixture);
+        await w.Tab(SettingsTab.OSSettings);
+        w.Find<CheckBox>("CheckBoxIsDHCPServerEnabled").IsChecked = true;
+        await w.Message();
+        Assert.True(w.Settings.OSSettings.DHCPClearLeases);
+        w.Find<Button>("ButtonFactoryConfig").Command!.Execute(null);
+        await w.Message();
+        Assert.True(w.Settings.OSSettings.DHCPFactoryConfig);
+        w.VM.IsDirty = false;
+        w.View.Close();
+    }
+
     [AvaloniaFact]
     public async Task KeyboardDialog_AddsADeviceOfTheChosenTypeAndEditsItInPlace()
     {
