@@ -36,6 +36,6 @@ trap 'kill $sql $integrity $vigilconnect 2>/dev/null' EXIT
 stop=0
 trap 'stop=1' INT TERM
 while [ $stop = 0 ]; do
-  ( echo $BASHPID > "$ZENTADEX_RUN/server.pid"; exec dotnet "$root/006_ZentaDexSvc/$bin/ZentaDexSvc.dll" )
+  ( echo $BASHPID > "$ZENTADEX_RUN/server.pid"; exec dotnet "$root/ZentaDexSvc/$bin/ZentaDexSvc.dll" )
   [ $stop = 0 ] && sleep 1
 done

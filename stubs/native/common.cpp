@@ -1,4 +1,4 @@
-// Stand-in for the native recorder libraries that 005_ATLVIGILLib loads: the helpers of common.h.
+// Stand-in for the native recorder libraries that ATLVIGILLib loads: the helpers of common.h.
 #include "common.h"
 #include <algorithm>
 

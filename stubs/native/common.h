@@ -1,4 +1,4 @@
-// Stand-in for the native recorder libraries that 005_ATLVIGILLib loads: helpers shared by every
+// Stand-in for the native recorder libraries that ATLVIGILLib loads: helpers shared by every
 // stand-in library (strings the .NET marshaller frees, Base64, MD5, RC4, the CSIB640 envelope, the
 // VariantSerializer format, struct layouts, per-object values and the file-backed store).
 #pragma once

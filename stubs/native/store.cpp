@@ -1,4 +1,4 @@
-// Stand-in for the native recorder libraries that 005_ATLVIGILLib loads: the one file-backed store
+// Stand-in for the native recorder libraries that ATLVIGILLib loads: the one file-backed store
 // behind the registry (CRegistry__*) and the settings (CSettings__*), and the defaults table.
 // The store is the file store.txt in $ZENTADEX_STORE (default /tmp/zentadex/store). Every write
 // rewrites it (temporary file + rename) under an exclusive flock of store.lock; every access

@@ -84,7 +84,7 @@ public class ListenerTests(ServerFixture fixture)
         File.SetLastWriteTimeUtc(oldLog, DateTime.UtcNow.AddDays(-31));
         var output = new StringBuilder();
         server.Stop();
-        Process program = TestServer.StartProgram("006_ZentaDexSvc", "ZentaDexSvc.dll");
+        Process program = TestServer.StartProgram("ZentaDexSvc", "ZentaDexSvc.dll");
         try
         {
             program.OutputDataReceived += (_, e) => { lock (output) output.AppendLine(e.Data); };
