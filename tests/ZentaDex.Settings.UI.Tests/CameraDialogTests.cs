@@ -341,7 +341,7 @@ public class CameraDialogTests(ServerFixture fixture)
     public async Task DeviceDialogs_ReturnTheirEntriesOnOK()
     {
         var (view, vm, _) = await OpenWindow();
-        var arecont = new ArecontSettingsWindowViewModel(new FenmeVelworkCameraSettings(), "", 30);
+        var arecont = new ArecontSettingsWindowViewModel(new NetworkCameraSettings(), "", 30);
         var login = new CameraLoginWindowViewModel();
         var tracker = new VCATrackerEngineWindowViewModel(new VCAEngineConfig { tracking_engine = "dl_people_tracker" }, true);
         var still = (await Service().GetStillShot(0, 352, 240, 80, false))!.ImageBytes!;

@@ -58,7 +58,7 @@ public partial class ZentaDexService
 
     public Task<bool> InitNewDriver(string driver) => Done(Device("MEDIADRIVES", "INITNEWDRIVE", [("Drive", driver)]));
 
-    public Task<List<FenmeVelworkInterface>?> GetNetworkInterfaces() => Json<List<FenmeVelworkInterface>>(Device("MASTER", "GETNETWORKINTERFACES", []));
+    public Task<List<NetworkInterface>?> GetNetworkInterfaces() => Json<List<NetworkInterface>>(Device("MASTER", "GETNETWORKINTERFACES", []));
 
     public Task<bool> ResetPoePower() => Done(Device("RESETPOEPOWER", "", []));
 

@@ -226,7 +226,7 @@ public partial class ZentaDexService
         return new IPCameraURLResult { Url = a?["URL"] ?? "", SubUrl = a?["SubURL"] ?? "" };
     }
 
-    public async Task<bool> SetIPCameraSettings(int camera, FenmeVelworkCameraSettings settings, bool useUserSettings)
+    public async Task<bool> SetIPCameraSettings(int camera, NetworkCameraSettings settings, bool useUserSettings)
         => (await Rss("SETIPCAMERASETTINGS", "", ("Channel", camera), ("SettingsJSON", settings.ToJson()), ("UseUserSettings", useUserSettings)))?.Ok == true;
 
     public async Task ToggleSequence(int monitor, bool enabled)

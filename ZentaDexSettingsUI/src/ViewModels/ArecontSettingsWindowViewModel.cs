@@ -398,7 +398,7 @@ public class ArecontSettingsWindowViewModel : ViewModelBase
     }
 
     private readonly ArecontSetting arecontSetting = new();
-    private readonly FenmeVelworkCameraSettings serverSettings;
+    private readonly NetworkCameraSettings serverSettings;
 
     /// <summary>
     /// Selects the qp bands in UpdateQulityStr.
@@ -811,7 +811,7 @@ public class ArecontSettingsWindowViewModel : ViewModelBase
 
     private List<ComboItem> resolutionItems = [];
 
-    public ArecontSettingsWindowViewModel(FenmeVelworkCameraSettings serverSettings, string parameterUrl, int fps)
+    public ArecontSettingsWindowViewModel(NetworkCameraSettings serverSettings, string parameterUrl, int fps)
     {
         this.serverSettings = serverSettings;
 

@@ -28,14 +28,14 @@ namespace ZentaDex.Settings.UI.ViewModels
         /// </summary>
         public class CameraItem
         {
-            private readonly FenmeVelworkInterface? netInterface;
+            private readonly NetworkInterface? netInterface;
             private readonly ZentaDexCaps serverCaps;
 
             public OnvifCamera Camera { get; set; } = new OnvifCamera();
             public string DetectSubnetMask { get; private set; } = "";
             public string VigilChannel { get; private set; } = "";
 
-            public CameraItem(OnvifCamera camera, string vigilChannel, FenmeVelworkInterface? netInterface, ZentaDexCaps serverCaps)
+            public CameraItem(OnvifCamera camera, string vigilChannel, NetworkInterface? netInterface, ZentaDexCaps serverCaps)
             {
                 Camera = camera;
                 VigilChannel = vigilChannel;
@@ -171,7 +171,7 @@ namespace ZentaDex.Settings.UI.ViewModels
         {
             ShowBusy(VigilLocalization.GetString("IDS_PLEASE_WAIT"));
             List<OnvifCamera>? cams = await serverService.DetectOnvifCameras();
-            List<FenmeVelworkInterface>? iface = await serverService.GetNetworkInterfaces();
+            List<NetworkInterface>? iface = await serverService.GetNetworkInterfaces();
 
             if (iface != null)
             {
@@ -229,7 +229,7 @@ namespace ZentaDex.Settings.UI.ViewModels
                     }
 
                     // Links the camera to the local interface it was discovered through, if any.
-                    FenmeVelworkInterface? netInterface = serverOSSettings.NetworkInterfaceSettings.FirstOrDefault((n) => 
+                    NetworkInterface? netInterface = serverOSSettings.NetworkInterfaceSettings.FirstOrDefault((n) => 
                     {
                         return n.IPAddress == oc.DiscoveryIP;
                     });

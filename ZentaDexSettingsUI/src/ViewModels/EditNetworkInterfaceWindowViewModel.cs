@@ -14,13 +14,13 @@ namespace ZentaDex.Settings.UI.ViewModels;
 /// </summary>
 public class EditNetworkInterfaceWindowViewModel: ViewModelBase
 {
-    public EditNetworkInterfaceWindowViewModel(FenmeVelworkInterface netInterface, bool isNameEditable = true)
+    public EditNetworkInterfaceWindowViewModel(NetworkInterface netInterface, bool isNameEditable = true)
     {
         NetInterface = netInterface.Clone();
         IsNameEditable = isNameEditable;
     }
 
-    public FenmeVelworkInterface NetInterface { get; private set; }
+    public NetworkInterface NetInterface { get; private set; }
     public bool IsNameEditable { get; }
 
     /// <summary>

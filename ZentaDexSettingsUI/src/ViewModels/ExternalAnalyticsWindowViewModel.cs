@@ -41,9 +41,9 @@ namespace ZentaDex.Settings.UI.ViewModels
         private VigilAnalyticsDeviceCaps deviceCaps = new VigilAnalyticsDeviceCaps();
         private readonly ObservableCollection<DeviceItem> deviceItems = new ObservableCollection<DeviceItem>();
         private readonly ObservableCollection<EventTriggerItem> eventTriggerItems = new ObservableCollection<EventTriggerItem>();
-        private readonly FenmeVelworkCameraSettings ipCamSettings = new FenmeVelworkCameraSettings();
+        private readonly NetworkCameraSettings ipCamSettings = new NetworkCameraSettings();
 
-        public ExternalAnalyticsWindowViewModel(VigilAnalyticsDevice device, VigilAnalyticsDeviceCaps nativeDeviceCaps, int cameraNumber, FenmeVelworkCameraSettings ipCamSettings, ZentaDexService serverService, ZentaDexCaps serverCaps)
+        public ExternalAnalyticsWindowViewModel(VigilAnalyticsDevice device, VigilAnalyticsDeviceCaps nativeDeviceCaps, int cameraNumber, NetworkCameraSettings ipCamSettings, ZentaDexService serverService, ZentaDexCaps serverCaps)
         {
             // Edits go to the object returned by Clone() rather than the passed reference. A new
             // device stores a 1-based camera number, so camera 0 becomes 1.

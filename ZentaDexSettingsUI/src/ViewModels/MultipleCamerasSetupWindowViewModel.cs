@@ -12,10 +12,10 @@ namespace ZentaDex.Settings.UI.ViewModels
     class MultipleCamerasSetupWindowViewModel : ViewModelBase
     {
         private readonly int channel;
-        private readonly FenmeVelworkCameraSettings settings;
+        private readonly NetworkCameraSettings settings;
         private readonly VigilCameraSetupRoot allCameraSettings;
 
-        public FenmeVelworkCameraSettings Settings { get { return settings; } }
+        public NetworkCameraSettings Settings { get { return settings; } }
 
         private int selectedRowIndex = 0;
 
@@ -48,7 +48,7 @@ namespace ZentaDex.Settings.UI.ViewModels
             }
         }
 
-        public MultipleCamerasSetupWindowViewModel(int channel, FenmeVelworkCameraSettings settings, VigilCameraSetupRoot allCameraSettings)
+        public MultipleCamerasSetupWindowViewModel(int channel, NetworkCameraSettings settings, VigilCameraSetupRoot allCameraSettings)
         {
             this.channel = channel;
             // The dialog edits a copy, so Cancel leaves the caller's settings untouched; the

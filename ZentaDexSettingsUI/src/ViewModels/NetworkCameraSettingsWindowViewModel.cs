@@ -84,7 +84,7 @@ namespace ZentaDex.Settings.UI.ViewModels
         public string NewAudioTalkName { get; private set; } = "";
         public string OriginalDIOIP { get; private set; } = "";
         public string NewDIOIP { get; private set; } = "";
-        public FenmeVelworkCameraSettings Settings { get; private set; }
+        public NetworkCameraSettings Settings { get; private set; }
         public int FPS { get; set; } = 30;
         public List<VigilIPCameraCaps> IPCameraTypeItems { get; } = new List<VigilIPCameraCaps>();
         private readonly Dictionary<int, List<VigilIPCameraCaps.VigilStreamType>> streamTypeItems = new Dictionary<int, List<VigilIPCameraCaps.VigilStreamType>>();
@@ -122,12 +122,12 @@ namespace ZentaDex.Settings.UI.ViewModels
         private AxisMetadataOverlayOptions? axisMetaOverlayConfig;
         private AxisScenarioItem? selectedAxisScenarioItem;
 
-        public NetworkCameraSettingsWindowViewModel(FenmeVelworkCameraSettings? settings, VigilAnalyticsDevice? analyticsDevice, int cameraNumber, VigilConfigurationRoot serverSettings,
+        public NetworkCameraSettingsWindowViewModel(NetworkCameraSettings? settings, VigilAnalyticsDevice? analyticsDevice, int cameraNumber, VigilConfigurationRoot serverSettings,
             ZentaDexCaps serverCaps, ZentaDexService serverService, int videoMaxFPS)
         {
             // The dialog edits a clone, so Cancel leaves the caller's settings and analytics
             // device untouched. A null input starts from a fresh default object.
-            Settings = settings?.Clone() ?? new FenmeVelworkCameraSettings();
+            Settings = settings?.Clone() ?? new NetworkCameraSettings();
             AnalyticsDevice = analyticsDevice?.Clone();
             this.cameraNumber = cameraNumber;
             this.serverSettings = serverSettings;
@@ -294,7 +294,7 @@ namespace ZentaDex.Settings.UI.ViewModels
             RefreshUI("SubStreamURL");
         }
 
-        private bool IsAnalogChannel(FenmeVelworkCameraSettings ipCamSettings)
+        private bool IsAnalogChannel(NetworkCameraSettings ipCamSettings)
         {
             var mediator = serverCaps.IPCameraCaps.Values.SingleOrDefault(c => c.Name == "ipVigil");
             return mediator != null &&
@@ -304,7 +304,7 @@ namespace ZentaDex.Settings.UI.ViewModels
                    ipCamSettings.IPPort == 22788;
         }
 
-        private bool IsAlarmStation(FenmeVelworkCameraSettings ipCamSettings)
+        private bool IsAlarmStation(NetworkCameraSettings ipCamSettings)
         {
             var alarmStation = serverCaps.IPCameraCaps.Values.SingleOrDefault(c => c.Name == "ipAlarmStation");
             return alarmStation != null &&

@@ -22,7 +22,6 @@ using ZentaDex.Settings.Configuration.Users;
 using ZentaDex.Settings.Configuration.OS;
 using System.Net;
 using ZentaDex.Settings.Configuration.Data;
-using System.Net.NetworkInformation;
 using DynamicData;
 using System.Text.Json;
 using System.Net.Http;
@@ -632,7 +631,7 @@ namespace ZentaDex.Settings.UI.ViewModels
         {
             List<string> ips = new List<string>();
 
-            foreach(FenmeVelworkInterface net in settings.OSSettings.NetworkInterfaceSettings)
+            foreach(NetworkInterface net in settings.OSSettings.NetworkInterfaceSettings)
             {
                 ips.Add(net.IPAddress);
             }

@@ -163,7 +163,7 @@ namespace ZentaDex.Settings.UI.ViewModels
             // channel 0 matches VigilCameraNumber 1.
             VigilAnalyticsDevice? analyticsDevice = settings.ExternalAnalytics.Devices.FirstOrDefault(d => d.VigilCameraNumber == ((int)CurrentCamera + 1));
 
-            FenmeVelworkCameraSettings ipCamSettings;
+            NetworkCameraSettings ipCamSettings;
             // An analog-support channel still in its analog config is edited from a fresh enabled
             // settings object, so the stored analog parameters are not shown as network settings.
             if ( IsAnalogSupportChannel() && CurrentCameraSettings.NetworkCameraSettings.IsAnalogSupportConfig)

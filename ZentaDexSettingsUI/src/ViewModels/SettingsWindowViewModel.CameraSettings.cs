@@ -317,7 +317,7 @@ namespace ZentaDex.Settings.UI.ViewModels
 			if (channel < 0) {
 				channel = currentCamera;
 			}
-			FenmeVelworkCameraSettings networkSettings = settings.CameraSetup.CameraSettings[channel].NetworkCameraSettings;
+			NetworkCameraSettings networkSettings = settings.CameraSetup.CameraSettings[channel].NetworkCameraSettings;
 			// An analog-support channel that holds the analog support config is not treated as a
 			// network camera, even if Enable is set.
 			if (IsAnalogSupportChannel(channel) && networkSettings.IsAnalogSupportConfig) {
@@ -610,7 +610,7 @@ namespace ZentaDex.Settings.UI.ViewModels
 				else if (IsAnalogSupportChannel())
 				{
 					// Reset network camera settings to default analog settings
-					CurrentCameraSettings.NetworkCameraSettings = new FenmeVelworkCameraSettings();
+					CurrentCameraSettings.NetworkCameraSettings = new NetworkCameraSettings();
 					// When network use is turned off on an analog-support channel, the network
 					// settings are rebuilt to the analog defaults for that channel.
 					CurrentCameraSettings.NetworkCameraSettings.SetAnalogSupportConfigParamters(currentCamera);

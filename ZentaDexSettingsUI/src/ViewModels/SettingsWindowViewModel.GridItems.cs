@@ -1,5 +1,4 @@
 using System;
-using System.Net.NetworkInformation;
 using System.Reactive;
 using System.Reactive.Linq;
 using System.IO;
@@ -138,11 +137,11 @@ namespace ZentaDex.Settings.UI.ViewModels
 
         public class NetworkInterfaceItem
         {
-            public NetworkInterfaceItem(FenmeVelworkInterface iface)
+            public NetworkInterfaceItem(NetworkInterface iface)
             {
                 Interface = iface;
             }
-            public FenmeVelworkInterface Interface { get; private set; }
+            public NetworkInterface Interface { get; private set; }
             /// <summary>
             /// Each property reads Interface on every call and keeps no copy, so a null iface only
             /// fails when a property is first read.

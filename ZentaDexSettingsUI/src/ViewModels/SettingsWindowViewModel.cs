@@ -211,7 +211,7 @@ public partial class SettingsWindowViewModel : ViewModelBase
                 // own IP was edited, the client follows the new address and retries up to 3 times,
                 // 3 seconds apart, to give the interface time to come up.
                 int maxAttempts = 1;
-                FenmeVelworkInterface? currentInterface = settings.OSSettings.NetworkInterfaceSettings
+                NetworkInterface? currentInterface = settings.OSSettings.NetworkInterfaceSettings
                     .FirstOrDefault(i => i.ID == connectionNetworkInterfaceID);
                 // Matching is by interface ID captured at construction, so a changed IP on the
                 // connected interface is detected even though the old address no longer appears in

@@ -313,7 +313,7 @@ internal partial class RemoteServerSettingsRequestHandler : RequestHandler
                 GenerateHeatmap = vasettings.GenerateHeatmap
             };
             // setting.nChannel is 1-based, unlike camSettings.Channel, which is 0-based.
-            camSettings.NetworkCameraSettings = new FenmeVelworkCameraSettings
+            camSettings.NetworkCameraSettings = new NetworkCameraSettings
             {
                 Address = setting.bstrAddress,
                 AudioTalk = setting.bAudioTalk != 0,

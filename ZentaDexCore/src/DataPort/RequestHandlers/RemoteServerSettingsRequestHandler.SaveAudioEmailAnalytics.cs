@@ -170,7 +170,7 @@ namespace ZentaDex.Core.DataPort.RequestHandlers
             {
                 if (int.TryParse(Request.Field("Channel", ""), out int channel))
                 {
-                    FenmeVelworkCameraSettings newSettings = FenmeVelworkCameraSettings.FromJson(Request.Field("SettingsJSON", ""));
+                    NetworkCameraSettings newSettings = NetworkCameraSettings.FromJson(Request.Field("SettingsJSON", ""));
 
                     tagIPCameraSettings tempIPCameraSettings = new tagIPCameraSettings()
                     {

@@ -108,7 +108,7 @@ public class VigilCameraSettings : VigilSettingsBase<VigilCameraSettings>
     /// <summary>
     /// Network Camera Configuration
     /// </summary>
-    public FenmeVelworkCameraSettings NetworkCameraSettings { get; set; } = new();
+    public NetworkCameraSettings NetworkCameraSettings { get; set; } = new();
     /// <summary>
     /// How settings related to how the camera should actually be recorded
     /// </summary>

@@ -13,7 +13,7 @@ namespace ZentaDex.Settings.Configuration.OS
         /// <summary>
         /// The list starts empty, so no interface settings exist until they are added.
         /// </summary>
-        public List<FenmeVelworkInterface> NetworkInterfaceSettings { get; set; } = new List<FenmeVelworkInterface>();
+        public List<NetworkInterface> NetworkInterfaceSettings { get; set; } = new List<NetworkInterface>();
         public bool NTPTimeSyncEnabled { get; set; }
         /// <summary>
         /// The server defaults to the public NIST time service. The sync interval defaults to 24,

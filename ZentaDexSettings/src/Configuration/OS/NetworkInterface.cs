@@ -3,7 +3,7 @@ namespace ZentaDex.Settings.Configuration.OS
     /// <summary>
     /// One network interface of the server and its address settings.
     /// </summary>
-    public class FenmeVelworkInterface : VigilSettingsBase<FenmeVelworkInterface>
+    public class NetworkInterface : VigilSettingsBase<NetworkInterface>
     {
         public string ID { get; set; } = "";
         public string Name { get; set; } = "";

@@ -9,7 +9,7 @@ namespace ZentaDex.Settings.Configuration.CameraSetup;
 /// Network source for a channel: address, credentials, ports, streams and the local analog-support
 /// preset.
 /// </summary>
-public class FenmeVelworkCameraSettings : VigilSettingsBase<FenmeVelworkCameraSettings>
+public class NetworkCameraSettings : VigilSettingsBase<NetworkCameraSettings>
 {
     #region IP
 
