@@ -9,7 +9,7 @@ namespace ZentaDex.Core.Analytics
 {
     /// <summary>
     /// Stateless helper. Every settings read and write goes through RegistryUtil to
-    /// HKEY_LOCA_MACHINE, under paths built from VAKey.
+    /// HKEY_LOCAL_MACHINE, under paths built from VAKey.
     /// </summary>
     internal static class VideoAnalytics
     {
@@ -414,76 +414,76 @@ namespace ZentaDex.Core.Analytics
         /// </summary>
         public static void VASaveAlarmAlertSettings(AlarmAlertSettings stSettings, string sKey)
         {
-            RegistryUtil.WriteIntValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            RegistryUtil.WriteIntValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_ALARM_ENABLED, stSettings.bEnabled);
-            RegistryUtil.WriteIntValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            RegistryUtil.WriteIntValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_ALARM_PRIORITY, stSettings.nPriority);
-            RegistryUtil.WriteIntValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            RegistryUtil.WriteIntValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_ALARM_USE_SCHEDULE, stSettings.bUseSchedule);
-            RegistryUtil.WriteIntValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            RegistryUtil.WriteIntValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_ALARM_RELAY, stSettings.nRelay);
-            RegistryUtil.WriteIntValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            RegistryUtil.WriteIntValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_ALARM_PULSED, stSettings.bPulsed);
-            RegistryUtil.WriteIntValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            RegistryUtil.WriteIntValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_ALARM_AUTO_ACK_TIMEOUT, stSettings.nAutoAckTimeout);
-            RegistryUtil.WriteIntValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            RegistryUtil.WriteIntValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_ALARM_MONITOR_OUT, stSettings.nMonitorOut);
-            RegistryUtil.WriteIntValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            RegistryUtil.WriteIntValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_ALARM_REMOTE_NOTIFY, stSettings.bRemoteNotify);
-            RegistryUtil.WriteIntValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            RegistryUtil.WriteIntValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_ALARM_CONNECT_ALL, stSettings.bConnectAll);
-            RegistryUtil.WriteIntValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            RegistryUtil.WriteIntValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_ALARM_REMOTE_RETRY_ATTEMPTS, stSettings.nRemoteRetryAttempts);
-            RegistryUtil.WriteIntValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            RegistryUtil.WriteIntValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_ALARM_REMOTE_RETRY_PERIOD, stSettings.nRemoteRetryPeriod);
-            RegistryUtil.WriteStringValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            RegistryUtil.WriteStringValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_ALARM_SERVER_PUSH_PATH, stSettings.sServerPushPath);
-            RegistryUtil.WriteStringValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            RegistryUtil.WriteStringValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_ALARM_SERVER_PUSH_USER_NAME, stSettings.sServerPushUserName);
 
             // An empty or null password writes nothing, so a value already stored under sKey stays
             // in place; this method cannot clear a stored password. The password is written
             // encrypted, unlike the other strings.
             if (!String.IsNullOrEmpty(stSettings.sServerPushPassword))
-                RegistryUtil.WriteEncryptedStringValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+                RegistryUtil.WriteEncryptedStringValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                     REG_KEY_VA_RULE_ALARM_SERVER_PUSH_PASSWORD, stSettings.sServerPushPassword);
 
-            RegistryUtil.WriteIntValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            RegistryUtil.WriteIntValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_ALARM_SERVER_PUSH_FTP_TIMEOUT, stSettings.nServerPushFTPTimeout);
-            RegistryUtil.WriteIntValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            RegistryUtil.WriteIntValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_ALARM_SERVER_PUSH_OVERLAY_TEXT, stSettings.bServerPushOverlayText);
-            RegistryUtil.WriteIntValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            RegistryUtil.WriteIntValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_ALARM_BEEP, stSettings.nAudioAlertType);
-            RegistryUtil.WriteStringValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            RegistryUtil.WriteStringValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_ALARM_BEEP_WAV_FILE, stSettings.sAudioAlertFile);
             // The e-mail options are stored in the same key as the alarm options, not in a subkey.
-            RegistryUtil.WriteIntValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            RegistryUtil.WriteIntValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_MOM_ENABLED, stSettings.EmailSettings.bEnabled);
-            RegistryUtil.WriteIntValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            RegistryUtil.WriteIntValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_ALARM_SUPPRESS_EMAIL, stSettings.EmailSettings.bSuppressEmail);
-            RegistryUtil.WriteStringValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            RegistryUtil.WriteStringValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_MOM_FROM, stSettings.EmailSettings.sFrom);
-            RegistryUtil.WriteStringValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            RegistryUtil.WriteStringValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_MOM_RECIPIENTS, stSettings.EmailSettings.sRecipients);
-            RegistryUtil.WriteStringValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            RegistryUtil.WriteStringValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_MOM_CCRECIPIENTS, stSettings.EmailSettings.sCCRecipients);
-            RegistryUtil.WriteStringValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            RegistryUtil.WriteStringValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_MOM_BCCRECIPIENTS, stSettings.EmailSettings.sBccRecipients);
-            RegistryUtil.WriteStringValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            RegistryUtil.WriteStringValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_MOM_SUBJECT, stSettings.EmailSettings.sSubject);
-            RegistryUtil.WriteStringValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            RegistryUtil.WriteStringValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_MOM_BODY, stSettings.EmailSettings.sBody);
-            RegistryUtil.WriteStringValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            RegistryUtil.WriteStringValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_MOM_FROMNAME, stSettings.EmailSettings.sFromName);
-            RegistryUtil.WriteIntValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            RegistryUtil.WriteIntValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_MOM_STILL_SHOT, stSettings.EmailSettings.bAttachStillShot);
-            RegistryUtil.WriteIntValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            RegistryUtil.WriteIntValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_MOM_SLEEP_ENABLED, stSettings.EmailSettings.bSleepEnabled);
-            RegistryUtil.WriteIntValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            RegistryUtil.WriteIntValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_MOM_SLEEP_TIMEOUT, stSettings.EmailSettings.nSleepTimeout);
-            RegistryUtil.WriteIntValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            RegistryUtil.WriteIntValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_LOCAL_ALARM, stSettings.bServerLocalAlarm);
-            RegistryUtil.WriteStringValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            RegistryUtil.WriteStringValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_ASSOCIATED_CAMERAS, stSettings.sVARuleAlarmRelatedChannels);
         }
 
@@ -511,11 +511,11 @@ namespace ZentaDex.Core.Analytics
             // the Rule2 key.
             int j = 0;
             string sTestkey = VARuleKeyAll(nChannel, j);
-            while (RegistryUtil.KeyExists(RegistryUtil.HKEY_LOCA_MACHINE, sTestkey) &&
-                   RegistryUtil.ReadIntValue(RegistryUtil.HKEY_LOCA_MACHINE, sTestkey, REG_KEY_VA_RULE_TYPE, -1) > 0)
+            while (RegistryUtil.KeyExists(RegistryUtil.HKEY_LOCAL_MACHINE, sTestkey) &&
+                   RegistryUtil.ReadIntValue(RegistryUtil.HKEY_LOCAL_MACHINE, sTestkey, REG_KEY_VA_RULE_TYPE, -1) > 0)
             {
                 //Existing ID
-                if (RegistryUtil.ReadIntValue(RegistryUtil.HKEY_LOCA_MACHINE, sTestkey,
+                if (RegistryUtil.ReadIntValue(RegistryUtil.HKEY_LOCAL_MACHINE, sTestkey,
                     REG_KEY_VA_RULE_ID, 0) == nID)
                     break; //Get the key
                 j++;
@@ -583,71 +583,71 @@ namespace ZentaDex.Core.Analytics
             // the alarm disabled, priority 1 and e-mail off. The (short) casts wrap values outside
             // the short range; for example, a stored 65537 loads as 1. Each value read here must
             // also be written in VASaveAlarmAlertSettings under the same name.
-            stSettings.bEnabled = (short)RegistryUtil.ReadIntValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            stSettings.bEnabled = (short)RegistryUtil.ReadIntValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_ALARM_ENABLED, 0);
             // Priority defaults to 1, unlike most other values here, which default to 0.
-            stSettings.nPriority = (short)RegistryUtil.ReadIntValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            stSettings.nPriority = (short)RegistryUtil.ReadIntValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_ALARM_PRIORITY, 1);
-            stSettings.bUseSchedule = (short)RegistryUtil.ReadIntValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            stSettings.bUseSchedule = (short)RegistryUtil.ReadIntValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_ALARM_USE_SCHEDULE, 0);
-            stSettings.nRelay = RegistryUtil.ReadIntValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            stSettings.nRelay = RegistryUtil.ReadIntValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_ALARM_RELAY, 0);
-            stSettings.bPulsed = (short)RegistryUtil.ReadIntValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            stSettings.bPulsed = (short)RegistryUtil.ReadIntValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_ALARM_PULSED, 0);
-            stSettings.nAutoAckTimeout = RegistryUtil.ReadIntValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            stSettings.nAutoAckTimeout = RegistryUtil.ReadIntValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_ALARM_AUTO_ACK_TIMEOUT, VA_DEFAULT_ALARM_AUTO_ACK_TIMEOUT);
-            stSettings.nMonitorOut = RegistryUtil.ReadIntValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            stSettings.nMonitorOut = RegistryUtil.ReadIntValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_ALARM_MONITOR_OUT, 0);
-            stSettings.bRemoteNotify = (short)RegistryUtil.ReadIntValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            stSettings.bRemoteNotify = (short)RegistryUtil.ReadIntValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_ALARM_REMOTE_NOTIFY, 0);
-            stSettings.bConnectAll = (short)RegistryUtil.ReadIntValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            stSettings.bConnectAll = (short)RegistryUtil.ReadIntValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_ALARM_CONNECT_ALL, 0);
-            stSettings.nRemoteRetryAttempts = RegistryUtil.ReadIntValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            stSettings.nRemoteRetryAttempts = RegistryUtil.ReadIntValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_ALARM_REMOTE_RETRY_ATTEMPTS, VA_DEFAULT_ALARM_REMOTE_RETRY_ATTEMPTS);
-            stSettings.nRemoteRetryPeriod = RegistryUtil.ReadIntValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            stSettings.nRemoteRetryPeriod = RegistryUtil.ReadIntValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_ALARM_REMOTE_RETRY_PERIOD, VA_DEFAULT_ALARM_REMOTE_RETRY_PERIOD);
-            stSettings.sServerPushPath = RegistryUtil.ReadStringValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            stSettings.sServerPushPath = RegistryUtil.ReadStringValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_ALARM_SERVER_PUSH_PATH, "");
-            stSettings.sServerPushUserName = RegistryUtil.ReadStringValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            stSettings.sServerPushUserName = RegistryUtil.ReadStringValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_ALARM_SERVER_PUSH_USER_NAME, "");
             // Uses the encrypted reader to match the encrypted write in VASaveAlarmAlertSettings.
-            stSettings.sServerPushPassword = RegistryUtil.ReadEncryptedStringValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            stSettings.sServerPushPassword = RegistryUtil.ReadEncryptedStringValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_ALARM_SERVER_PUSH_PASSWORD, "");
-            stSettings.nServerPushFTPTimeout = RegistryUtil.ReadIntValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            stSettings.nServerPushFTPTimeout = RegistryUtil.ReadIntValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_ALARM_SERVER_PUSH_FTP_TIMEOUT, VA_DEFAULT_FTP_TIMEOUT);
-            stSettings.bServerPushOverlayText = (short)RegistryUtil.ReadIntValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            stSettings.bServerPushOverlayText = (short)RegistryUtil.ReadIntValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_ALARM_SERVER_PUSH_OVERLAY_TEXT, 0);
-            stSettings.nAudioAlertType = RegistryUtil.ReadIntValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            stSettings.nAudioAlertType = RegistryUtil.ReadIntValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_ALARM_BEEP, 0);
-            stSettings.sAudioAlertFile = RegistryUtil.ReadStringValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            stSettings.sAudioAlertFile = RegistryUtil.ReadStringValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_ALARM_BEEP_WAV_FILE, "");
-            stSettings.EmailSettings.bEnabled = (short)RegistryUtil.ReadIntValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            stSettings.EmailSettings.bEnabled = (short)RegistryUtil.ReadIntValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_MOM_ENABLED, 0);
-            stSettings.EmailSettings.bSuppressEmail = (short)RegistryUtil.ReadIntValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            stSettings.EmailSettings.bSuppressEmail = (short)RegistryUtil.ReadIntValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_ALARM_SUPPRESS_EMAIL, 0);
-            stSettings.EmailSettings.sFrom = RegistryUtil.ReadStringValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            stSettings.EmailSettings.sFrom = RegistryUtil.ReadStringValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_MOM_FROM, "");
-            stSettings.EmailSettings.sRecipients = RegistryUtil.ReadStringValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            stSettings.EmailSettings.sRecipients = RegistryUtil.ReadStringValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_MOM_RECIPIENTS, "");
-            stSettings.EmailSettings.sCCRecipients = RegistryUtil.ReadStringValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            stSettings.EmailSettings.sCCRecipients = RegistryUtil.ReadStringValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_MOM_CCRECIPIENTS, "");
-            stSettings.EmailSettings.sSubject = RegistryUtil.ReadStringValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            stSettings.EmailSettings.sSubject = RegistryUtil.ReadStringValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_MOM_SUBJECT, "");
-            stSettings.EmailSettings.sBody = RegistryUtil.ReadStringValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            stSettings.EmailSettings.sBody = RegistryUtil.ReadStringValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_MOM_BODY, "");
-            stSettings.EmailSettings.sBccRecipients = RegistryUtil.ReadStringValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            stSettings.EmailSettings.sBccRecipients = RegistryUtil.ReadStringValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_MOM_BCCRECIPIENTS, "");
-            stSettings.EmailSettings.sFromName = RegistryUtil.ReadStringValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            stSettings.EmailSettings.sFromName = RegistryUtil.ReadStringValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_MOM_FROMNAME, "");
-            stSettings.EmailSettings.bAttachStillShot = (short)RegistryUtil.ReadIntValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            stSettings.EmailSettings.bAttachStillShot = (short)RegistryUtil.ReadIntValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_MOM_STILL_SHOT, 0);
-            stSettings.EmailSettings.bSleepEnabled = (short)RegistryUtil.ReadIntValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            stSettings.EmailSettings.bSleepEnabled = (short)RegistryUtil.ReadIntValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_MOM_SLEEP_ENABLED, 0);
-            stSettings.EmailSettings.nSleepTimeout = RegistryUtil.ReadIntValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            stSettings.EmailSettings.nSleepTimeout = RegistryUtil.ReadIntValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_MOM_SLEEP_TIMEOUT, 10);
-            stSettings.bServerLocalAlarm = (short)RegistryUtil.ReadIntValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            stSettings.bServerLocalAlarm = (short)RegistryUtil.ReadIntValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_LOCAL_ALARM, 0);
-            stSettings.sVARuleAlarmRelatedChannels = RegistryUtil.ReadStringValue(RegistryUtil.HKEY_LOCA_MACHINE, sKey,
+            stSettings.sVARuleAlarmRelatedChannels = RegistryUtil.ReadStringValue(RegistryUtil.HKEY_LOCAL_MACHINE, sKey,
                 REG_KEY_VA_RULE_ASSOCIATED_CAMERAS, "");
         }
 

@@ -15,7 +15,6 @@ namespace ZentaDex.Core.Utils
         private const int REG_FORCE_RESTORE = 8;
 
         public const RegistryHive HKEY_LOCAL_MACHINE = RegistryHive.LocalMachine;
-        public const RegistryHive HKEY_LOCA_MACHINE = HKEY_LOCAL_MACHINE;
         public const RegistryView DefaultView = RegistryView.Default;
         /// <summary>
         /// The server's own settings key.
