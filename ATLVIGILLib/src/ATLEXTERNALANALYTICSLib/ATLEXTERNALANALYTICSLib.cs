@@ -62,9 +62,9 @@ public interface IExternalAnalyticsClient
 	[DispId(28)]
 	bool IsReceivingEvents();
 	[DispId(29)]
-	bool GetRules(out string ules);
+	bool GetRules(out string Rules);
 	[DispId(30)]
-	void Initialize(eAnalyticsDeviceType ype);
+	void Initialize(eAnalyticsDeviceType Type);
 	[DispId(31)]
 	void StartVideoPlayer(IntPtr wndVideo);
 	[DispId(32)]

@@ -15,7 +15,7 @@ InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
 public interface IFileMover
 {
 	[DispId(1)]
-	bool MoveFiles(long nHwnStatus, string strSrcFile, string[] rrDestFiles, bool DeleteSrcFile);
+	bool MoveFiles(long nhWndStatus, string strSrcFile, string[] arrDestFiles, bool DeleteSrcFile);
 
 	[DispId(2)]
 	long FileMoveProgress { get; }

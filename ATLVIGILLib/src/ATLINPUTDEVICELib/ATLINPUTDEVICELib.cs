@@ -23,7 +23,7 @@ public interface IInputDevice
 	[DispId(4)]
 	long ListenerHwnd { get; set; }
 	[DispId(5)]
-	void SetSettingsLocation(long eyRoot, string eyPath);
+	void SetSettingsLocation(long KeyRoot, string KeyPath);
 	[DispId(6)]
 	int CurrentMonitor { get; set; }
 	[DispId(7)]

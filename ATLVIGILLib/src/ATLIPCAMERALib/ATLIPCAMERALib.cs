@@ -31,7 +31,7 @@ public interface IIPCam {
 	[DispId(3)]
 	IPCameraCapability GetIPCamCapabilities(EnumIPCameraType Type);
 	[DispId(4)]
-	string GetIPCamURL(EnumIPCameraType CameraType, eIPCameraStreamType StreamType, string ewVal, long FPS, long Channel);
+	string GetIPCamURL(EnumIPCameraType CameraType, eIPCameraStreamType StreamType, string newVal, long FPS, long Channel);
 	[DispId(5)]
 	IPCameraDefaultSettings GetIPCamDefaultSettings(EnumIPCameraType Type);
 	[DispId(6)]

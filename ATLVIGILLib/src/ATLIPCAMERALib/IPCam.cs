@@ -122,9 +122,9 @@ namespace ATLIPCAMERALib
         /// <summary>
         /// FPS and Channel are passed as longs without conversion.
         /// </summary>
-        public string GetIPCamURL(EnumIPCameraType CameraType, eIPCameraStreamType StreamType, string ewVal, long FPS, long Channel)
+        public string GetIPCamURL(EnumIPCameraType CameraType, eIPCameraStreamType StreamType, string newVal, long FPS, long Channel)
         {
-            return IPCamPInvoke.CIPCam__GetIPCamURL(m_oNativeHandle, (int)CameraType, (int)StreamType, ewVal, FPS, Channel);
+            return IPCamPInvoke.CIPCam__GetIPCamURL(m_oNativeHandle, (int)CameraType, (int)StreamType, newVal, FPS, Channel);
         }
 
         public bool IsIPCameraControl(long Type)

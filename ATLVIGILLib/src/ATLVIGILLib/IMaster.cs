@@ -30,7 +30,7 @@ public interface IMaster
 	eLanlanexBoard DVRBoard { get; }
 	void ResetWatchdog();
 	void Reboot(bool ShutDown);
-	void LiveMonitor(int Channel, string zCameraName, int MonitorNumber, bool SaveMonitorState );
+	void LiveMonitor(int Channel, string szCameraName, int MonitorNumber, bool SaveMonitorState );
 	int		Banks { get; }
 	int		MaxFPSPerBank { get; }
 	int		MaxFPSHiResPerBank { get; }
@@ -61,7 +61,7 @@ public interface IMaster
 	/// partly enabled.
 	/// </summary>
 	int		MaxVCapChannels { get; } // returns the maximum possible digitizing capability of the board. Use CameraCount for current digitizing capability.
-	void	LiveMonitorOSD(bool On, int Channel, string zCameraName, int MonitorNumber );
+	void	LiveMonitorOSD(bool On, int Channel, string szCameraName, int MonitorNumber );
 	int		CamerasPerBank { get;}
 	int		HikChannelCount { get; } // Number of Hikvision cameras
 	string	GUID { get; }

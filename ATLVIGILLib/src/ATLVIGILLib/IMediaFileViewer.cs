@@ -145,13 +145,13 @@ public interface IMediaFileViewer
 	bool FastPlayback { get; set; }
 	eExportThreadStatus ExportThreadStatus { get; set; }
 	eExportMediaType ExportMediaType { get; }
-	void ExportMJPG2(string[] rrExportFiles,string strStartTime,string strEndTime, long AudioChannel, string strPOSDataFile, string strDigitalPresetSourceInfo);
-	void ExportAudio2(string[] rrFiles);
+	void ExportMJPG2(string[] arrExportFiles,string strStartTime,string strEndTime, long AudioChannel, string strPOSDataFile, string strDigitalPresetSourceInfo);
+	void ExportAudio2(string[] arrFiles);
 	/// <summary>
 	/// This overload limits the export to a time range and one audio channel, while the
 	/// single-argument form takes only the file list.
 	/// </summary>
-	void ExportAudio2(string[] rrFiles, string sStartTime, string sEndTime, int AudioChannel);
+	void ExportAudio2(string[] arrFiles, string sStartTime, string sEndTime, int AudioChannel);
 	void ResetRenderer();
 	bool StreamEnabled { get; set; }
 	long ViewDegreeVal { get; set; }

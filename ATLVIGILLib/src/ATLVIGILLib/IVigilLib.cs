@@ -45,8 +45,8 @@ namespace ATLVIGILLib
         /* end of MJPEG2 support */
         Int64 AudioChannel { get; set;}
         /// <summary>
-        /// Same arguments as Export, except the fourth is the native rrFiles pointer.
+        /// Same arguments as Export, except the fourth is the native arrFiles pointer.
         /// </summary>
-        void Export2(string strStartTime, string strEndTime, Int64 Camera, IntPtr rrFiles, Int64 AlarmMask, string strDigitalPresetSourceInfo, Int64 OverlayTextType);
+        void Export2(string strStartTime, string strEndTime, Int64 Camera, IntPtr arrFiles, Int64 AlarmMask, string strDigitalPresetSourceInfo, Int64 OverlayTextType);
     }
 }

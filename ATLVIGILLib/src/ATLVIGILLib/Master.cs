@@ -97,8 +97,8 @@ namespace ATLVIGILLib
         /// SaveMonitorState defaults to true. Pass false to change the live output without asking
         /// the engine to keep it as the monitor's saved state.
         /// </summary>
-        public void LiveMonitor(int Channel, string zCameraName, int MonitorNumber, bool SaveMonitorState = true) { MasterPInvoke.CMaster__LiveMonitor(m_oNativeHandle, Channel, zCameraName, MonitorNumber, SaveMonitorState); }
-        public void LiveMonitorOSD(bool On, int Channel, string zCameraName, int MonitorNumber) { MasterPInvoke.CMaster__LiveMonitorOSD(m_oNativeHandle, On, Channel, zCameraName, MonitorNumber); }
+        public void LiveMonitor(int Channel, string szCameraName, int MonitorNumber, bool SaveMonitorState = true) { MasterPInvoke.CMaster__LiveMonitor(m_oNativeHandle, Channel, szCameraName, MonitorNumber, SaveMonitorState); }
+        public void LiveMonitorOSD(bool On, int Channel, string szCameraName, int MonitorNumber) { MasterPInvoke.CMaster__LiveMonitorOSD(m_oNativeHandle, On, Channel, szCameraName, MonitorNumber); }
         public bool IsV250AnalogUtilityRunning
         {
             get { return MasterPInvoke.CMaster__get_IsV250AnalogUtilityRunning(m_oNativeHandle); }

@@ -90,9 +90,9 @@ public static class MasterPInvoke
     [DllImport("vigilrecorder", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
     public static extern int CMaster__get_Hik43xxCardChannelTotalNum([In, Out] HandleRef self);
     [DllImport("vigilrecorder", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
-    public static extern void CMaster__LiveMonitor([In, Out] HandleRef self, int Channel, string zCameraName, int MonitorNumber, bool SaveMonitorState);
+    public static extern void CMaster__LiveMonitor([In, Out] HandleRef self, int Channel, string szCameraName, int MonitorNumber, bool SaveMonitorState);
     [DllImport("vigilrecorder", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
-    public static extern void CMaster__LiveMonitorOSD([In, Out] HandleRef self, bool On, int Channel, string zCameraName, int MonitorNumber);
+    public static extern void CMaster__LiveMonitorOSD([In, Out] HandleRef self, bool On, int Channel, string szCameraName, int MonitorNumber);
     [DllImport("vigilrecorder", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
     public static extern bool CMaster__get_IsV250AnalogUtilityRunning([In, Out] HandleRef self);
     [DllImport("vigilrecorder", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]

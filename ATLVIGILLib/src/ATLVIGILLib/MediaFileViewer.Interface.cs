@@ -74,9 +74,9 @@ namespace ATLVIGILLib
         public bool FastPlayback { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
         public eExportThreadStatus ExportThreadStatus { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
         public eExportMediaType ExportMediaType { get => throw new NotImplementedException(); }
-        public void ExportMJPG2(string[] rrExportFiles,string strStartTime,string strEndTime, long AudioChannel, string strPOSDataFile, string strDigitalPresetSourceInfo) => throw new NotImplementedException();
-        public void ExportAudio2(string[] rrFiles) => throw new NotImplementedException();
-        public void ExportAudio2(string[] rrFiles, string sStartTime, string sEndTime, int AudioChannel) => throw new NotImplementedException();
+        public void ExportMJPG2(string[] arrExportFiles,string strStartTime,string strEndTime, long AudioChannel, string strPOSDataFile, string strDigitalPresetSourceInfo) => throw new NotImplementedException();
+        public void ExportAudio2(string[] arrFiles) => throw new NotImplementedException();
+        public void ExportAudio2(string[] arrFiles, string sStartTime, string sEndTime, int AudioChannel) => throw new NotImplementedException();
         public void ResetRenderer() => throw new NotImplementedException();
         public bool StreamEnabled { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
         public long ViewDegreeVal { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }

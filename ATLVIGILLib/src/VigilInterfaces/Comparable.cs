@@ -9,7 +9,7 @@ namespace VigilInterfaces
         /// The pointer-sized nint arguments carry native handles, so they keep their width on both
         /// 32-bit and 64-bit processes.
         /// </summary>
-        void Compare(nint bj);
+        void Compare(nint obj);
         nint Key { get; }
     }
     public interface IDataDisplay

@@ -28,16 +28,16 @@ namespace ZentaDex.Core.DataPort.RequestHandlers
             string[] saNames = ServerContext.Settings.CameraNames;
             int[] iStatus = ServerContext.Recorder.ActiveCameras;
             string[] strSpeeds = ServerContext.Settings.RecordSpeeds;
-            var useruser = User.GetUser(Request.Field("UserName", ""), Request.Field("Password", ""), false, IgnoreUserValidation);
+            var user = User.GetUser(Request.Field("UserName", ""), Request.Field("Password", ""), false, IgnoreUserValidation);
 
             var manager = new DigitalPresetsManager(ServerContext);
             manager.LoadDigitalPresets();
-            if (useruser != null)
+            if (user != null)
             {
                 var stSubStreamInfo = ServerContext.Settings.SubStreamSettings;
                 for (int cam = 0; cam <= saNames.GetUpperBound(0) - 1; cam++)
                 {
-                    if (useruser.HasPermission((cam < 32 ? 0 : 1000000) + 100 + cam * 100))
+                    if (user.HasPermission((cam < 32 ? 0 : 1000000) + 100 + cam * 100))
                     {
                         Response.AddParam("Channel" + cam + "Name", saNames[cam + 1]);
                         Response.AddParam("Channel" + cam + "Active", (ServerContext.IsCameraActive((eCameraStatus)iStatus[cam + 1]) && strSpeeds[cam + 1] != "-1").ToString());
