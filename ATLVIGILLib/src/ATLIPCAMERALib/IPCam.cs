@@ -57,7 +57,7 @@ namespace ATLIPCAMERALib
             Variant pVal1Variant = new Variant() , pVal2Variant = new Variant();
             IPCamPInvoke.CIPCam__GetIPAudioTalkTypes(m_oNativeHandle, ref pVal1Variant, ref pVal2Variant);
             pVal1 = VariantSerializer.Deserialize(pVal1Variant, out VariantEnum _, out VariantEnum _);
-            pVal2 = VariantSerializer.Deserialize(pVal2Variant, out VariantEnum _, out VariantEnum _);     // CNYI43289 removed VariantClear
+            pVal2 = VariantSerializer.Deserialize(pVal2Variant, out VariantEnum _, out VariantEnum _);
         }
 
         /// <summary>
@@ -75,7 +75,7 @@ namespace ATLIPCAMERALib
             Variant pVal1Variant = new Variant(), pVal2Variant = new Variant();
             IPCamPInvoke.CIPCam__GetIPAudioTypes(m_oNativeHandle, ref pVal1Variant, ref pVal2Variant);
             pVal1 = VariantSerializer.Deserialize(pVal1Variant, out VariantEnum _, out VariantEnum _);
-            pVal2 = VariantSerializer.Deserialize(pVal2Variant, out VariantEnum _, out VariantEnum _);     // CNYI43289 removed VariantClear
+            pVal2 = VariantSerializer.Deserialize(pVal2Variant, out VariantEnum _, out VariantEnum _);
         }
 
 
@@ -108,7 +108,7 @@ namespace ATLIPCAMERALib
             Variant pValVariant = new Variant(), pVal2Variant = new Variant();
             IPCamPInvoke.CIPCam__GetIPCamStreamTypes(m_oNativeHandle, Type, ref pValVariant, ref pVal2Variant);
             pVal = VariantSerializer.Deserialize(pValVariant, out VariantEnum _, out VariantEnum _);
-            pVal2 = VariantSerializer.Deserialize(pVal2Variant, out VariantEnum _, out VariantEnum _);     // CNYI43289 removed VariantClear
+            pVal2 = VariantSerializer.Deserialize(pVal2Variant, out VariantEnum _, out VariantEnum _);
         }
 
         public void GetIPCamTypes(out Object pVal, out Object pVal2)
@@ -116,7 +116,7 @@ namespace ATLIPCAMERALib
             Variant pValVariant = new Variant(), pVal2Variant = new Variant();
             IPCamPInvoke.CIPCam__GetIPCamTypes(m_oNativeHandle, ref pValVariant, ref pVal2Variant);
             pVal = VariantSerializer.Deserialize(pValVariant, out VariantEnum _, out VariantEnum _);
-            pVal2 = VariantSerializer.Deserialize(pVal2Variant, out VariantEnum _, out VariantEnum _);     // CNYI43289 removed VariantClear
+            pVal2 = VariantSerializer.Deserialize(pVal2Variant, out VariantEnum _, out VariantEnum _);
         }
 
         /// <summary>

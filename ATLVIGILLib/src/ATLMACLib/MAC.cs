@@ -23,7 +23,7 @@ namespace ATLMACLib
             int returnCode = MACPInvoke.GetMacAddress(macAddress, 13);
             // Only a return of 12, one per hex digit, counts as success; any other value gives an
             // empty string.
-            if (returnCode == 12)           // CID 2138
+            if (returnCode == 12)
                 return macAddress.ToString();
             return ""; 
         }

@@ -46,13 +46,13 @@ namespace ATLPOSLib
         public Array GetPOSConnectionTypes()
         {
             Variant pTypesVar = POSPInvoke.CPOS__GetPOSConnectionTypes(m_oNativeHandle);
-            return (Array?)VariantSerializer.Deserialize(pTypesVar, out VariantEnum _, out VariantEnum _) ?? new object[0];      // CNYI43289 removed VariantClear
+            return (Array?)VariantSerializer.Deserialize(pTypesVar, out VariantEnum _, out VariantEnum _) ?? new object[0];
         }
 
         public Array GetPOSTerminalTypes()
         {
             Variant typesVar = POSPInvoke.CPOS__GetPOSTerminalTypes(m_oNativeHandle);
-            return (Array?)VariantSerializer.Deserialize(typesVar, out VariantEnum _, out VariantEnum _) ?? new object[0]; // CNYI43289 removed VariantClear
+            return (Array?)VariantSerializer.Deserialize(typesVar, out VariantEnum _, out VariantEnum _) ?? new object[0];
         }
 
         /// <summary>
@@ -61,7 +61,7 @@ namespace ATLPOSLib
         public Array GetPOSTerminalTypesByConnection(long ConnectionType)
         {
             Variant typesVar = POSPInvoke.CPOS__GetPOSTerminalTypesByConnection(m_oNativeHandle, (int)ConnectionType);
-            return (Array?)VariantSerializer.Deserialize(typesVar, out VariantEnum _, out VariantEnum _) ?? new object[0]; // CNYI43289 removed VariantClear
+            return (Array?)VariantSerializer.Deserialize(typesVar, out VariantEnum _, out VariantEnum _) ?? new object[0];
         }
 
         public void GetPOSCache(long NumRecords)

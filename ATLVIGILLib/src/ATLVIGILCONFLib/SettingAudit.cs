@@ -26,7 +26,7 @@ namespace ATLVIGILCONFLib
             set => SettingAuditPInvoke.CSettingAudit__put_UserName(m_oNativeHandle, value);
         }
 
-        // NTFSPROD-341 - Provide GUID to VigilConf while performing updation/save operation
+        // Login session GUID passed to VigilConf when settings are updated or saved.
         public string LoginSessionID
         {
             get => SettingAuditPInvoke.CSettingAudit__get_LoginSessionID(m_oNativeHandle);
