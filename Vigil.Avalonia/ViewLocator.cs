@@ -6,7 +6,7 @@ namespace Vigil.Avalonia;
 
 /// <summary>
 /// Finds a view model's view by name in the view model's assembly: NS.ViewModels.XWindowViewModel
-/// gives NS.Views.XWindowView; a view model already named ...View gives the view of that name.
+/// gives NS.Views.XWindowView.
 /// </summary>
 public class ViewLocator : IDataTemplate
 {

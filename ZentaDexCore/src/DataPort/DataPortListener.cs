@@ -172,8 +172,7 @@ internal class DataPortListener
 
             lock (activeSessionsLock)
             {
-                var activeSessions_ = activeSessions.Where(s => s.Active);
-                foreach (var session in activeSessions_)
+                foreach (var session in activeSessions.Where(s => s.Active))
                 {
                     try
                     {

@@ -121,8 +121,8 @@ internal static class DestinationsHelper
             RegistryUtil.WriteStringValue(hive, sDestKey, "Path", oDest.Path);
             RegistryUtil.WriteStringValue(hive, sDestKey, "RootPath", oDest.RootPath);
             RegistryUtil.WriteIntValue(hive, sDestKey, "Type", (int)oDest.DestinationType);
-            RegistryUtil.WriteIntValue(hive, sDestKey, "AlarmReserved", (int)oDest.AlarmReserved);
-            RegistryUtil.WriteIntValue(hive, sDestKey, "PosReserved", (int)oDest.PosReserved);
+            RegistryUtil.WriteIntValue(hive, sDestKey, "AlarmReserved", oDest.AlarmReserved);
+            RegistryUtil.WriteIntValue(hive, sDestKey, "PosReserved", oDest.PosReserved);
             RegistryUtil.WriteBoolValue(hive, sDestKey, "IncludeAuditLog", oDest.IncludeAuditLog);
             RegistryUtil.WriteBoolValue(hive, sDestKey, "IncludeExportAudit", oDest.IncludeExportAudit);
             RegistryUtil.WriteBoolValue(hive, sDestKey, "RememberSelectionState", oDest.RememberSelectionState);

@@ -560,7 +560,7 @@ public partial class SettingsWindowViewModel : ViewModelBase
     public async void EditVCAServerChannel(VigilVCAServerChannel? vcaChannel)
     {
         // A null channel opens the dialog in add mode.
-        VCAServerChannelEditWindowView context = new(vcaChannel, settings, caps, server);
+        VCAServerChannelEditWindowViewModel context = new(vcaChannel, settings, caps, server);
         await base.ShowDialog(context);
 
         if (context.OK)

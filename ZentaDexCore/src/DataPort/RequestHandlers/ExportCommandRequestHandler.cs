@@ -269,7 +269,7 @@ namespace ZentaDex.Core.DataPort.RequestHandlers
                 Response.AddParam("FinishTime", ((int)exportItem.Status >= 6) ? exportItem.FinishTime.ToString("yyyy-MM-dd HH:mm:ss") : "");
                 Response.AddParam("ExportStatus", ((int)exportItem.Status).ToString());
                 Response.AddParam("Type", ((int)exportItem.ExportType).ToString());
-                Response.AddParam("ErrorMessageID", ((uint)exportItem.ErrorMessageID).ToString());
+                Response.AddParam("ErrorMessageID", exportItem.ErrorMessageID.ToString());
                 var filepaths = new List<string>();
                 if (exportItem.ExportType == RemoteExportItem.EnumExportType.eCopyFile)
                 {

@@ -409,7 +409,7 @@ namespace ZentaDex.Core.DataPort.RequestHandlers
 				}
 			}
 
-			for(int i = 0; i < (int)ServerContext.Master.HWCameraCount; i++)
+			for(int i = 0; i < ServerContext.Master.HWCameraCount; i++)
 			{
 				caps.AllAudioChannels.Add(new VigilAudioChannelCaps()
 				{
@@ -418,7 +418,7 @@ namespace ZentaDex.Core.DataPort.RequestHandlers
 				});
 			}
 
-			for(int i = 0; i < (int)ServerContext.Master.HikChannelCount; i++)
+			for(int i = 0; i < ServerContext.Master.HikChannelCount; i++)
 			{
 				caps.AllAudioChannels.Add(new VigilAudioChannelCaps()
 				{

@@ -15,7 +15,7 @@ namespace ZentaDex.Settings.UI.ViewModels
     /// Edits a copy of the channel so that Cancel leaves the caller's object unchanged. The caller
     /// reads VCAServerChannel only after OK is set.
     /// </summary>
-    public class VCAServerChannelEditWindowView : ViewModelBase
+    public class VCAServerChannelEditWindowViewModel : ViewModelBase
     {
         private readonly VigilConfigurationRoot serverConfigRoot;
         private readonly ZentaDexService serverService;
@@ -37,7 +37,7 @@ namespace ZentaDex.Settings.UI.ViewModels
 
         private readonly Dictionary<string, VCACapabilties> vcaServerInfo = new();
 
-        public VCAServerChannelEditWindowView(VigilVCAServerChannel vcaChannel, VigilConfigurationRoot serverConfigRoot, ZentaDexCaps serverCaps, ZentaDexService serverService)
+        public VCAServerChannelEditWindowViewModel(VigilVCAServerChannel vcaChannel, VigilConfigurationRoot serverConfigRoot, ZentaDexCaps serverCaps, ZentaDexService serverService)
         {
             // Clone keeps the caller's instance untouched until OK. A null argument means add mode
             // and starts from a new channel.
