@@ -36,7 +36,7 @@ namespace ZentaDex.Settings.UI.ViewModels
         {
             // The clone is taken before anything reads Settings, so the bindings below never touch
             // the caller's instance.
-            Settings = ((VigilSettingsBase<VigilCodecSettings>)settings).Clone();
+            Settings = settings.Clone();
             this.camSettings = camSettings;
             this.serverCaps = serverCaps;
             this.serverService = serverService;

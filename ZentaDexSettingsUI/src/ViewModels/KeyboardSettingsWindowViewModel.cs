@@ -31,7 +31,7 @@ namespace ZentaDex.Settings.UI.ViewModels
 
         public KeyboardSettingsWindowViewModel(ZentaDexSettingsRoot settings, ZentaDexCaps serverCaps, VigilCOMPortsRoot comPortSettings)
         {
-            this.Settings = (ZentaDexSettingsRoot)settings.Clone();
+            this.Settings = settings.Clone();
             this.serverCaps = serverCaps;
             this.comPortSettings = comPortSettings;
             foreach (var dev in Settings.InputDevices)

@@ -161,7 +161,7 @@ namespace ZentaDex.Settings.UI.ViewModels
 
             // Device camera numbers are 1-based while CurrentCamera is 0-based. For example,
             // channel 0 matches VigilCameraNumber 1.
-            VigilAnalyticsDevice? analyticsDevice = settings.ExternalAnalytics.Devices.FirstOrDefault(d => d.VigilCameraNumber == ((int)CurrentCamera + 1));
+            VigilAnalyticsDevice? analyticsDevice = settings.ExternalAnalytics.Devices.FirstOrDefault(d => d.VigilCameraNumber == (CurrentCamera + 1));
 
             NetworkCameraSettings ipCamSettings;
             // An analog-support channel still in its analog config is edited from a fresh enabled
@@ -347,7 +347,7 @@ namespace ZentaDex.Settings.UI.ViewModels
                 // rules are dropped. Internal rules stay.
                 if (context.AnalyticsDevice == null)
                 {
-                    settings.ExternalAnalytics.Devices.RemoveAll(d => d.VigilCameraNumber == ((int)CurrentCamera + 1));
+                    settings.ExternalAnalytics.Devices.RemoveAll(d => d.VigilCameraNumber == (CurrentCamera + 1));
                     CurrentCameraSettings.AnalyticRules.RemoveAll(r => r.IsExternalRule);
                 }
                 else
@@ -391,10 +391,10 @@ namespace ZentaDex.Settings.UI.ViewModels
                         }
                     }
 
-                    settings.ExternalAnalytics.Devices.RemoveAll(d => d.VigilCameraNumber == ((int)CurrentCamera + 1));
+                    settings.ExternalAnalytics.Devices.RemoveAll(d => d.VigilCameraNumber == (CurrentCamera + 1));
                     settings.ExternalAnalytics.Devices.Add(context.AnalyticsDevice);
 
-                    settings.ExternalAnalytics.Devices.RemoveAll(d => d.VigilCameraNumber == ((int)CurrentCamera + 1));
+                    settings.ExternalAnalytics.Devices.RemoveAll(d => d.VigilCameraNumber == (CurrentCamera + 1));
                     CurrentCameraSettings.AnalyticRules.RemoveAll(r => r.IsExternalRule);
                     settings.ExternalAnalytics.Devices.Add(context.AnalyticsDevice);
                     CurrentCameraSettings.AnalyticRules = rules;

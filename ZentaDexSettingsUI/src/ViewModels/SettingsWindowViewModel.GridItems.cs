@@ -96,7 +96,7 @@ namespace ZentaDex.Settings.UI.ViewModels
                     {
                         // Percent of the disk that is free. For example, 50 GiB free of 200 GiB
                         // gives 25.00%.
-                        var freePercent = (double)((double)((double)DriveInfo.DiskFreeBytes * (double)100f) / (double)DriveInfo.DiskSizeBytes);
+                        var freePercent = (double)DriveInfo.DiskFreeBytes * 100 / DriveInfo.DiskSizeBytes;
                         // Byte counts are divided by 1024 three times, so "GB" here means GiB. For
                         // example, 53687091200 bytes shows as 50.0.
                         var freeGB = DriveInfo.DiskFreeBytes / 1024d / 1024d / 1024d;

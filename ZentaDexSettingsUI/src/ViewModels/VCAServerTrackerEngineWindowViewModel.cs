@@ -38,7 +38,7 @@ public class VCAServerTrackerEngineWindowViewModel : ViewModelBase
 	{
 		// The dialog edits a clone, so Cancel leaves the caller's channel untouched; the caller
 		// reads VCAChannel after OK.
-		this.vcaChannel = ((VCAClonable<VCAChannel>)vcaChannel).Clone();
+		this.vcaChannel = vcaChannel.Clone();
 		Setup();
 	}
 

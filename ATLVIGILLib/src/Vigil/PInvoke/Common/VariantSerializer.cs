@@ -143,7 +143,7 @@ namespace Vigil.PInvoke.Common
                                 seek += 4;
                             }
 
-                            return list.Cast<bool>().ToArray() as object;
+                            return list.Cast<bool>().ToArray();
                         }
                     case VariantEnum.VT_I4:
                         {
