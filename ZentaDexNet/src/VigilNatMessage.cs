@@ -27,8 +27,8 @@ public class VigilNatMessage {
     public int Port { get; set; }
     public int ID { get; set; }
     public int Flag { get; set; }
-    public byte[] Serial { get; set; } = new byte[16];
-    public byte[] Alias { get; set; } = new byte[32];
+    public byte[] Serial { get; set; } = new byte[UDP_MAX_SERIAL_LEN];
+    public byte[] Alias { get; set; } = new byte[UDP_MAX_ALIAS_LEN];
 
     public const int VIGIL_NAT_MESSAGE_SIZE = 72;
     const int UDP_HEADER_LEN = 4;

@@ -376,7 +376,7 @@ public static class VigilSocket
 
         // Listen for ConnectACK and send SocketConnect
         using var stream = new NetworkStream(sock);
-        byte[] buf = new byte[72];
+        byte[] buf = new byte[VigilNatMessage.VIGIL_NAT_MESSAGE_SIZE];
         await ReadStreamBytesAsync(stream, buf, buf.Length, timeoutSeconds, cancelToken);
 
         var msgRes = VigilNatMessage.FromBytes(buf);

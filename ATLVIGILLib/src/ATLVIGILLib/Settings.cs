@@ -1341,7 +1341,7 @@ namespace ATLVIGILLib {
         /// <summary>
         /// Held only in this instance; not persisted natively.
         /// </summary>
-        public bool[] ThreeDPTZ { get; set; } = new bool[256];
+        public bool[] ThreeDPTZ { get; set; } = new bool[CAMERA_MAX_INPUT_CHANNEL];
 
         public int SentinelFootageCheckThreshold {
             get => CSettings__get_SentinelFootageCheckThreshold(m_oNativeHandle);

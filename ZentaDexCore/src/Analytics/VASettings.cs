@@ -18,9 +18,9 @@ internal class VASettings
     /// <summary>
     /// One flag per cell, 1320 cells. It is stored as a string of T and F of the same length.
     /// </summary>
-    private bool[] m_bMask = new bool[1320];
+    private bool[] m_bMask = new bool[VideoAnalytics.VA_TOTAL_MASKS];
 
-    private bool[] m_bObstacleMask = new bool[1320];
+    private bool[] m_bObstacleMask = new bool[VideoAnalytics.VA_TOTAL_MASKS];
 
     private VARegion m_oRgnPerspective;
 
@@ -96,7 +96,7 @@ internal class VASettings
     /// </summary>
     private void StringToMask(string sStr, ref bool[] bMask)
     {
-        for (int i = 0; i < Math.Min(sStr.Length, bMask.Length) && i < 1320; i++)
+        for (int i = 0; i < Math.Min(sStr.Length, bMask.Length) && i < VideoAnalytics.VA_TOTAL_MASKS; i++)
         {
             bMask[i] = sStr.Substring(i, 1) == "T";
         }

@@ -88,7 +88,7 @@ namespace ZentaDex.Core.DIO
             for (int i = 0; i < MAX_SUB_CHANNELS; i++)
             {
                 outputMode[i] = EnumDOMode.eDOLatched;
-                outputDwell[i] = 2;
+                outputDwell[i] = Global.DEFAULT_DO_DWELL;
                 outputNormalOpen[i] = true;
                 outputCameras[i] = "FFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFF";
             }
@@ -298,7 +298,7 @@ namespace ZentaDex.Core.DIO
 
         public int GetOutputDwell(int n)
         {
-            return n > 0 && n <= NumOutputs ? outputDwell[n - 1] : 2;
+            return n > 0 && n <= NumOutputs ? outputDwell[n - 1] : Global.DEFAULT_DO_DWELL;
         }
 
         public void SetOutputDwell(int n, int dwell)

@@ -101,7 +101,7 @@ namespace ZentaDex.Core.DIO
                             ("OutputMode" + j), 1));
                     info.SetOutputDwell(j,
                         RegistryUtil.ReadIntValue(RegistryHive.LocalMachine, key,
-                            ("OutputDwell" + j), 2));
+                            ("OutputDwell" + j), Global.DEFAULT_DO_DWELL));
                     info.SetOutputNormalOpen(j,
                         RegistryUtil.ReadBoolValue(RegistryHive.LocalMachine, key,
                             ("OutputNormalOpen" + j), true));

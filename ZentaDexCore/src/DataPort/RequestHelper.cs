@@ -141,7 +141,7 @@ namespace ZentaDex.Core.DataPort
             if (RegistryUtil.ReadBoolValue(OTHERHKEY, ZentaDexRegistryPath, "HardDriveTemperatureCheckEnabled", false) == false)
                 return;
 
-            int temperatureThreshold = RegistryUtil.ReadIntValue(OTHERHKEY, ZentaDexRegistryPath, "HardDriveTemperatureThreshold", 64);
+            int temperatureThreshold = RegistryUtil.ReadIntValue(OTHERHKEY, ZentaDexRegistryPath, "HardDriveTemperatureThreshold", Global.DEFAULT_HARD_DRIVE_TEMP_THRESHOLD);
                                                                                                  
             response.AddParam("HardDriveTemperatureThreshold", temperatureThreshold.ToString());
 

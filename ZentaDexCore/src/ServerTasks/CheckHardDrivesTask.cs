@@ -29,7 +29,7 @@ namespace ZentaDex.Core.ServerTasks
             UpdateDrives();
 
             // What is the maximum temperature from the registry?
-            int maxTemp = RegistryUtil.ReadIntValue(RegistryHive.LocalMachine, "Software\\ZENLELIX Tech\\Vigil DVR", "HardDriveTemperatureThreshold", 64);
+            int maxTemp = RegistryUtil.ReadIntValue(RegistryHive.LocalMachine, "Software\\ZENLELIX Tech\\Vigil DVR", "HardDriveTemperatureThreshold", Global.DEFAULT_HARD_DRIVE_TEMP_THRESHOLD);
 
             // Are any drives above the maximum?
             List<HardDrive> tempErrorDrives = GetTempErrorDrives(maxTemp);
@@ -49,8 +49,8 @@ namespace ZentaDex.Core.ServerTasks
             }
 
             int nCount = m_oSmartDrive.DriveCount;
-            int nMaxTemp = RegistryUtil.ReadIntValue(RegistryHive.LocalMachine, "Software\\ZENLELIX Tech\\Vigil DVR", "HardDriveTemperatureThreshold", 64);
-            int nTempSamples = RegistryUtil.ReadIntValue(RegistryHive.LocalMachine, "Software\\ZENLELIX Tech\\Vigil DVR", "HardDriveTemperatureSamples", 3);
+            int nMaxTemp = RegistryUtil.ReadIntValue(RegistryHive.LocalMachine, "Software\\ZENLELIX Tech\\Vigil DVR", "HardDriveTemperatureThreshold", Global.DEFAULT_HARD_DRIVE_TEMP_THRESHOLD);
+            int nTempSamples = RegistryUtil.ReadIntValue(RegistryHive.LocalMachine, "Software\\ZENLELIX Tech\\Vigil DVR", "HardDriveTemperatureSamples", Global.DEFAULT_HARD_DRIVE_TEMP_SAMPLES);
             // Zero or above replaces every drive's reading with this value. The default of -1
             // keeps the real readings.
             int nTestOverride = RegistryUtil.ReadIntValue(RegistryHive.LocalMachine, "Software\\ZENLELIX Tech\\Vigil DVR", "HardDriveTemperatureTestOverride", -1);

@@ -5,6 +5,7 @@ using ZentaDex.Settings.Capabilities;
 using ZentaDex.Settings.Configuration;
 using ZentaDex.Settings.Configuration.Audio;
 using ZentaDex.Settings.Support;
+using ZentaDex.Settings.UI.Utils;
 
 using Vigil.Avalonia;
 using Vigil.Avalonia.ViewModels;
@@ -130,7 +131,7 @@ public class AudioTalkWindowViewModel : ViewModelBase
                 else
                 {
                     Device.HTTPPort = 80;
-                    Device.RTSPPort = 554;
+                    Device.RTSPPort = URLUtil.DEFAULT_RTSP_PORT;
                 }
 
                 RefreshUI();

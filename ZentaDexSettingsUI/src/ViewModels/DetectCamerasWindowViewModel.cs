@@ -149,7 +149,7 @@ namespace ZentaDex.Settings.UI.ViewModels
         public string Password { get; private set; } = "";
         public string Codec { get; private set; } = "H264";
         public int VigilIPCamType { get; private set; } = -1;
-        public int RTSPPort { get; set; } = 554;
+        public int RTSPPort { get; set; } = URLUtil.DEFAULT_RTSP_PORT;
 
         public DetectCamerasWindowViewModel(int channel, List<VigilCameraSettings> serverCameraSettings, ZentaDexService serverService, ZentaDexCaps serverCaps, VigilOSSettingsRoot serverOSSettings)
         {

@@ -650,11 +650,11 @@ namespace ZentaDex.Settings.UI.ViewModels
                 if (!ChatSupported)
                 {
                     // Permissions 3300 and 3301 are hidden whenever ChatSupported is false.
-                    if (perm.ID == 3301)
+                    if (perm.ID == Global.CHAT_PERMISSION_ID)
                     {
                         continue;
                     }
-                    if (perm.ID == 3300)
+                    if (perm.ID == Global.CHAT_AUTO_REPLY_PERMISSION_ID)
                     {
                         continue;
                     }

@@ -166,8 +166,8 @@ public partial class EditAxisScenarioWindowView : VigilWindow
                 var y = Math.Min(Math.Max(0, p.Y + delta.Y), this.canvas.Height);
                 polyPoints[i] = new(x, y);
                 // Vertex handles are 12 px wide; offsetting by 6 centres them on the point.
-                Canvas.SetLeft(this.vertices[i], x - 6);
-                Canvas.SetTop(this.vertices[i], y - 6);
+                Canvas.SetLeft(this.vertices[i], x - VERTEX_RADIUS);
+                Canvas.SetTop(this.vertices[i], y - VERTEX_RADIUS);
             }
             this.ShowBisectors();
             this.ShowArrows();
@@ -207,8 +207,8 @@ public partial class EditAxisScenarioWindowView : VigilWindow
                         Fill = Brushes.White,
                         Stroke = Brushes.Black,
                         StrokeThickness = 1,
-                        Width = 12,
-                        Height = 12,
+                        Width = VERTEX_RADIUS * 2,
+                        Height = VERTEX_RADIUS * 2,
                         Cursor = new(StandardCursorType.Hand),
                         Tag = count++
                     };
@@ -222,8 +222,8 @@ public partial class EditAxisScenarioWindowView : VigilWindow
             {
                 this.canvas.Children.Add(vertex);
                 var idx = (int)vertex.Tag!;
-                Canvas.SetLeft(vertex, this.points[idx].X - 6);
-                Canvas.SetTop(vertex, this.points[idx].Y - 6);
+                Canvas.SetLeft(vertex, this.points[idx].X - VERTEX_RADIUS);
+                Canvas.SetTop(vertex, this.points[idx].Y - VERTEX_RADIUS);
             }
             this.ShowBisectors();
         }
