@@ -99,7 +99,7 @@ namespace ZentaDex.Settings.UI.ViewModels
                 defaultString = result.UserLocked ? "Maximum login attempts exceeded. Please wait 1 hour before attempting to login again." : "Login failed. The User Name or Password is incorrect.";
                 icon = VigilMessageBox.Icon.Stop;
             }
-            else if (new VigilVersion(result.ServerVersion).CompareTo("12.40.0000") < 0)
+            else if (new VigilVersion(result.ServerVersion).CompareTo(Global.MINIMUM_SUPPORTED_SERVER_VERSION) < 0)
             {
                 strString = "IDS_ZENTADEX_NOT_SUPPORT_APP";
                 defaultString = "This ZentaDex does not support this application.";
