@@ -104,9 +104,9 @@ namespace ZentaDex.Core.DataPort.RequestHandlers
                     using (SqlDataReader reader = cmd.ExecuteReader())
                     {
                         if (detailedSearch)
-                            HandleDetailedSearchFootageResults(reader, usr);
+                            HandleDetailedSearchFootageResults(reader, usr, startTime, endTime);
                         else
-                            HandleSearchFootageResults(reader, usr);
+                            HandleSearchFootageResults(reader, usr, startTime, endTime);
                     }
                 }
             }
@@ -138,7 +138,7 @@ namespace ZentaDex.Core.DataPort.RequestHandlers
         /// Otherwise it impossible to determine the requested time boundaries and we return time ranges that are
         /// exceeding the requests boundaries.
         /// </remarks>
-        private void HandleDetailedSearchFootageResults(SqlDataReader reader, User usr)
+        private void HandleDetailedSearchFootageResults(SqlDataReader reader, User usr, string requestStart, string requestEnd)
         {
             Response = new ATLREQUESTLib.Request();
             Response.InitRowDataHashTable(2000003);
@@ -148,11 +148,6 @@ namespace ZentaDex.Core.DataPort.RequestHandlers
 
             string[] cameraNames = ServerContext.Settings.CameraNames;
             DateTime requestStartTime, requestEndTime;
-            string requestStart = Request.Field("StartTime");
-            string requestEnd = Request.Field("EndTime");
-            string currenttime = Request.Field("CurrentTime");
-            if (currenttime.Length > 0)
-                AdjustToAbsolutTime(currenttime, ref requestStart, ref requestEnd);
             DateTime.TryParse(requestStart, out requestStartTime);
             DateTime.TryParse(requestEnd, out requestEndTime);
 
@@ -195,15 +190,10 @@ namespace ZentaDex.Core.DataPort.RequestHandlers
         /// Otherwise it impossible to determine the requested time boundaries and we return time ranges that are
         /// exceeding the requests boundaries.
         /// </remarks>
-        private void HandleSearchFootageResults(SqlDataReader reader, User usr)
+        private void HandleSearchFootageResults(SqlDataReader reader, User usr, string requestStart, string requestEnd)
         {            
             string[] cameraNames = ServerContext.Settings.CameraNames;
             DateTime requestStartTime, requestEndTime;
-            string requestStart = Request.Field("StartTime");
-            string requestEnd = Request.Field("EndTime");
-            string currenttime = Request.Field("CurrentTime");
-            if (currenttime.Length > 0)
-                AdjustToAbsolutTime(currenttime, ref requestStart, ref requestEnd);
             DateTime.TryParse(requestStart, out requestStartTime);
             DateTime.TryParse(requestEnd, out requestEndTime);
 
