@@ -4,7 +4,7 @@ using ZentaDex.Tests;
 
 namespace ZentaDex.Core.Tests;
 
-/// <summary>Multi-view, reboot, e-mail and a settings save with bad JSON, asked of the test server's data port.</summary>
+/// <summary>Multi-view, reboot, service health, e-mail and a settings save with bad JSON, asked of the test server's data port.</summary>
 [Collection("Server")]
 public class ServerFaultTests(ServerFixture fixture)
 {
@@ -28,6 +28,22 @@ public class ServerFaultTests(ServerFixture fixture)
         string record = Path.Combine(server.Home, "run", "reboots");
         Assert.Equal("OK", server.Ask("eSystemReboot").Field("Result"));
         TestServer.WaitFor(() => File.Exists(record), "the reboot record", 10);
+    }
+
+    /// <summary>A service whose unit has failed is among the health monitor's critical errors until it runs again.</summary>
+    [Fact]
+    public void AFailedServiceIsReportedToTheHealthMonitor()
+    {
+        string unit = Path.Combine(server.Home, "run", "units", "vigil.stream.server");
+        bool Reported()
+        {
+            VigilParser answer = server.Ask("eGetInfoforHMonitor");
+            return answer.FieldNames.Any(n => n.StartsWith("ServerCriticalError") && answer.Field(n) == "[12457]NoStr");
+        }
+        File.WriteAllText(unit, "failed (Result: exit-code)\n");
+        try { TestServer.WaitFor(Reported, "the failed service's critical error", 10); }
+        finally { File.WriteAllText(unit, "active\n"); }
+        TestServer.WaitFor(() => !Reported(), "the critical error to clear", 10);
     }
 
     [Fact]

@@ -132,10 +132,10 @@ namespace ZentaDex.Core.VigilServices
                         break;
                     
                     case "Active":
-                        // Anything without "inactive" counts as active. For example, "Active:
-                        // failed (Result: exit-code)" yields " failed (Result" and sets actived to
-                        // true.
-                        if (value.Contains("inactive") == true)
+                        // Only a state that begins with "active" counts as active. For example,
+                        // "Active: failed (Result: exit-code)" yields " failed (Result" and sets
+                        // actived to false, as do "activating" and "deactivating".
+                        if (value.Trim().StartsWith("active") == false)
                         { 
                             actived = false;
                         }
