@@ -81,7 +81,11 @@ EXPORT BOOL CMaster__GetDriveFreeSpace(Obj*, const char* drive, I64* freeBytes, 
   return 1;
 }
 EXPORT BOOL CMaster__IsDriveWriteable(Obj*, const char* drive, BOOL) { return access(str(drive).c_str(), W_OK) == 0; }
-EXPORT BOOL CMaster__TestServerPushSettings(Obj*, const char*, const char*, const char*, int, const char*) { return 0; }
+// No still shot can be pushed from here: the test fails and says so.
+EXPORT BOOL CMaster__TestServerPushSettings(Obj*, const char* path, const char*, const char*, int, char** err) {
+  *err = dup("Cannot reach " + str(path) + ": this recorder has no server push.");
+  return 0;
+}
 NOP(CMaster__CancelTestServerPushSettings, Obj*)
 NOP(CMaster__LiveMonitor, Obj*, int, const char*, int, BOOL)
 NOP(CMaster__LiveMonitorOSD, Obj*, BOOL, int, const char*, int)

@@ -161,6 +161,8 @@ public class DataPortTests(ServerFixture fixture)
         Assert.Equal("1", Rss("MASTER", ("Operation", "MAXMONITORS"), ("Action", "GET")).Field("MaxMonitors"));
         Assert.Equal("0", Rss("REMOTEFILEVIEWER", ("Operation", "SESSIONINFO")).Field("SessionCount"));
         Assert.Equal("True", Rss("AUDIORECORDER", ("Operation", "CHANNELSTATUS"), ("Channel", "1")).Field("Active"));
+        VigilParser push = Rss("TESTSERVERPUSHSETTINGS", ("Path", "ftp://host/dir"), ("FTPTimeout", "5"));
+        Assert.Equal(("FAIL", true), (push.Field("Result"), push.Field("Error").Contains("ftp://host/dir")));
     }
 
     /// <summary>The engine is initialized (four cameras of the stand-in) and a capture start sets every channel capturing.</summary>

@@ -127,7 +127,7 @@ namespace ATLVIGILLib
         {
             // An out parameter must be assigned before the method returns, so it starts empty.
             sErrorDesc = string.Empty;
-            return MasterPInvoke.CMaster__TestServerPushSettings(m_oNativeHandle, strPath, strUserName, strPassword, Timeout, sErrorDesc);
+            return MasterPInvoke.CMaster__TestServerPushSettings(m_oNativeHandle, strPath, strUserName, strPassword, Timeout, out sErrorDesc);
         }
         public void TestWatchdog() { MasterPInvoke.CMaster__TestWatchdog(m_oNativeHandle); }
     }   

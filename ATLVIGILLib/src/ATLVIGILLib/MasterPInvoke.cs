@@ -120,7 +120,7 @@ public static class MasterPInvoke
     [DllImport("vigilrecorder", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
     public static extern void CMaster__StopWatchdog([In, Out] HandleRef self);
     [DllImport("vigilrecorder", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
-    public static extern bool CMaster__TestServerPushSettings([In, Out] HandleRef self, string strPath, string strUserName, string strPassword, int Timeout, string sErrorDesc);
+    public static extern bool CMaster__TestServerPushSettings([In, Out] HandleRef self, string strPath, string strUserName, string strPassword, int Timeout, out string sErrorDesc);
     [DllImport("vigilrecorder", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
     public static extern void CMaster__TestWatchdog([In, Out] HandleRef self);
 }
