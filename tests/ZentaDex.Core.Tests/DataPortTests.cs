@@ -120,7 +120,7 @@ public class DataPortTests(ServerFixture fixture)
         return inner;
     }
 
-    /// <summary>GETSERVERSETTINGS gives the settings and the capabilities as JSON; SETSERVERSETTINGS saves a change that reads back.</summary>
+    /// <summary>GETSERVERSETTINGS gives the settings and the capabilities as JSON; SETSERVERSETTINGS saves a change that reads back, and a camera control type is kept apart from the compression.</summary>
     [Fact]
     public void ServerSettingsSaveAndReadBack()
     {
@@ -136,6 +136,9 @@ public class DataPortTests(ServerFixture fixture)
         var network = settings.CameraSetup.CameraSettings[0].NetworkCameraSettings;
         var streams = (network.StreamType, network.SubStreamType);
         (network.StreamType, network.SubStreamType) = (1, 3);
+        var control = settings.CameraSetup.CameraSettings[0].CameraControlSettings;
+        (int controlType, string compression) = (control.Type, server.Ask("eGetCameraInfo").Field("Channel0Compression"));
+        control.Type = 19;
         try
         {
             Assert.Equal("OK", Rss("SETSERVERSETTINGS", ("SettingsJSON", settings.ToJson())).Field("Result"));
@@ -143,11 +146,13 @@ public class DataPortTests(ServerFixture fixture)
             Assert.Equal("Changed Site", back.ServerSettings.SiteName);
             var backNetwork = back.CameraSetup.CameraSettings[0].NetworkCameraSettings;
             Assert.Equal((1, 3), (backNetwork.StreamType, backNetwork.SubStreamType));
+            Assert.Equal((19, compression), (back.CameraSetup.CameraSettings[0].CameraControlSettings.Type, server.Ask("eGetCameraInfo").Field("Channel0Compression")));
         }
         finally
         {
             settings.ServerSettings.SiteName = siteName;
             (network.StreamType, network.SubStreamType) = streams;
+            control.Type = controlType;
             Rss("SETSERVERSETTINGS", ("SettingsJSON", settings.ToJson()));
         }
     }

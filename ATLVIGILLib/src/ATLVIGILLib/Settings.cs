@@ -281,10 +281,10 @@ namespace ATLVIGILLib {
         }
 
         public int[] CameraControlTypes {
-            get => VariantSerializer.Deserialize(CSettings__get_CompressionRatios(m_oNativeHandle), out var _, out var _) as int[];
+            get => VariantSerializer.Deserialize(CSettings__get_CameraControlTypes(m_oNativeHandle), out var _, out var _) as int[];
             set {
                 var serializedData = VariantSerializer.Serialize(value);
-                CSettings__put_CompressionRatios(m_oNativeHandle, serializedData);
+                CSettings__put_CameraControlTypes(m_oNativeHandle, serializedData);
             }
         }
 
@@ -1317,7 +1317,7 @@ namespace ATLVIGILLib {
 
         public int IPPortDiagnostic => CSettings__get_IPPortDiagnostic(m_oNativeHandle);
 
-        public int MaxDiagnosticClients => CSettings__get_ReduceResolutionMaxCPU(m_oNativeHandle);
+        public int MaxDiagnosticClients => CSettings__get_MaxDiagnosticClients(m_oNativeHandle);
 
         public tagEasyLinkSettings EasyLinkSettings => CSettings__get_EasyLinkSettings(m_oNativeHandle);
 

@@ -186,6 +186,10 @@ public static class SettingsPInvoke
     [DllImport("vigilrecorder", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
     public static extern void CSettings__put_CameraControlAddresses([In, Out] HandleRef self, Variant newVal);
     [DllImport("vigilrecorder", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
+    public static extern Variant CSettings__get_CameraControlTypes([In, Out] HandleRef self);
+    [DllImport("vigilrecorder", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
+    public static extern void CSettings__put_CameraControlTypes([In, Out] HandleRef self, Variant newVal);
+    [DllImport("vigilrecorder", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
     public static extern Variant CSettings__get_CameraControlCOMPorts([In, Out] HandleRef self);
     [DllImport("vigilrecorder", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
     public static extern void CSettings__put_CameraControlCOMPorts([In, Out] HandleRef self, Variant newVal);
@@ -791,6 +795,8 @@ public static class SettingsPInvoke
     public static extern int CSettings__get_ReduceResolutionMaxCPU([In, Out] HandleRef self);
     [DllImport("vigilrecorder", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
     public static extern void CSettings__put_ReduceResolutionMaxCPU([In, Out] HandleRef self, int newVal);
+    [DllImport("vigilrecorder", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
+    public static extern int CSettings__get_MaxDiagnosticClients([In, Out] HandleRef self);
     [DllImport("vigilrecorder", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
     public static extern bool CSettings__get_SMTPSSLRequired([In, Out] HandleRef self);
     [DllImport("vigilrecorder", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
