@@ -75,6 +75,8 @@ EXPORT void CRecorder__OSDAddString(Obj* s, int ch, const char* t) { s->set(key(
 EXPORT void CRecorder__OSDClear(Obj* s, int ch, BOOL) { s->set(key("OSD", ch), ""); }
 EXPORT char* CRecorder__OSDGetConcatenatedString(Obj* s, int ch) { return dup(s->get(key("OSD", ch))); }
 EXPORT void CRecorder__OSDSetFixedCaption(Obj* s, int ch, const char* t) { s->set(key("Caption", ch), str(t)); }
+EXPORT void CRecorder__OSDSetOffsets(Obj* s, int ch, int x, int y) { s->set(key("OSDX", ch), str(x)); s->set(key("OSDY", ch), str(y)); }
+EXPORT void CRecorder__OSDGetOffsets(Obj* s, int ch, int* x, int* y) { *x = val<int>(s->get(key("OSDX", ch))); *y = val<int>(s->get(key("OSDY", ch))); }
 
 PROP(CRecorder, BOOL, HICAPLiveShowCaption)
 PROP(CRecorder, BOOL, HICAPShowStatus)
@@ -116,9 +118,7 @@ NOP(CRecorder__HICAPLiveRepaint, Obj*, int)
 NOP(CRecorder__HICAPLiveViewer, Obj*, int, void*, void*, int, int, int, int)
 NOP(CRecorder__LoadDigitalPTZSettings, Obj*, int)
 NOP(CRecorder__LoadSchedules, Obj*, int)
-NOP(CRecorder__OSDGetOffsets, Obj*, int, int, int)
 NOP(CRecorder__OSDSetConfig, Obj*, int, int, int, const char*, int, int, int, int)
-NOP(CRecorder__OSDSetOffsets, Obj*, int, int, int)
 NOP(CRecorder__OverrideFrameRate, Obj*, int, BOOL)
 NOP(CRecorder__PanaCtrl, Obj*, int, int, int, BOOL)
 NOP(CRecorder__PutZoom, Obj*, int, BOOL, int, int, int, int)

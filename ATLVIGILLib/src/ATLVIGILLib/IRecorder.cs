@@ -101,10 +101,7 @@ public interface IRecorder
 	void StopAnalogOutMultiplexerChannel(int MonitorNumber, int MultiplexerChannel);
 	bool MotionAlarmed(int Cam);
 	ATLALARMSLib.AlarmManager AlarmManager { get; }
-	/// <summary>
-	/// The offsets are passed by value, so this call cannot hand values back to the caller.
-	/// </summary>
-	void OSDGetOffsets(int Channel, int pnXOffset, int pnYOffset);
+	void OSDGetOffsets(int Channel, out int pnXOffset, out int pnYOffset);
 	void OSDSetOffsets(int Channel, int XOffset, int YOffset);
 	/// <summary>
 	/// WaitForCompletion makes the call block until the file is closed, rather than returning while

@@ -152,11 +152,7 @@ namespace ATLVIGILLib
         public void OSDAddString(int Channel, string strFrameText) => RecorderPInvoke.CRecorder__OSDAddString(m_oNativeHandle, Channel, strFrameText);
         public void OSDClear(int Channel, bool ClearCaption) => RecorderPInvoke.CRecorder__OSDClear(m_oNativeHandle, Channel, ClearCaption);
         public string OSDGetConcatenatedString(int Channel) => RecorderPInvoke.CRecorder__OSDGetConcatenatedString(m_oNativeHandle, Channel);
-        /// <summary>
-        /// The offsets are passed by value, so whatever the native side writes into them is not
-        /// visible to the caller.
-        /// </summary>
-        public void OSDGetOffsets(int Channel, int pnXOffset, int pnYOffset) => RecorderPInvoke.CRecorder__OSDGetOffsets(m_oNativeHandle, Channel, pnXOffset, pnYOffset);
+        public void OSDGetOffsets(int Channel, out int pnXOffset, out int pnYOffset) => RecorderPInvoke.CRecorder__OSDGetOffsets(m_oNativeHandle, Channel, out pnXOffset, out pnYOffset);
         public void OSDSetConfig(int Channel, int DwellTime, int NumLines, string strFontName, int FontSize, int BackColor, int FontColor, int FontWeight) => RecorderPInvoke.CRecorder__OSDSetConfig(m_oNativeHandle, Channel, DwellTime, NumLines, strFontName, FontSize, BackColor, FontColor, FontWeight);
         public void OSDSetFixedCaption(int Channel, string strCaption) => RecorderPInvoke.CRecorder__OSDSetFixedCaption(m_oNativeHandle, Channel, strCaption);
         public void OSDSetOffsets(int Channel, int XOffset, int YOffset) => RecorderPInvoke.CRecorder__OSDSetOffsets(m_oNativeHandle, Channel, XOffset, YOffset);

@@ -102,7 +102,7 @@ public static class RecorderPInvoke
     [DllImport("vigilrecorder", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
     public static extern string CRecorder__OSDGetConcatenatedString([In, Out] HandleRef self, int Channel);
     [DllImport("vigilrecorder", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
-    public static extern void CRecorder__OSDGetOffsets([In, Out] HandleRef self, int Channel, int pnXOffset, int pnYOffset);
+    public static extern void CRecorder__OSDGetOffsets([In, Out] HandleRef self, int Channel, out int pnXOffset, out int pnYOffset);
     [DllImport("vigilrecorder", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
     public static extern void CRecorder__OSDSetConfig([In, Out] HandleRef self, int Channel, int DwellTime, int NumLines, string strFontName, int FontSize, int BackColor, int FontColor, int FontWeight);
     [DllImport("vigilrecorder", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
