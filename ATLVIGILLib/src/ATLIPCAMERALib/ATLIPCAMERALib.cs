@@ -81,11 +81,10 @@ public interface IONVIF
 	[DispId(2)]
 	IntPtr GetStreamURI(string ProfileToken);
 	/// <summary>
-	/// The settings are passed by value as structs. Any values the device fills in are not seen by
-	/// the managed caller unless the marshaling copies them back.
+	/// The Get methods fill in the caller's settings struct, passed by reference.
 	/// </summary>
 	[DispId(3)]
-	void GetRelayOutputSettings(RelayOutputInfo pSettings);
+	void GetRelayOutputSettings(ref RelayOutputInfo pSettings);
 	[DispId(4)]
 	bool SetRelayOutputSettings(SetRelayOutput pSettings);
 	[DispId(5)]
@@ -93,39 +92,39 @@ public interface IONVIF
 	[DispId(6)]
 	bool SetAudioSourceSettings(AudioSourceConfig pSettings);
 	[DispId(7)]
-	void GetAudioSourceSettings(string Token, AudioSourceConfig pSettings);
+	void GetAudioSourceSettings(string Token, ref AudioSourceConfig pSettings);
 	[DispId(8)]
-	void GetAudioSourceConfigurationOptions(string AudioSourceToken, AudioSourceOptions pOptoins);
+	void GetAudioSourceConfigurationOptions(string AudioSourceToken, ref AudioSourceOptions pOptoins);
 	[DispId(9)]
 	bool SetAudioEncoderSettings(AudioEncoderConfig pSettings);
 	[DispId(10)]
-	void GetAudioEncoderSettings(string AudioEncoderToken, AudioEncoderConfig pSettings);
+	void GetAudioEncoderSettings(string AudioEncoderToken, ref AudioEncoderConfig pSettings);
 	[DispId(11)]
-	void GetAudioEncoderConfigurationOptions(string AudioEncoderToken, AudioEncoderOptions pOptoins);
+	void GetAudioEncoderConfigurationOptions(string AudioEncoderToken, ref AudioEncoderOptions pOptoins);
 	[DispId(12)]
-	void GetDigitalInputSettings(DigitalInputInfo pSettings);
+	void GetDigitalInputSettings(ref DigitalInputInfo pSettings);
 	[DispId(13)]
 	bool SetDigitalInputSettings(SetDigitalInput pSettings);
 	[DispId(14)]
 	bool TestDigitalInput(string DigitalInputToken);
 	[DispId(15)]
-	void GetProfileInfo(ProfileInfo pInfo);
+	void GetProfileInfo(ref ProfileInfo pInfo);
 	[DispId(16)]
-	void GetVideoEncoderSettings(string ProfileToken, VideoEncoderConfig pSettings);
+	void GetVideoEncoderSettings(string ProfileToken, ref VideoEncoderConfig pSettings);
 	[DispId(17)]
-	void GetVideoEncoderConfigurationOptions(string ProfileToken, string VideoEncoderToken, VideoEncoderOptions pOptions);
+	void GetVideoEncoderConfigurationOptions(string ProfileToken, string VideoEncoderToken, ref VideoEncoderOptions pOptions);
 	[DispId(18)]
-	void GetVideoSourceSettings(string ProfileToken, VideoSourceConfig pSettings);
+	void GetVideoSourceSettings(string ProfileToken, ref VideoSourceConfig pSettings);
 	[DispId(19)]
-	void GetVideoSourceConfigurationOptions(string ProfileToken, string VideoSourceToken, VideoSourceOptions pOptoins);
+	void GetVideoSourceConfigurationOptions(string ProfileToken, string VideoSourceToken, ref VideoSourceOptions pOptoins);
 	[DispId(20)]
 	bool SetVideoSourceSettings(VideoSourceConfig pSettings);
 	[DispId(21)]
 	bool SetVideoEncoderSettings(VideoEncoderConfig pSettings);
 	[DispId(22)]
-	void GetAudioEncodersInfo(AudioEncodersInfo pInfo);
+	void GetAudioEncodersInfo(ref AudioEncodersInfo pInfo);
 	[DispId(23)]
-	void GetDeviceInfo(DeviceInfo pInfo);
+	void GetDeviceInfo(ref DeviceInfo pInfo);
 }
 #endregion
 #region Structs

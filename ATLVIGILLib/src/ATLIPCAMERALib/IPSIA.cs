@@ -141,29 +141,28 @@ namespace ATLIPCAMERALib
 	{
 		bool InitSettings(string strIPAddress, string strUserName, string strPassWord, long Port, long ID);
 		/// <summary>
-		/// The settings structs are passed by value, so whatever a Get method writes into them does
-		/// not reach the caller's copy.
+		/// The Get methods fill in the caller's settings struct, passed by reference.
 		/// </summary>
-		void GetStreamInfo(long Channel, StreamInfo pSettings);
+		void GetStreamInfo(long Channel, ref StreamInfo pSettings);
 		bool SetStreamInfo(long Channel, StreamInfo pSettings);
-		void GetVideoInfo(long Channel, VideoInputInfo pSettings);
+		void GetVideoInfo(long Channel, ref VideoInputInfo pSettings);
 		bool SetVideoInfo(long Channel, VideoInputInfo pSettings);
 		bool SetAudioSourceInfo(long Channel, AudioSourceInfo pSettings);
-		void GetAudioSourceInfo(long Channel, AudioSourceInfo pSettings);
+		void GetAudioSourceInfo(long Channel, ref AudioSourceInfo pSettings);
 		bool SetAudioCodecInfo(long Channel, AudioCodecInfo pSettings);
-		void GetAudioCodecInfo(long Channel, AudioCodecInfo pSettings);
+		void GetAudioCodecInfo(long Channel, ref AudioCodecInfo pSettings);
 		/// <summary>
 		/// Relay and digital input calls take a device ID rather than a channel; the getters take
 		/// no ID at all.
 		/// </summary>
-		void GetRelayOutputSettings(RelayOutputInfo pSettings);
+		void GetRelayOutputSettings(ref RelayOutputInfo pSettings);
 		bool SetRelayOutputSettings(long ID, RelayOutputInfo pSettings);
 		/// <summary>
 		/// LogicState is passed as text, not a bool, so its accepted values depend on the
 		/// implementation.
 		/// </summary>
 		bool TestRelayOutput(long ID, string LogicState);
-		void GetDigitalInputSettings(DigitalInputInfo pSettings);
+		void GetDigitalInputSettings(ref DigitalInputInfo pSettings);
 		bool SetDigitalInputSettings(long ID, DigitalInputInfo pSettings);
 		bool TestDigitalInput(long ID);
 	}

@@ -16,11 +16,12 @@ namespace VigilInterfaces
     {
         void CueItem(string TargetDate);
         /// <summary>
-        /// Output positions arrive as plain longs here; ReversedList and the favour flag choose
-        /// which neighbour is returned when no exact match exists.
+        /// The first and last matching positions are handed back through the out arguments;
+        /// ReversedList and the favour flag choose which neighbour is returned when no exact match
+        /// exists.
         /// </summary>
-        void FindItem(string TargetDate, long OutFirstOccurrence,
-                      long OutLastOccurrence, bool ReversedList,
+        void FindItem(string TargetDate, out long OutFirstOccurrence,
+                      out long OutLastOccurrence, bool ReversedList,
                       bool FavourResultLessThanTarget);
         void GetItemTimestamp(long Row);
         nint GetRowText(long Row);
