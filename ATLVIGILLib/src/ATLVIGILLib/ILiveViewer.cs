@@ -20,7 +20,7 @@ public interface ILiveViewer
 	/// The trailing notes name the native property accessors these methods map to.
 	/// </summary>
 	long GetCurrentOverlayBoard(); // ILiveViewer::get_CurrentOverlayBoard
-	void SetCurrentOverlayBoard(); // ILiveViewer::put_CurrentOverlayBoard
+	void SetCurrentOverlayBoard(long newVal); // ILiveViewer::put_CurrentOverlayBoard
 	long GetOverlayBoardCount();
 
 	bool IsOverlayMode();
