@@ -125,8 +125,6 @@ namespace ATLVIGILLib
         public void StopWatchdog() { MasterPInvoke.CMaster__StopWatchdog(m_oNativeHandle); }
         public bool TestServerPushSettings(string strPath, string strUserName, string strPassword, int Timeout, out string sErrorDesc)
         {
-            // An out parameter must be assigned before the method returns, so it starts empty.
-            sErrorDesc = string.Empty;
             return MasterPInvoke.CMaster__TestServerPushSettings(m_oNativeHandle, strPath, strUserName, strPassword, Timeout, out sErrorDesc);
         }
         public void TestWatchdog() { MasterPInvoke.CMaster__TestWatchdog(m_oNativeHandle); }
